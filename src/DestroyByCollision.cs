@@ -1,0 +1,47 @@
+using UnityEngine;
+using System.Collections;
+
+public class DestroyByCollision : MonoBehaviour
+{
+
+	public float timeToDestroy = 0f;
+	public float timeToReactive = 0f;
+	public bool deactiveByTriggerEnter = true;
+
+
+	void OnEnable ()
+	{
+		if (timeToDestroy > 0)
+		{
+			StartCoroutine(disableGameObject(timeToDestroy));
+		}
+	}
+
+    void OnTriggerEnter (Collider other)
+    {
+        if (deactiveByTriggerEnter)
+	    {
+            if (other.gameObject.tag == "barrera")
+            {
+                gameObject.SetActive(false);
+            }
+        }
+    }
+
+	private IEnumerator disableGameObject(float pTime)
+	{
+		yield return new WaitForSeconds(pTime);
+		if (timeToReactive > 0) 
+		{
+			StartCoroutine (reactiveGameObject (timeToReactive));
+		}
+		transform.rotation = new Quaternion (0f, 0f, 0f, 0f);
+		gameObject.SetActive(false);
+	}
+	private IEnumerator reactiveGameObject(float pTime)
+	{
+		yield return new WaitForSeconds(pTime);
+		gameObject.SetActive(true);
+
+	}
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Has no behaviour yet.
+/// </summary>
+public class FloorBloodController : MonoBehaviour {
+
+}

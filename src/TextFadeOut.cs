@@ -1,0 +1,104 @@
+/// <summary>
+/// Fades the text, and optionally an icon, by copying the public textAlpha field, which an
+/// animation can drive, onto their colours.
+/// </summary>
+public class TextFadeOut : UnityEngine.MonoBehaviour
+{
+	public float rate = 0.1f;
+
+	public float textAlpha;
+
+	public UnityEngine.TextMesh textMesh;
+
+	private float timer;
+
+	private float _lastAlpha;
+
+	private UnityEngine.Color newColor;
+
+	private UnityEngine.Color newIconColor;
+
+	private UnityEngine.Material iconMaterial;
+
+	private bool updateIconMaterial;
+
+	[UnityEngine.SerializeField]
+	private bool hasIcon;
+
+	private UnityEngine.Animation _animation;
+
+	private void Awake()
+	{
+		if (!textMesh)
+		{
+			textMesh = GetComponent<UnityEngine.TextMesh>();
+		}
+		newColor = textMesh.color;
+		updateIconMaterial = false;
+		if (hasIcon)
+		{
+			UnityEngine.MeshRenderer component = GetComponent<UnityEngine.MeshRenderer>();
+			// The icon must be the renderer's second material; with only one material just the
+			// text fades.
+			if ((bool)component && component.materials.Length > 1)
+			{
+				iconMaterial = component.materials[1];
+				if ((bool)iconMaterial)
+				{
+					updateIconMaterial = true;
+				}
+			}
+		}
+		// Needs a parent object carrying an Animation.
+		_animation = base.transform.parent.GetComponent<UnityEngine.Animation>();
+	}
+
+	public void Initialize(string text, float charSize)
+	{
+		Initialize(UnityEngine.Color.white, text, charSize);
+	}
+
+	public void Initialize(UnityEngine.Color color, string text, float charSize)
+	{
+		Initialize(color, text, charSize, 1f);
+	}
+
+	public void Initialize(UnityEngine.Color color, string text, float charSize, float fadeTime)
+	{
+		_lastAlpha = textAlpha;
+		newColor = color;
+		newColor.a = textAlpha;
+		textMesh.color = newColor;
+		textMesh.text = text;
+		textMesh.characterSize = charSize;
+		if (updateIconMaterial)
+		{
+			newIconColor.a = textAlpha;
+			iconMaterial.color = newIconColor;
+		}
+		// fadeTime scales "CoinUpAnim" speed: 0.5 plays it twice as fast. Zero keeps the existing
+		// speed.
+		if (fadeTime != 0f)
+		{
+			_animation["CoinUpAnim"].speed = 1f / fadeTime;
+		}
+		_animation.Play();
+	}
+
+	private void LateUpdate()
+	{
+		// Colours are written only when alpha changed. LateUpdate runs after animations apply, so
+		// it sees this frame's value.
+		if (textAlpha != _lastAlpha)
+		{
+			newColor.a = textAlpha;
+			textMesh.color = newColor;
+			if (updateIconMaterial)
+			{
+				newIconColor.a = textAlpha;
+				iconMaterial.color = newIconColor;
+			}
+			_lastAlpha = textAlpha;
+		}
+	}
+}
