@@ -566,6 +566,14 @@ public class Configuration {
         return _soundEnabled;
     }
     
+    /// <summary>
+    /// Loads the game scene of the stored day or night choice.
+    /// </summary>
+    public void loadIngame()
+    {
+        Application.LoadLevel(_nightMode ? "SceneInGameNight" : "SceneInGame");
+    }
+
     public bool getNightMode()
     {
         return _nightMode;

@@ -935,7 +935,7 @@ public class GUIOptionsController : GuiBehaviour, IBXListener
 
 	IEnumerator iChekSignOut()
 	{
-		while (GooglePlayServicesHandler.Instance.Logued)
+		while (ZombieGooglePlayGames.Instance.isLogedIn)
 		{
 			yield return null;
 		}

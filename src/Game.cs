@@ -662,8 +662,8 @@ public class Game : MonoBehaviour, IBXListener
     /// </summary>
     void SpawnPlayerCar()
     {
-        if (playerCar)
-            Destroy(playerCar.gameObject);
+        if (this.playerCar)
+            Destroy(this.playerCar.gameObject);
 
 
         GameObject player = PrefabsList.instance.getPlayerCar(Configuration.Instance.getPlayerCarType());
@@ -870,11 +870,11 @@ public class Game : MonoBehaviour, IBXListener
             case eGameState.Play:
                 playerCar.Stopped = false;
 
-                if (GuiManager.instance.GetGameMode() == GameMode.Mission)
+                if (GuiManager.instance.GetGameMode() == (int)eGameMode.Mission)
                 {
                     AnalyticsController.instance.SendScreen("MissionGameplay");
                 }
-                else if (GuiManager.instance.GetGameMode() == GameMode.Endless)
+                else if (GuiManager.instance.GetGameMode() == (int)eGameMode.Endless)
                 {
                     AnalyticsController.instance.SendScreen("EndlessGameplay");
                 }

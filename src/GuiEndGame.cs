@@ -32,7 +32,7 @@ public class GuiEndGame : GuiBehaviour, IBXListener
 				button.SetActive(false);
 			}
 
-			EngOld2023.NewGUI.GuiAnimationSides _Animation = GetComponent<EngOld2023.NewGUI.GuiAnimationSides>();
+			GuiAnimationSides _Animation = GetComponent<GuiAnimationSides>();
 			
 			IxviRo.GetInstance ().AddListener (this);
 			labelController.UpdateLabels ();

@@ -917,7 +917,7 @@ public class GuiStoreController : GuiBehaviour, IBXListener  {
 	/// Store callback for real-money purchases. A failed purchase leaves the screen untouched.
 	/// Starter packs and the bundle grant power-ups, so their counters are refreshed.
 	/// </summary>
-	public void OnPurchaseSuccess(bool success, Product product){
+	public void OnPurchaseSuccess(bool success, UnityEngine.Purchasing.Product product){
 		if(!success){
 			return ;
 		}

@@ -279,7 +279,7 @@ public class HUD : MonoBehaviour {
 			ejeY = 0;
 		}
 		if (car != null && car.getInputer () != null) { 
-						car.getInputer ().SetAxis (ejeY, ejeX);
+						car.getInputer ().SetAxis (ejeX);
 						car.getInputer ().SetAimAxis (aimXAxis);
 						car.getInputer ().SetReload (TouchReload);
 						car.getInputer ().SetFire (TouchFire);

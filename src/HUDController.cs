@@ -114,9 +114,9 @@ public class HUDController : GuiBehaviour {
 		DoubleHealth.SetActive(false);
 		DoubleAmmo.SetActive(false);
 		BoostersBase.SetActive(false);
-		// Challenge mode hides the kill, score and booster panels; other modes show them and their
+		// Mission mode hides the kill, score and booster panels; other modes show them and their
 		// boosters.
-		if(GuiManager.instance.GetGameMode() == GameModes.CHALLENGE) {
+		if(GuiManager.instance.GetGameMode() == (int)eGameMode.Mission) {
 			KillBar.SetActive(false);
 			ScoreBar.SetActive(false);
 			Boosters.SetActive(false);
@@ -405,7 +405,7 @@ public class HUDController : GuiBehaviour {
         	Game.instance.SetGameState(eGameState.Pause);
         	AnalyticsController.instance.PauseFPSMeter ();
 
-			if(GuiManager.instance.GetGameMode() == GameModes.CHALLENGE) {
+			if(GuiManager.instance.GetGameMode() == (int)eGameMode.Mission) {
 	        	AnalyticsController.instance.StopMissionPlay();
 			} else {
 	        	AnalyticsController.instance.StopEndlessPlay();

@@ -23,9 +23,9 @@ public class RateSimple : GuiBehaviour
 	private void ExitOnClick()
 	{
 		AudioController.instance.PlayButtonSound();
-		// Arcade advances the level, going back to the main menu once the index reaches the last
+		// Mission mode advances the level, going back to the main menu once the index reaches the last
 		// spawner entry.
-		if (GuiManager.instance.GetGameMode() == eGameMode.Arcade)
+		if (GuiManager.instance.GetGameMode() == (int)eGameMode.Mission)
 		{
 			Game.instance.currentLevel++;
 			if (Game.instance.currentLevel < PrefabsList.instance.GetSpawners().Length - 1)
@@ -37,7 +37,7 @@ public class RateSimple : GuiBehaviour
 				Game.instance.SetGameState(eGameState.MainMenu);
 			}
 		}
-		if (GuiManager.instance.GetGameMode() == eGameMode.Survival)
+		if (GuiManager.instance.GetGameMode() == (int)eGameMode.Endless)
 		{
 			GuiManager.instance.ChangeGUI(GUIType.PowerUpSelection, null);
 			Game.instance.SetGameState(eGameState.MainMenu, false);

@@ -127,6 +127,18 @@ public class VFXController : MonoBehaviour
 	}
 
 	/// <summary>
+	/// The tutorial's form: white text at a point of the GUI camera's world, shown for the given
+	/// seconds before it returns to the pool.
+	/// </summary>
+	public void GUITextFadeOut(string text, Vector2 position, int seconds)
+	{
+		GameObject textFadeObj = GlobalPool.instance.GetElement(PrefabsList.instance.GetEffect(eEffectType.ComboTextFade), new Vector3(position.x, position.y, 1f), Quaternion.identity);
+		textFadeObj.GetComponentInChildren<MultilanguageTextMesh>().SetFont();
+		textFadeObj.GetComponentInChildren<TextFadeOut>().Initialize(Color.white, text, 1f, seconds);
+		textFadeObj.GetComponent<PoolObject>().SetInactiveInTime(seconds);
+	}
+
+	/// <summary>
 	/// World point goes through the main camera to screen space, then through the GUI camera back
 	/// to world, so the text sits over the object on the GUI layer.
 	/// </summary>

@@ -3,7 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 
-namespace AlbeTix.IxviRo.CrossPromotion
+namespace AlbeTix.CrossPromotion
 {
 
     /// <summary>
@@ -35,6 +35,22 @@ namespace AlbeTix.IxviRo.CrossPromotion
 	public string url {
 		get { return _url; }
 		set { _url = value; }
+	}
+
+	public bool isAvailable {
+		get { return IsAvailable(); }
+	}
+
+	public bool isShowed { get; set; }
+
+	public AdType adType { get; set; }
+
+	/// <summary>
+	/// The same download for a callback that takes the ad.
+	/// </summary>
+	public IEnumerator DownloadImage( Action<CrossPromotionAd> callback) {
+
+		return DownloadImage(delegate () { callback(this); });
 	}
 
 	/// <summary>

@@ -1,0 +1,18 @@
+namespace AlbeTix.CrossPromotion
+{
+    /// <summary>
+    /// Full-screen cross-promotion ad with a close button.
+    /// </summary>
+    public class InterstitialCPView : ACPView
+    {
+        public override AdType adType
+        {
+            get { return AdType.Interstitial; }
+        }
+
+        public void OnCloseClicked()
+        {
+            Close();
+        }
+    }
+}

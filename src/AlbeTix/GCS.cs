@@ -1,0 +1,4 @@
+// StoreInventorySerializer names this namespace in a using; nothing is used from it.
+namespace AlbeTix.GCS
+{
+}

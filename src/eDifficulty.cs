@@ -1,0 +1,9 @@
+/// <summary>
+/// Difficulty bands for random obstacles and enemies.
+/// </summary>
+public enum eDifficulty
+{
+    Easy,
+    Medium,
+    Hard
+}

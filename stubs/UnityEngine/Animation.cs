@@ -1,0 +1,115 @@
+// Stand-in for Unity's legacy Animation and the Animator: plain holders; Play sets the state, which lasts the clip's length in game time (missing clips have length 0).
+using System.Collections;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public enum WrapMode { Default = 0, Once = 1, Loop = 2, PingPong = 4, ClampForever = 8 }
+
+    public class AnimationClip : Object
+    {
+        public float length { get; set; }
+        public WrapMode wrapMode { get; set; }
+    }
+
+    public class AnimationState
+    {
+        internal float m_start;
+        internal bool m_playing;
+
+        public AnimationClip clip { get; internal set; }
+        public string name { get; internal set; }
+        public float speed { get; set; } = 1f;
+        public float length { get { return clip == null ? 0f : clip.length; } }
+        public WrapMode wrapMode { get; set; }
+
+        public float time
+        {
+            get { return m_playing ? (Time.time - m_start) * speed : 0f; }
+            set { m_start = Time.time - (speed == 0f ? 0f : value / speed); }
+        }
+
+        public float normalizedTime
+        {
+            get { return length > 0f ? time / length : 1f; }
+            set { time = value * length; }
+        }
+
+        internal bool playing
+        {
+            get { return m_playing && (wrapMode == WrapMode.Loop || clip != null && clip.wrapMode == WrapMode.Loop || time < length); }
+        }
+    }
+
+    public class Animation : Behaviour, IEnumerable
+    {
+        readonly List<AnimationState> m_states = new List<AnimationState>();
+
+        public AnimationClip clip { get; set; }
+        public bool playAutomatically { get; set; } = true;
+
+        public bool isPlaying { get { return m_states.Exists(s => s.playing); } }
+
+        public void AddClip(AnimationClip c, string newName)
+        {
+            m_states.RemoveAll(s => s.name == newName);
+            m_states.Add(new AnimationState { clip = c, name = newName });
+            if (clip == null) clip = c;
+        }
+
+        public AnimationState this[string name]
+        {
+            get { return m_states.Find(s => s.name == name); }
+        }
+
+        public IEnumerator GetEnumerator() { return m_states.GetEnumerator(); }
+
+        public bool IsPlaying(string name)
+        {
+            AnimationState s = this[name];
+            return s != null && s.playing;
+        }
+
+        public bool Play() { return clip != null && Play(clip.name); }
+
+        public bool Play(string name)
+        {
+            AnimationState s = this[name];
+            if (s == null) return false;
+            foreach (AnimationState o in m_states) o.m_playing = false;
+            s.m_playing = true;
+            s.m_start = Time.time;
+            return true;
+        }
+
+        public void CrossFade(string name, float fadeLength) { Play(name); }
+
+        public void CrossFadeQueued(string name, float fadeLength) { Play(name); }
+
+        public void Rewind()
+        {
+            foreach (AnimationState s in m_states) s.m_start = Time.time;
+        }
+
+        public void Stop()
+        {
+            foreach (AnimationState s in m_states) s.m_playing = false;
+        }
+
+        public void Sample() { }
+    }
+
+    public enum AvatarIKGoal { LeftFoot, RightFoot, LeftHand, RightHand }
+
+    public class Animator : Behaviour
+    {
+        readonly Dictionary<string, int> m_ints = new Dictionary<string, int>();
+
+        public void SetInteger(string name, int value) { m_ints[name] = value; }
+        public int GetInteger(string name) { int v; return m_ints.TryGetValue(name, out v) ? v : 0; }
+        public void SetIKPositionWeight(AvatarIKGoal goal, float value) { }
+        public void SetIKRotationWeight(AvatarIKGoal goal, float value) { }
+        public void SetIKPosition(AvatarIKGoal goal, Vector3 position) { }
+        public void SetIKRotation(AvatarIKGoal goal, Quaternion rotation) { }
+    }
+}

@@ -1,0 +1,314 @@
+// Stand-in for Unity's physics: ray, sphere and overlap queries against the world bounds of the active colliders; no simulation, so bodies move only when the game moves them.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace UnityEngine
+{
+    public class Collider : Component
+    {
+        public bool enabled { get; set; } = true;
+        public bool isTrigger { get; set; }
+        public PhysicMaterial material { get; set; }
+
+        public Rigidbody attachedRigidbody { get { return GetComponentInParent<Rigidbody>(); } }
+
+        /// <summary>The world box of the collider's local box (center, size).</summary>
+        public Bounds bounds
+        {
+            get
+            {
+                Vector3 center, size;
+                LocalBox(out center, out size);
+                Vector3 ext = size * 0.5f, lo = Vector3.one * float.MaxValue, hi = Vector3.one * float.MinValue;
+                for (int i = 0; i < 8; i++)
+                {
+                    var corner = new Vector3((i & 1) == 0 ? -ext.x : ext.x, (i & 2) == 0 ? -ext.y : ext.y, (i & 4) == 0 ? -ext.z : ext.z);
+                    Vector3 w = transform.TransformPoint(center + corner);
+                    lo = Vector3.Min(lo, w);
+                    hi = Vector3.Max(hi, w);
+                }
+                return new Bounds((lo + hi) * 0.5f, hi - lo);
+            }
+        }
+
+        internal virtual void LocalBox(out Vector3 center, out Vector3 size)
+        {
+            center = Vector3.zero;
+            size = Vector3.one;
+        }
+
+        public Vector3 ClosestPointOnBounds(Vector3 position) { return bounds.ClosestPoint(position); }
+    }
+
+    public class BoxCollider : Collider
+    {
+        public Vector3 center { get; set; }
+        public Vector3 size { get; set; } = Vector3.one;
+
+        internal override void LocalBox(out Vector3 c, out Vector3 s) { c = center; s = size; }
+    }
+
+    public class SphereCollider : Collider
+    {
+        public Vector3 center { get; set; }
+        public float radius { get; set; } = 0.5f;
+
+        internal override void LocalBox(out Vector3 c, out Vector3 s) { c = center; s = Vector3.one * radius * 2f; }
+    }
+
+    public class CapsuleCollider : Collider
+    {
+        public Vector3 center { get; set; }
+        public float radius { get; set; } = 0.5f;
+        public float height { get; set; } = 2f;
+        /// <summary>0 x, 1 y, 2 z.</summary>
+        public int direction { get; set; } = 1;
+
+        internal override void LocalBox(out Vector3 c, out Vector3 s)
+        {
+            c = center;
+            s = Vector3.one * radius * 2f;
+            s[direction] = Math.Max(height, radius * 2f);
+        }
+    }
+
+    public class MeshCollider : Collider { }
+
+    public class WheelCollider : Collider
+    {
+        public Vector3 center { get; set; }
+        public float radius { get; set; } = 0.5f;
+        public float suspensionDistance { get; set; } = 0.3f;
+        public JointSpring suspensionSpring { get; set; }
+
+        /// <summary>True while something lies under the wheel within its radius and suspension.</summary>
+        public bool isGrounded
+        {
+            get
+            {
+                RaycastHit hit;
+                Vector3 origin = transform.TransformPoint(center);
+                return Physics.Raycast(origin, -transform.up, out hit, radius + suspensionDistance)
+                    && hit.collider.attachedRigidbody != attachedRigidbody;
+            }
+        }
+
+        internal override void LocalBox(out Vector3 c, out Vector3 s) { c = center; s = new Vector3(0f, radius * 2f, radius * 2f); }
+    }
+
+    public struct JointSpring
+    {
+        public float spring, damper, targetPosition;
+    }
+
+    public class CharacterJoint : Component
+    {
+        public Rigidbody connectedBody { get; set; }
+        public Vector3 connectedAnchor { get; set; }
+    }
+
+    public enum ForceMode { Force, Acceleration, Impulse, VelocityChange }
+
+    [Flags]
+    public enum RigidbodyConstraints
+    {
+        None = 0,
+        FreezePositionX = 2, FreezePositionY = 4, FreezePositionZ = 8,
+        FreezeRotationX = 16, FreezeRotationY = 32, FreezeRotationZ = 64,
+        FreezePosition = 14, FreezeRotation = 112, FreezeAll = 126
+    }
+
+    /// <summary>Holds velocity; forces change it by Newton's law over one fixed step. Nothing integrates it into motion.</summary>
+    public class Rigidbody : Component
+    {
+        public Vector3 velocity { get; set; }
+        public Vector3 angularVelocity { get; set; }
+        public float mass { get; set; } = 1f;
+        public float drag { get; set; }
+        public float angularDrag { get; set; } = 0.05f;
+        public bool isKinematic { get; set; }
+        public bool freezeRotation { get; set; }
+        public RigidbodyConstraints constraints { get; set; }
+        public Vector3 centerOfMass { get; set; }
+
+        public Vector3 position { get { return transform.position; } set { transform.position = value; } }
+        public Quaternion rotation { get { return transform.rotation; } set { transform.rotation = value; } }
+
+        static Vector3 Change(Vector3 f, ForceMode mode, float mass)
+        {
+            switch (mode)
+            {
+                case ForceMode.Force: return f / mass * Time.fixedDeltaTime;
+                case ForceMode.Acceleration: return f * Time.fixedDeltaTime;
+                case ForceMode.Impulse: return f / mass;
+                default: return f;
+            }
+        }
+
+        public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force)
+        {
+            if (!isKinematic) velocity += Change(force, mode, mass);
+        }
+
+        public void AddForceAtPosition(Vector3 force, Vector3 position, ForceMode mode = ForceMode.Force)
+        {
+            AddForce(force, mode);
+            if (!isKinematic) angularVelocity += Change(Vector3.Cross(position - transform.TransformPoint(centerOfMass), force), mode, mass);
+        }
+
+        public void AddTorque(Vector3 torque, ForceMode mode = ForceMode.Force)
+        {
+            if (!isKinematic) angularVelocity += Change(torque, mode, mass);
+        }
+
+        /// <summary>A push away from the centre, falling off linearly to nothing at the radius.</summary>
+        public void AddExplosionForce(float force, Vector3 explosionPosition, float radius, float upwardsModifier = 0f, ForceMode mode = ForceMode.Force)
+        {
+            Vector3 d = transform.position - explosionPosition + Vector3.down * upwardsModifier;
+            float dist = d.magnitude;
+            if (radius > 0f && dist > radius) return;
+            float falloff = radius > 0f ? 1f - dist / radius : 1f;
+            AddForce(d.normalized * force * falloff, mode);
+        }
+
+        public void MovePosition(Vector3 p) { transform.position = p; }
+        public void MoveRotation(Quaternion q) { transform.rotation = q; }
+    }
+
+    public struct ContactPoint
+    {
+        public Vector3 point { get; set; }
+        public Vector3 normal { get; set; }
+        public Collider thisCollider { get; set; }
+        public Collider otherCollider { get; set; }
+    }
+
+    /// <summary>What a test or the host hands to OnCollisionEnter.</summary>
+    public class Collision
+    {
+        public Collider collider { get; set; }
+        public ContactPoint[] contacts { get; set; } = new ContactPoint[0];
+        public Vector3 relativeVelocity { get; set; }
+        public GameObject gameObject { get { return collider == null ? null : collider.gameObject; } }
+        public Transform transform { get { return collider == null ? null : collider.transform; } }
+        public Rigidbody rigidbody { get { return collider == null ? null : collider.attachedRigidbody; } }
+    }
+
+    public struct RaycastHit
+    {
+        public Vector3 point { get; set; }
+        public Vector3 normal { get; set; }
+        public float distance { get; set; }
+        public Collider collider { get; set; }
+        public Transform transform { get { return collider == null ? null : collider.transform; } }
+        public Rigidbody rigidbody { get { return collider == null ? null : collider.attachedRigidbody; } }
+    }
+
+    public static class Physics
+    {
+        public const int DefaultRaycastLayers = ~(1 << 2);
+
+        static IEnumerable<Collider> Colliders(int mask)
+        {
+            foreach (GameObject go in Engine.SceneObjects())
+            {
+                if (!go.activeInHierarchy || (mask & (1 << go.layer)) == 0) continue;
+                foreach (Component c in go.m_components)
+                {
+                    var col = c as Collider;
+                    if (col != null && col.enabled && !col.m_destroyed) yield return col;
+                }
+            }
+        }
+
+        /// <summary>Every collider the sphere (radius 0 for a ray) meets along the way, nearest first.</summary>
+        static List<RaycastHit> Sweep(Vector3 origin, float radius, Vector3 direction, float maxDistance, int mask)
+        {
+            var hits = new List<RaycastHit>();
+            Vector3 dir = direction.normalized;
+            foreach (Collider c in Colliders(mask))
+            {
+                Bounds b = c.bounds;
+                Vector3 lo = b.min - Vector3.one * radius, hi = b.max + Vector3.one * radius;
+                float tEnter = float.NegativeInfinity, tExit = float.PositiveInfinity;
+                int axis = 0;
+                bool miss = false;
+                for (int i = 0; i < 3 && !miss; i++)
+                {
+                    if (Math.Abs(dir[i]) < 1e-8f)
+                    {
+                        miss = origin[i] < lo[i] || origin[i] > hi[i];
+                        continue;
+                    }
+                    float t1 = (lo[i] - origin[i]) / dir[i], t2 = (hi[i] - origin[i]) / dir[i];
+                    if (t1 > t2) { float t = t1; t1 = t2; t2 = t; }
+                    if (t1 > tEnter) { tEnter = t1; axis = i; }
+                    tExit = Math.Min(tExit, t2);
+                    miss = tEnter > tExit;
+                }
+                // A collider around the start point is not hit, as in Unity.
+                if (miss || tEnter < 0f || tEnter > maxDistance) continue;
+                Vector3 normal = Vector3.zero;
+                normal[axis] = dir[axis] > 0f ? -1f : 1f;
+                Vector3 centre = origin + dir * tEnter;
+                hits.Add(new RaycastHit { point = centre - normal * radius, normal = normal, distance = tEnter, collider = c });
+            }
+            return hits.OrderBy(h => h.distance).ToList();
+        }
+
+        static bool First(List<RaycastHit> hits, out RaycastHit hit)
+        {
+            hit = hits.Count > 0 ? hits[0] : default(RaycastHit);
+            return hits.Count > 0;
+        }
+
+        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hit, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers)
+        {
+            return First(Sweep(origin, 0f, direction, maxDistance, layerMask), out hit);
+        }
+
+        public static bool Raycast(Ray ray, out RaycastHit hit, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers)
+        {
+            return Raycast(ray.origin, ray.direction, out hit, maxDistance, layerMask);
+        }
+
+        public static RaycastHit[] RaycastAll(Ray ray, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers)
+        {
+            return Sweep(ray.origin, 0f, ray.direction, maxDistance, layerMask).ToArray();
+        }
+
+        public static bool Linecast(Vector3 start, Vector3 end, out RaycastHit hit, int layerMask = DefaultRaycastLayers)
+        {
+            return Raycast(start, end - start, out hit, (end - start).magnitude, layerMask);
+        }
+
+        public static bool SphereCast(Vector3 origin, float radius, Vector3 direction, out RaycastHit hit, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers)
+        {
+            return First(Sweep(origin, radius, direction, maxDistance, layerMask), out hit);
+        }
+
+        public static RaycastHit[] SphereCastAll(Vector3 origin, float radius, Vector3 direction, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers)
+        {
+            return Sweep(origin, radius, direction, maxDistance, layerMask).ToArray();
+        }
+
+        /// <summary>The nearer of the sweeps of the capsule's two end spheres.</summary>
+        public static bool CapsuleCast(Vector3 point1, Vector3 point2, float radius, Vector3 direction, out RaycastHit hit, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers)
+        {
+            var hits = Sweep(point1, radius, direction, maxDistance, layerMask);
+            hits.AddRange(Sweep(point2, radius, direction, maxDistance, layerMask));
+            return First(hits.OrderBy(h => h.distance).ToList(), out hit);
+        }
+
+        public static Collider[] OverlapSphere(Vector3 position, float radius, int layerMask = DefaultRaycastLayers)
+        {
+            return Colliders(layerMask).Where(c => (c.bounds.ClosestPoint(position) - position).sqrMagnitude <= radius * radius).ToArray();
+        }
+
+        public static bool CheckSphere(Vector3 position, float radius, int layerMask = DefaultRaycastLayers)
+        {
+            return OverlapSphere(position, radius, layerMask).Length > 0;
+        }
+    }
+}
