@@ -8,7 +8,8 @@ using Xunit;
 
 /// <summary>
 /// A fresh start of the game for one test: an empty data folder, an empty engine and no static state
-/// left from an earlier test. Restart() starts the game again on the same data folder.
+/// left from an earlier test. Restart() starts the game again on the same data folder. An exception
+/// the engine caught in a script (logged, as Unity does) fails the test when the world is disposed.
 /// </summary>
 public sealed class GameWorld : IDisposable
 {
@@ -16,10 +17,16 @@ public sealed class GameWorld : IDisposable
 
     public GameWorld()
     {
-        Restart();
+        Start();
     }
 
     public void Restart()
+    {
+        ThrowIfAScriptThrew();
+        Start();
+    }
+
+    void Start()
     {
         ClearStatics(typeof(Game).Assembly);
         ClearStatics(typeof(IxviRo).Assembly);
@@ -42,5 +49,12 @@ public sealed class GameWorld : IDisposable
     public void Dispose()
     {
         if (Directory.Exists(DataPath)) Directory.Delete(DataPath, true);
+        ThrowIfAScriptThrew();
+    }
+
+    static void ThrowIfAScriptThrew()
+    {
+        string error = Engine.log.Find(l => l.StartsWith("Exception: "));
+        if (error != null) throw new Xunit.Sdk.XunitException("A script threw: " + error);
     }
 }
