@@ -118,6 +118,37 @@ namespace UnityEngine
             return value;
         }
 
+        /// <summary>
+        /// What Unity's serializer gives a new script: no serialized string, array, list or
+        /// serializable class is null. References to objects stay null.
+        /// </summary>
+        internal static void InitSerializedDefaults(object target, int depth = 0)
+        {
+            if (depth > 7) return;
+            for (Type t = target.GetType(); t != null && !s_engineBases.Contains(t) && t.Assembly != typeof(Object).Assembly; t = t.BaseType)
+            {
+                foreach (FieldInfo f in t.GetFields(BindingFlags.DeclaredOnly | BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
+                {
+                    if (!Serialized(f)) continue;
+                    Type ft = f.FieldType;
+                    object value = f.GetValue(target);
+                    if (value == null)
+                    {
+                        if (ft == typeof(string)) value = "";
+                        else if (ft.IsArray && ft.GetArrayRank() == 1) value = Array.CreateInstance(ft.GetElementType(), 0);
+                        else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) value = Activator.CreateInstance(ft);
+                        else if (ft.IsClass && !ft.IsAbstract && !typeof(Object).IsAssignableFrom(ft) && !typeof(Delegate).IsAssignableFrom(ft)
+                            && ft.IsDefined(typeof(SerializableAttribute), false) && ft.GetConstructor(Type.EmptyTypes) != null)
+                        {
+                            value = Activator.CreateInstance(ft);
+                            InitSerializedDefaults(value, depth + 1);
+                        }
+                        if (value != null) f.SetValue(target, value);
+                    }
+                }
+            }
+        }
+
         static object RuntimeHelpersCopy(object boxed)
         {
             return typeof(object).GetMethod("MemberwiseClone", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(boxed, null);

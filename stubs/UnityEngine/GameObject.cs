@@ -86,6 +86,7 @@ namespace UnityEngine
                 if (GetComponent(req.type) == null) AddComponent(req.type);
             }
             var c = (Component)Activator.CreateInstance(type, true);
+            Cloner.InitSerializedDefaults(c);
             c.m_gameObject = this;
             m_components.Add(c);
             Lifecycle.OnAdded(c);

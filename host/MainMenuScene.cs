@@ -1,0 +1,176 @@
+// SceneMainMenu as its scene file would hold it: the cameras, Game with the menu level and the
+// player car behind the menus, GuiManager with a screen for each GUIType, the overlays, and the
+// managers the screens call. Art and level data that are not here are blank placeholders.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+
+public static partial class Scenes
+{
+    public const int UILayer = 5;
+
+    public static void BuildMainMenu()
+    {
+        GameObject curtain = Object("LoadingCurtain");
+        Text("TextPercent", curtain, "");
+
+        // Start runs in this order, as the project's script order had it: the managers, effects
+        // and sounds before Game, Game (which spawns the car and shows the menu) before the camera
+        // that follows the car.
+        Add<AlbeTix.CrossPromotion.CrossPromotionManager>(Object("CrossPromotionManager"));
+        Add<PushesManager>(Object("PushesManager"));
+        Add<NotificationSchedduler>(Object("NotificationSchedduler"));
+        Add<VFXController>(Object("VFXController"));
+        Add<AudioController>(Object("AudioController"),
+            "_musicClips", Blanks<AudioClip>(3), "_audioClips", Blanks<AudioClip>(3),
+            "_smallCrashClips", Blanks<AudioClip>(1), "_bigCrashClips", Blanks<AudioClip>(1), "_SFX", Blanks<AudioClip>(2),
+            "_comboSource", Object("ComboSource").AddComponent<AudioSource>());
+        Add<Game>(Object("Game"),
+            "endlessLevelController", Endless(),
+            "speedCurve", new AnimationCurve(new Keyframe(0f, 1f), new Keyframe(1f, 1f)),
+            "_pointsPerDistance", 1f, "_pointsPerCheckpoint", 1000f, "_moneyPerPoint", 0.1f, "_anchoRoad", 9f);
+
+        GameObject mainCamera = Object("Main Camera");
+        mainCamera.tag = "MainCamera";
+        mainCamera.AddComponent<AudioListener>();
+        var setting = new CameraController.CameraSetting { Position = new Vector3(0f, 6f, -10f), Rotation = new Vector3(20f, 0f, 0f) };
+        Add<CameraController>(mainCamera, "_cameraSettings", new[] { setting, setting, setting });
+
+        GameObject guiCamera = Object("GUI Camera");
+        Camera gui = guiCamera.AddComponent<Camera>();
+        gui.orthographic = true;
+        guiCamera.transform.position = new Vector3(0f, 0f, -10f);
+
+
+        GameObject manager = Object("GuiManager");
+        var screens = new GuiBehaviour[Enum.GetValues(typeof(GUIType)).Length];
+        foreach (GUIType type in Enum.GetValues(typeof(GUIType))) screens[(int)type] = Screen(type, manager, gui);
+        GameObject overlays = Object("Overlays", manager);
+        Add<GuiManager>(manager,
+            "GUIs", screens,
+            "GUIPopup", Popup(overlays),
+            "GUIStarterPack", StarterPack(overlays),
+            "GUIOffer", Fill(Add<GuiOffer>(Object("Offer", overlays))),
+            "sceneCurtain", Add<GuiAnimationFade>(Object("SceneCurtain", manager)),
+            "_guiCamera", gui,
+            "_loginShown", true);
+        Set(screens[(int)GUIType.MainMenu], "store", screens[(int)GUIType.InAppStore]);
+    }
+
+    /// <summary>The endless run lays the endless level again and again.</summary>
+    static EndlessLevelModuleController Endless()
+    {
+        var endless = ScriptableObject.CreateInstance<EndlessLevelModuleController>();
+        Set(endless, "levelsToSpawn", new[] { PrefabsList.instance.GetSpawners()[1] });
+        return endless;
+    }
+
+    /// <summary>The screen of a GUIType; one the menus of this scene do not reach is a blank GuiBehaviour.</summary>
+    static GuiBehaviour Screen(GUIType type, GameObject manager, Camera guiCamera)
+    {
+        GameObject go = Object(type.ToString(), manager);
+        Add<GuiController>(go, "_camera", guiCamera, "UIMask", (LayerMask)(1 << UILayer));
+        switch (type)
+        {
+            case GUIType.MainMenu:
+                Buttons(go, "btn_play", "btn_cars", "btn_tutorial2", "btn_store", "btn_options", "btn_achievements",
+                    "btn_leaderboard", "btn_rate", "btn_share", "btn_usr", "btn_starter1");
+                Money(go);
+                return Fill(Add<GuiMainMenu>(go, "OffersButton", go.transform.Find("btn_starter1").gameObject));
+            case GUIType.ModeSelection:
+                Buttons(go, "Missions", "Endless", "Menu");
+                return Add<GuiModeSelectionController>(go);
+            case GUIType.LevelSelection:
+                return Add<LevelSelectController>(go, "guiLevelSelection", Object("Levels", go), "levelButton", Engine.Prefab("LevelButton", b =>
+                    {
+                        b.AddComponent<BoxCollider>();
+                        Fill(Add<LevelButtonController>(b, "inactiveStars", Children(b, "StarOff", 3), "activeStars", Children(b, "StarOn", 3)));
+                    }));
+            case GUIType.PowerUpSelection:
+                Buttons(go, "DoubleHealt", "DoubleAmmo", "Play", "Back");
+                GameObject[] numbers = Children(go, "Countdown", 5);
+                foreach (GameObject number in numbers) Object("Number", number).AddComponent<SpriteRenderer>();
+                return Fill(Add<BoosterSelectionController>(go, "countdownNumbers", numbers,
+                    "healthButton", go.transform.Find("DoubleHealt").gameObject, "ammohButton", go.transform.Find("DoubleAmmo").gameObject,
+                    "wrong", Fill(Add<wrong>(Object("Wrong", go))),
+                    "curve", new AnimationCurve(new Keyframe(0f, 0f, 1f, 1f), new Keyframe(1f, 1f, 1f, 1f))));
+            case GUIType.MissionBrief:
+                Buttons(go, "Play", "Back");
+                return Add<GuiMissionBriefController>(go, "objectiveDisplay", Objectives(go));
+            case GUIType.MissionDebrief:
+                Buttons(go, "Next", "Restart", "Menu");
+                return Add<GuiMissionDebriefController>(go, "objectiveDisplay", Objectives(go),
+                    "_buttons", new[] { "Next", "Restart", "Menu" }.Select(b => go.transform.Find(b).gameObject).ToArray());
+            case GUIType.Options:
+                return Fill(Add<GUIOptionsController>(go, "languageSprites", Blanks<Sprite>(4), "objectiveDisplay", Objectives(go)));
+            case GUIType.Rate:
+                return Fill(Add<RateController>(go, "Stars", Children(go, "Star", 5)));
+            case GUIType.RateSimple:
+                return Add<RateSimple>(go);
+            case GUIType.InAppStore:
+                return Fill(Add<GuiStoreController>(go));
+            default:
+                return Add<GuiBehaviour>(go);
+        }
+    }
+
+    /// <summary>The objectives list of a mission screen, with its row prefab.</summary>
+    static GuiObjectiveDisplay Objectives(GameObject parent)
+    {
+        return Add<GuiObjectiveDisplay>(Object("Objectives", parent), "objectiveLinePrefab",
+            Engine.Prefab("ObjectiveLine", row => Fill(row.AddComponent<ObjectiveLineDisplay>())));
+    }
+
+    static StarterPack StarterPack(GameObject parent)
+    {
+        GameObject go = Object("StarterPack", parent);
+        return Fill(Add<StarterPack>(go, "packPanels", Children(go, "Pack", 4)));
+    }
+
+    static GUIPopup Popup(GameObject parent)
+    {
+        GameObject go = Object("Popup", parent);
+        Buttons(go, "AcceptOnClick", "CancelOnClick");
+        GameObject background = Object("Background", go);
+        background.AddComponent<SpriteRenderer>();
+        return Fill(Add<GUIPopup>(go,
+            "acceptButton", go.transform.Find("AcceptOnClick").gameObject,
+            "cancelButton", go.transform.Find("CancelOnClick").gameObject,
+            "backgroundTransform", background.transform,
+            "Gifts", Children(go, "Gift", 5),
+            "GiftStatus", Blanks<Sprite>(3),
+            "DayText", Array.ConvertAll(Children(go, "Day", 5), d => d.AddComponent<TextMesh>())));
+    }
+
+    /// <summary>The money bar: Cash and gift boxes from the store.</summary>
+    static void Money(GameObject parent)
+    {
+        Add<UpdateLabelMoney>(Object("MoneyBar", parent), "labelMoney", Text("Cash", parent, ""), "currencyID", "Cash", "updateCash", true);
+    }
+
+    /// <summary>Touchable buttons: a collider on the UI layer named after its handler.</summary>
+    public static void Buttons(GameObject parent, params string[] names)
+    {
+        foreach (string name in names)
+        {
+            GameObject button = Object(name, parent);
+            button.layer = UILayer;
+            button.AddComponent<BoxCollider>();
+        }
+    }
+
+    public static GameObject[] Children(GameObject parent, string name, int count)
+    {
+        var list = new List<GameObject>();
+        for (int i = 0; i < count; i++) list.Add(Object(name + i, parent));
+        return list.ToArray();
+    }
+
+    public static T[] Blanks<T>(int count) where T : UnityEngine.Object, new()
+    {
+        var list = new List<T>();
+        for (int i = 0; i < count; i++) list.Add(new T { name = typeof(T).Name + i });
+        return list.ToArray();
+    }
+}
