@@ -104,8 +104,8 @@ public class ZombieStore : Market.Store
         AddProduct(new ZombieProduct(RemoveAdsId, RemoveAdsId, RemoveAdsId, string.Empty, 0, 0));
 
         // A pushed offer gives what the cash pack of the same number gives (its card shows that
-        // pack's label).
-        int[] cashPacks = { 20000, 50000, 120000, 250000, 600000, 1500000 };
+        // pack's label). The amounts are those the lblCashPack labels and Common's offer values show.
+        int[] cashPacks = { 120000, 200000, 375000, 850000, 2000000, 4750000 };
         for (int i = 0; i < cashPacks.Length; i++)
         {
             AddPack("cashPack" + (i + 1), Item(CashId, cashPacks[i]));
