@@ -65,21 +65,21 @@ public class ZombieGooglePlayGames : MonoBehaviour
         }
 
         /// <summary>
-        /// Calls back with the claimed milestone, or with null when not signed in or when the
-        /// request fails.
+        /// Calls back with the claimed milestone, or with the milestone as it was when not signed
+        /// in or when the request fails (the caller reads its state).
         /// </summary>
         public void ClaimMilestone(IQuestMilestone milestone, Action<IQuestMilestone> callback)
         {
             if (!Instance.isLogedIn)
             {
-                callback(null);
+                callback(milestone);
                 return;
             }
 
             PlayGamesPlatform.Instance.Quests.ClaimMilestone(milestone,
                 delegate (QuestClaimMilestoneStatus status, IQuest quest, IQuestMilestone claimed)
                 {
-                    callback(status == QuestClaimMilestoneStatus.Success ? claimed : null);
+                    callback(status == QuestClaimMilestoneStatus.Success ? claimed : milestone);
                 });
         }
     }
