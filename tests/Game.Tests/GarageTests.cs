@@ -1,0 +1,237 @@
+using System;
+using System.Linq;
+using Market;
+using UnityEngine;
+using Xunit;
+
+public class GarageTests
+{
+    [Fact]
+    public void NextAndPreviousBrowseTheCarouselsSkippingHolidayItemsNotBoughtAndStoreTheOwnedChoice()
+    {
+        using (var world = new GameWorld())
+        {
+            Garage garage = Garage.Open();
+            Assert.Equal("F150", garage.CarName);
+
+            garage.Click("CarNextOnClick");
+            Assert.Equal("Jeep", garage.CarName);
+            Assert.Equal("20,000", garage.priceTexts[0].text);
+            Assert.False(garage.nextButton.activeSelf);
+
+            garage.Click("CarPreviousOnClick");
+            garage.Click("CarPreviousOnClick");
+            Assert.Equal("KFZ", garage.CarName);
+            garage.Click("CarPreviousOnClick");
+            Assert.Equal("Tank", garage.CarName);
+
+            ZombieStore.instance.Give("CarHalloween", 1);
+            garage.Click("CarNextOnClick");
+            Assert.Equal("Halloween", garage.CarName);
+            Assert.True(garage.nextButton.activeSelf);
+
+            garage.Click("NextOnClick");
+            Assert.Equal(ePlayerCarType.CarHalloween, Configuration.Instance.getPlayerCarType());
+            Assert.Equal((int)ePlayerCarType.CarHalloween, PlayerPrefs.GetInt("PlayerCar"));
+
+            garage.Click("WeaponNextOnClick");
+            Assert.Equal("Cal .50", garage.WeaponName);
+            garage.Click("WeaponPreviousOnClick");
+            garage.Click("WeaponPreviousOnClick");
+            Assert.Equal("Plasma", garage.WeaponName);
+            Assert.Equal("90,000", garage.priceTexts[1].text);
+
+            garage.Click("BackOnClick");
+            Assert.Equal(eWeaponType.Machinegun, UnityEngine.Object.FindObjectOfType<CarController>().weapon.weaponType);
+            Assert.Equal(0, Configuration.Instance.GetWeaponIndex());
+        }
+    }
+
+    [Fact]
+    public void WithEnoughCashTheConfirmBuysACarAndAWeaponThatStayBoughtAfterARestart()
+    {
+        using (var world = new GameWorld())
+        {
+            Garage garage = Garage.Open();
+            ZombieStore.instance.Give("Cash", 40000);
+            garage.Click("CarNextOnClick");
+            garage.Click("CarBuyOnClick");
+            Assert.True(garage.confirm.activeSelf);
+            Assert.StartsWith("Buy for 20,000 ", garage.confirmText.text);
+            garage.Click("AcceptProductTransactionOnClick");
+            Assert.False(garage.confirm.activeSelf);
+            Assert.True(garage.nextButton.activeSelf);
+
+            garage.Click("NextOnClick");
+            garage.Click("WeaponNextOnClick");
+            garage.Click("WeaponBuyOnClick");
+            garage.Click("AcceptProductTransactionOnClick");
+            Assert.Equal(5000, ZombieStore.instance.FindCurrency("Cash").Stock);
+            Assert.Equal(2, PlayerPrefs.GetInt("OwnedCars"));
+
+            world.Restart();
+            Engine.Build(() => Scenes.Add<ZombieStore>(Scenes.Object("ZombieStore")));
+            Assert.True(ZombieStore.instance.FindProduct("CarJeep").IsBought());
+            Assert.True(ZombieStore.instance.FindProduct("Cal50").IsBought());
+            Assert.Equal(5000, ZombieStore.instance.FindCurrency("Cash").Stock);
+        }
+    }
+
+    [Fact]
+    public void WithoutEnoughCashTheNotEnoughPopupOpensWithItsStoreButtonAndNothingIsBought()
+    {
+        using (var world = new GameWorld())
+        {
+            Garage garage = Garage.Open();
+            ZombieStore.instance.Give("Cash", 19999);
+            garage.Click("CarNextOnClick");
+            garage.Click("CarBuyOnClick");
+            garage.Click("AcceptProductTransactionOnClick");
+
+            Assert.True(garage.notEnough.activeSelf);
+            Assert.Equal("Not enough cash!", garage.notEnough.GetComponentInChildren<TextMesh>().text);
+            Assert.True(garage.notEnough.transform.Find("Store").gameObject.activeSelf);
+            Assert.False(garage.notEnough.transform.Find("Video").gameObject.activeSelf);
+            Assert.Equal(19999, ZombieStore.instance.FindCurrency("Cash").Stock);
+            Assert.False(ZombieStore.instance.FindProduct("CarJeep").IsBought());
+        }
+    }
+
+    [Fact]
+    public void EachUpgradeRisesOneLevelForItsPriceTheBarsShowItAndACarInARunReadsIt()
+    {
+        using (var world = new GameWorld())
+        {
+            Garage garage = Garage.Open();
+            ZombieStore.instance.Give("Cash", 31000);
+            foreach (string upgrade in new[] { "Weight", "Handling", "Armor" })
+            {
+                garage.Click(upgrade + "UpgradeOnClick");
+                garage.Click("AcceptProductTransactionOnClick");
+                Assert.Equal(new[] { Color.white, Color.grey, Color.grey, Color.grey, Color.grey }, garage.Bar(upgrade));
+            }
+            garage.Click("NextOnClick");
+            foreach (string upgrade in new[] { "RateOfFire", "ClipSize", "Damage", "ReloadTime" })
+            {
+                garage.Click(upgrade + "UpgradeOnClick");
+                garage.Click("AcceptProductTransactionOnClick");
+                Assert.Equal(Color.white, garage.Bar(upgrade)[0]);
+            }
+            Assert.Equal(0, ZombieStore.instance.FindCurrency("Cash").Stock);
+            Assert.Equal(1, ZombieStore.instance.FindProduct("MachinegunDamage").Quantity);
+
+            CarController car = null;
+            Engine.Build(() => car = UnityEngine.Object.Instantiate(PrefabsList.instance.getPlayerCar(ePlayerCarType.CarF150)).GetComponent<CarController>());
+            Engine.Step(2);
+            Assert.Equal(1, car.handlingLevel);
+            Assert.Equal(150, car.maxHealth);
+            Assert.Equal(1.1f, car.rigidbody.mass, 3);
+            Assert.Equal(15, car.weapon.MaxAmmo);
+            Assert.Equal(1.75f, car.weapon.ReloadTime);
+        }
+    }
+
+    [Fact]
+    public void AnUpgradeCostsMoreEachLevelAndStopsAtItsMaximum()
+    {
+        using (var world = new GameWorld())
+        {
+            Garage garage = Garage.Open();
+            ZombieStore.instance.Give("Cash", 75000);
+            for (int level = 1; level <= 5; level++)
+            {
+                garage.Click("WeightUpgradeOnClick");
+                Assert.StartsWith("Buy for " + (5000 * level).ToString("n0"), garage.confirmText.text);
+                garage.Click("AcceptProductTransactionOnClick");
+            }
+            Assert.Equal(0, ZombieStore.instance.FindCurrency("Cash").Stock);
+            Assert.All(garage.Bar("Weight"), c => Assert.Equal(Color.white, c));
+
+            ZombieStore.instance.Give("Cash", 100000);
+            garage.Click("WeightUpgradeOnClick");
+            Assert.False(garage.confirm.activeSelf);
+            Assert.Equal(5, ZombieStore.instance.FindProduct("CarF150Weight").Quantity);
+        }
+    }
+
+    /// <summary>SceneCarSelection: CarSelectionController with its panels, carousels, popups and preview car.</summary>
+    class Garage
+    {
+        public CarSelectionController screen;
+        public GameObject confirm, notEnough, nextButton;
+        public TextMesh confirmText, carName, weaponName;
+        public TextMesh[] priceTexts;
+
+        public string CarName { get { return carName.text; } }
+        public string WeaponName { get { return weaponName.text; } }
+
+        public static Garage Open()
+        {
+            var g = new Garage();
+            Engine.Build(() =>
+            {
+                MenuParts.Managers();
+                GameObject camera = Scenes.Object("Main Camera");
+                camera.AddComponent<Camera>();
+                GameObject root = Scenes.Object("CarSelectionController");
+                Func<string, GameObject> o = name => Scenes.Object(name, root);
+                GameObject carUI = o("SelectCar"), weaponUI = o("SelectWeapon");
+                foreach (eCarUpgradeType u in Enum.GetValues(typeof(eCarUpgradeType))) UpgradePanel(carUI, u.ToString());
+                foreach (eWeaponUpgradeType u in Enum.GetValues(typeof(eWeaponUpgradeType))) UpgradePanel(weaponUI, u.ToString());
+                g.confirm = o("Confirm");
+                g.notEnough = o("NotEnough");
+                GameObject store = Scenes.Object("Store", g.notEnough), noVideo = Scenes.Object("NoVideoPos", g.notEnough);
+                GUINotEnoughController popup = Scenes.Add<GUINotEnoughController>(g.notEnough, "labelText", MenuParts.Label("Text", g.notEnough),
+                    "_buttonStore", store, "_buttonVideo", Scenes.Object("Video", g.notEnough), "_noVideoPos", noVideo, "_videoPos", Scenes.Object("VideoPos", g.notEnough));
+                g.priceTexts = new[] { Scenes.Text("CarPrice", root, ""), Scenes.Text("WeaponPrice", root, "") };
+                g.nextButton = o("Next");
+                g.carName = Scenes.Text("CarName", root, "");
+                g.weaponName = Scenes.Text("WeaponName", root, "");
+                MultilanguageTextMesh confirmText = MenuParts.Label("ConfirmText", g.confirm);
+                g.confirmText = confirmText.text;
+                g.screen = Scenes.Add<CarSelectionController>(root, "_onlyXmasItems", false,
+                    "_mainUI", o("MainUI"), "_selectCarUI", carUI, "_selectWeaponUI", weaponUI,
+                    "_buyCarButton", o("BuyCar"), "_buyWeaponButton", o("BuyWeapon"), "_selectCarButton", o("SelectCarButton"), "_selectWeaponButton", o("SelectWeaponButton"),
+                    "_guiConfirmProduct", g.confirm, "_guiConfirmText", confirmText, "_guiRewarded", o("Rewarded"), "_guiRewardFailed", o("RewardFailed"),
+                    "_guiNotEnough", popup, "_currencySprites", new[] { new Sprite(), new Sprite() },
+                    "priceIcons", new[] { o("CarPriceIcon").AddComponent<SpriteRenderer>(), o("WeaponPriceIcon").AddComponent<SpriteRenderer>() },
+                    "priceTexts", g.priceTexts, "_arrowObjects", new[] { o("Arrows") },
+                    "_mainCameraDrag", camera.AddComponent<DragMouseOrbit>(), "_carBase", o("Base").transform,
+                    "doneButton", o("Done"), "nextButton", g.nextButton, "BackButton", o("Back"), "CarsButton", o("Cars"), "WeaponsButton", o("Weapons"),
+                    "CarUpgradePivot", o("CarUpgradePivot"), "WeaponUpgradePivot", o("WeaponUpgradePivot"),
+                    "imageSeparation", 2f, "CarouselParent", o("CarCarousel").transform, "CarSprites", new Sprite[16],
+                    "CarsBar", o("CarsBar"), "CarNames", g.carName.gameObject, "_ChangeCarButtons", o("ChangeCar"),
+                    "imageSeparationW", 2f, "CarouselParentW", o("WeaponCarousel").transform, "WeaponSprites", new Sprite[9],
+                    "WeaponsBar", o("WeaponsBar"), "WeaponsNames", g.weaponName.gameObject, "_ChangeWeaponButtons", o("ChangeWeapon"),
+                    "carNames", Enum.GetValues(typeof(ePlayerCarType)).Cast<ePlayerCarType>().Select(c => new CarName { id = c, name = c.ToString().Substring(3) }).ToArray(),
+                    "weaponNames", Enum.GetValues(typeof(eWeaponType)).Cast<eWeaponType>().Select(w => new WeaponName { id = w, name = w == eWeaponType.Cal50 ? "Cal .50" : w == eWeaponType.PlasmaCannon ? "Plasma" : w.ToString() }).ToArray());
+                g.confirm.SetActive(false);
+                g.notEnough.SetActive(false);
+            });
+            Engine.Step();
+            return g;
+        }
+
+        static void UpgradePanel(GameObject panel, string suffix)
+        {
+            GameObject go = Scenes.Object(suffix, panel);
+            Scenes.Add<GuiUpgradeController>(go, "upgradeSuffix", suffix,
+                "_icons", Enumerable.Range(0, 5).Select(i => Scenes.Object("Level" + i, go).AddComponent<SpriteRenderer>()).ToArray(),
+                "_plusArrow", Scenes.Add<ButtonController>(Scenes.Object("Plus", go), "spriteRenderers", new SpriteRenderer[0], "meshRenderers", new MeshRenderer[0]));
+        }
+
+        /// <summary>A button of the screen, as the touch dispatcher calls it; then the slide finishes.</summary>
+        public void Click(string handler)
+        {
+            screen.SendMessage(handler);
+            Engine.Step(10);
+        }
+
+        /// <summary>The level icons of an upgrade panel.</summary>
+        public Color[] Bar(string suffix)
+        {
+            return screen.GetComponentsInChildren<GuiUpgradeController>(true).First(u => u.name == suffix)
+                .GetComponentsInChildren<SpriteRenderer>(true).Where(r => r.name.StartsWith("Level")).Select(r => r.color).ToArray();
+        }
+    }
+}
