@@ -2,8 +2,6 @@ using System;
 using System.IO;
 using UnityEngine;
 
-using AlbeTix.Store;
-
 /// <summary>
 /// Cloud save of the options screen. The Play Games requests go through GooglePlayServicesCloud
 /// (slot "FilenameSaved"); GooglePlayServicesSavedGames guards each save and load with its timeout
@@ -17,10 +15,6 @@ public class Cloud : MonoBehaviour
 
     private GooglePlayServicesCloud _cloud;
     private GooglePlayServicesSavedGames _savedGames;
-    // The store section of the save is written from and read into these tables. ZombieStore keeps
-    // its own inventory bytes behind the protected Market.Store.SerializeInventory and
-    // DeserializeInventory, which Cloud cannot reach.
-    private StoreInventorySerializer _storeSerializer;
 
     // Filled by CheckSavedData and applied by DeserializeData.
     private string _lastSave;
@@ -59,11 +53,6 @@ public class Cloud : MonoBehaviour
         if (_savedGames == null)
         {
             _savedGames = gameObject.AddComponent<GooglePlayServicesSavedGames>();
-        }
-        _storeSerializer = GetComponent<StoreInventorySerializer>();
-        if (_storeSerializer == null)
-        {
-            _storeSerializer = gameObject.AddComponent<StoreInventorySerializer>();
         }
     }
 
@@ -127,7 +116,7 @@ public class Cloud : MonoBehaviour
         BinaryWriter writer = new BinaryWriter(stream);
 
         writer.Write(date);
-        byte[] storeData = _storeSerializer.SerializeToByteArray();
+        byte[] storeData = ZombieStore.instance.SerializeInventory();
         writer.Write(storeData.Length);
         writer.Write(storeData);
         byte[] configurationData = Configuration.Instance.SerializeToByteArray();
@@ -152,7 +141,7 @@ public class Cloud : MonoBehaviour
     {
         if (_storeData != null)
         {
-            _storeSerializer.DeserializeFromByteArray(_storeData);
+            ZombieStore.instance.DeserializeInventory(_storeData);
         }
         if (_configurationData != null)
         {

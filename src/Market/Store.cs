@@ -127,7 +127,7 @@ namespace Market
         /// Every product's Quantity and every currency's Stock, in the StoreInventorySerializer
         /// format.
         /// </summary>
-        protected byte[] SerializeInventory()
+        public byte[] SerializeInventory()
         {
             var serializer = Serializer;
             serializer.Clear();
@@ -153,7 +153,7 @@ namespace Market
         /// Restores the values SerializeInventory wrote. Entries for ids not in the catalogue are
         /// ignored, and catalogue items missing from the data keep their current values.
         /// </summary>
-        protected void DeserializeInventory(byte[] data)
+        public void DeserializeInventory(byte[] data)
         {
             var serializer = Serializer;
             serializer.Clear();
