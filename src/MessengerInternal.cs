@@ -58,7 +58,7 @@ public static class MessengerInternal
     }
 
     /// <summary>
-    /// The event's listeners in the order added, or null when it has none. Throws
+    /// The event's listeners in the order added, or none when it has none. Throws
     /// InvalidCastException when they are not of type TDelegate.
     /// </summary>
     public static IEnumerable<TDelegate> GetInvocationList<TDelegate>(string eventType)
@@ -68,6 +68,6 @@ public static class MessengerInternal
         {
             return listeners.GetInvocationList().Cast<TDelegate>().ToList();
         }
-        return null;
+        return new List<TDelegate>();
     }
 }
