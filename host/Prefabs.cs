@@ -64,7 +64,7 @@ public static partial class Scenes
         return Engine.Prefab(name, go => Add<LevelModuleController>(go, "enviromentList", new[] { road }));
     }
 
-    /// <summary>A car: body, collider and rigidbody, one wheel, the weapon holder and the car's weapon list.</summary>
+    /// <summary>A car: body, collider and rigidbody, one wheel, the weapon holder, the car's weapon list and an armour level for each upgrade level.</summary>
     public static GameObject Car(ePlayerCarType type, GameObject[] weapons)
     {
         return Engine.Prefab(type.ToString(), go =>
@@ -84,12 +84,15 @@ public static partial class Scenes
                 "_wheelColliders", new[] { wheel },
                 "TeslaPrefab", Engine.Prefab("Tesla"),
                 "TeslaPosition", Object("TeslaPosition", go).transform,
-                "armorLevels", new[] { new CarController.ArmorLevel { Health = 100, objectsToEnable = new GameObject[0], detachables = new GameObject[0] } },
+                "armorLevels", Enumerable.Range(0, 6).Select(i => new CarController.ArmorLevel { Health = 100 + 50 * i, objectsToEnable = new GameObject[0], detachables = new GameObject[0] }).ToArray(),
                 "_weaponList", weaponList);
         });
     }
 
-    /// <summary>A weapon: muzzle and pivots, its audio clips and the extra objects some weapons fire.</summary>
+    /// <summary>
+    /// A weapon: muzzle and pivots, its audio clips and the extra objects some weapons fire. Clip
+    /// 10, 4 shots a second, reload 2 s; each level adds 5 rounds and takes 0.25 s off the reload.
+    /// </summary>
     public static GameObject Weapon(eWeaponType type)
     {
         return Engine.Prefab(type.ToString(), go =>
@@ -97,12 +100,12 @@ public static partial class Scenes
             GameObject pivotY = Object("PivotY", go), pivotX = Object("PivotX", pivotY), muzzle = Object("Muzzle", pivotX);
             var properties = new WeaponProperties
             {
-                MaxAmmo = 30, Damage = 10f, Range = 60f, FireRadius = 0.5f, RateOfFire = 5f, ReloadTime = 1.5f,
-                Muzzle = muzzle.transform, PivotX = pivotX.transform, PivotY = pivotY.transform,
+                MaxAmmo = 10, Damage = 10f, Range = 60f, FireRadius = 0.5f, RateOfFire = 4f, ReloadTime = 2f,
+                Muzzle = muzzle.transform, PivotX = pivotX.transform, PivotY = pivotY.transform, ParticleTransform = Object("Particles", go).transform,
                 HitLayers = ~0, audioClips = Blanks<AudioClip>(3), extraGameObjects = new[] { Engine.Prefab("Projectile"), Engine.Prefab("Extra") }
             };
             Add<WeaponController>(go, "weaponType", type, "weaponProperties", properties,
-                "Upgrades", new WeaponUpgradeDefinition { rateOfFirePerLevel = 1f, maxAmmoPerLevel = 5, damagePerLevel = 2f, reloadTimePerLevel = 0.1f });
+                "Upgrades", new WeaponUpgradeDefinition { rateOfFirePerLevel = 1f, maxAmmoPerLevel = 5, damagePerLevel = 2f, reloadTimePerLevel = 0.25f });
         });
     }
 }

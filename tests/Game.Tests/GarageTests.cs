@@ -181,13 +181,13 @@ public class GarageTests
                 g.confirm = o("Confirm");
                 g.notEnough = o("NotEnough");
                 GameObject store = Scenes.Object("Store", g.notEnough), noVideo = Scenes.Object("NoVideoPos", g.notEnough);
-                GUINotEnoughController popup = Scenes.Add<GUINotEnoughController>(g.notEnough, "labelText", MenuParts.Label("Text", g.notEnough),
+                GUINotEnoughController popup = Scenes.Add<GUINotEnoughController>(g.notEnough, "labelText", Scenes.Label("Text", g.notEnough),
                     "_buttonStore", store, "_buttonVideo", Scenes.Object("Video", g.notEnough), "_noVideoPos", noVideo, "_videoPos", Scenes.Object("VideoPos", g.notEnough));
                 g.priceTexts = new[] { Scenes.Text("CarPrice", root, ""), Scenes.Text("WeaponPrice", root, "") };
                 g.nextButton = o("Next");
                 g.carName = Scenes.Text("CarName", root, "");
                 g.weaponName = Scenes.Text("WeaponName", root, "");
-                MultilanguageTextMesh confirmText = MenuParts.Label("ConfirmText", g.confirm);
+                MultilanguageTextMesh confirmText = Scenes.Label("ConfirmText", g.confirm);
                 g.confirmText = confirmText.text;
                 g.screen = Scenes.Add<CarSelectionController>(root, "_onlyXmasItems", false,
                     "_mainUI", o("MainUI"), "_selectCarUI", carUI, "_selectWeaponUI", weaponUI,

@@ -82,7 +82,7 @@ public class QuestTests
                 s.confirm = Scenes.Object("Confirm", root);
                 screen = Scenes.Add<GuiQuestController>(root, "loadingpopup", s.loading, "loadingWeel", Scenes.Object("Wheel", s.loading),
                     "_QuestPrefab", Row(root), "_QuestParent", s.list, "QuestAnchor", Scenes.Object("Anchor", root), "_guiQuest", Scenes.Object("Panel", root),
-                    "_guiConfirmProduct", s.confirm, "_guiConfirmText", MenuParts.Label("Text", s.confirm, "lbl_quest_Reward"),
+                    "_guiConfirmProduct", s.confirm, "_guiConfirmText", Scenes.Label("Text", s.confirm, "lbl_quest_Reward"),
                     "_labelMedkits", t("Medkits", s.confirm), "_labelPulses", t("Pulses", s.confirm), "_labelMoney", t("Money", s.confirm));
             });
             screen.SetGuiActive(true);

@@ -103,7 +103,7 @@ public class StoreTests
                 GameObject powerUps = o("PowerUps"), store = o("Store"), offers = o("Offers");
                 GameObject video = o("VideoReward");
                 video.AddComponent<SetRenderQueue>();
-                MenuParts.Label("Reward", video).text.text = "Watch a video: {0}";
+                Scenes.Label("Reward", video).text.text = "Watch a video: {0}";
                 GuiStoreController screen = Scenes.Add<GuiStoreController>(root,
                     "loadingpopup", o("Loading"), "loadingWeel", o("Wheel"), "removeAdsButton", o("RemoveAds"), "removeAdsText", o("RemoveAdsText"),
                     "moneyBar", o("MoneyBar"), "confirm", o("Confirm"), "PowerUps", powerUps, "Store", store, "Offers", offers,
@@ -117,7 +117,7 @@ public class StoreTests
                     "storeOffer", Scenes.Object("Offer", store), "starterPack1", Scenes.Object("Starter1", offers), "starterPack2", Scenes.Object("Starter2", offers),
                     "offersBundle", Scenes.Object("Bundle", offers), "offersOffer", Scenes.Object("Offer", offers),
                     "_btnLeft", o("Left"), "_btnRight", o("Right"), "noVideoAvailable", o("NoVideo"), "_guiStore", o("Items"),
-                    "_guiConfirmProduct", o("ConfirmProduct"), "_guiNoEnought", o("NotEnough"), "_guiConfirmText", MenuParts.Label("ConfirmText", root),
+                    "_guiConfirmProduct", o("ConfirmProduct"), "_guiNoEnought", o("NotEnough"), "_guiConfirmText", Scenes.Label("ConfirmText", root),
                     "medkits", t("Medkits"), "pulses", t("Pulses"), "Starter1Text", t("Starter1Time"), "Starter2Text", t("Starter2Time"));
                 s.Find("NotEnough").SetActive(false);
                 return screen;
