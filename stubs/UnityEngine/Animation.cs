@@ -1,15 +1,12 @@
-// Stand-in for Unity's legacy Animation and the Animator: plain holders; Play sets the state, which lasts the clip's length in game time (missing clips have length 0).
+// Stand-in for Unity's legacy Animation and the Animator: plain holders of their clips and state; Play and Stop set it, nothing is animated (missing clips have length 0).
 using System.Collections;
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public enum WrapMode { Default = 0, Once = 1, Loop = 2, PingPong = 4, ClampForever = 8 }
-
     public class AnimationClip : Object
     {
         public float length { get; set; }
-        public WrapMode wrapMode { get; set; }
     }
 
     public class AnimationState
@@ -21,7 +18,6 @@ namespace UnityEngine
         public string name { get; internal set; }
         public float speed { get; set; } = 1f;
         public float length { get { return clip == null ? 0f : clip.length; } }
-        public WrapMode wrapMode { get; set; }
 
         public float time
         {
@@ -29,32 +25,30 @@ namespace UnityEngine
             set { m_start = Time.time - (speed == 0f ? 0f : value / speed); }
         }
 
-        public float normalizedTime
-        {
-            get { return length > 0f ? time / length : 1f; }
-            set { time = value * length; }
-        }
-
-        internal bool playing
-        {
-            get { return m_playing && (wrapMode == WrapMode.Loop || clip != null && clip.wrapMode == WrapMode.Loop || time < length); }
-        }
     }
 
     public class Animation : Behaviour, IEnumerable
     {
         readonly List<AnimationState> m_states = new List<AnimationState>();
 
-        public AnimationClip clip { get; set; }
-        public bool playAutomatically { get; set; } = true;
+        AnimationClip m_clip;
 
-        public bool isPlaying { get { return m_states.Exists(s => s.playing); } }
+        /// <summary>The default clip, which is also one of the animation's clips.</summary>
+        public AnimationClip clip
+        {
+            get { return m_clip; }
+            set
+            {
+                m_clip = value;
+                if (value != null && this[value.name] == null) AddClip(value, value.name);
+            }
+        }
 
         public void AddClip(AnimationClip c, string newName)
         {
             m_states.RemoveAll(s => s.name == newName);
             m_states.Add(new AnimationState { clip = c, name = newName });
-            if (clip == null) clip = c;
+            if (m_clip == null) m_clip = c;
         }
 
         public AnimationState this[string name]
@@ -63,12 +57,6 @@ namespace UnityEngine
         }
 
         public IEnumerator GetEnumerator() { return m_states.GetEnumerator(); }
-
-        public bool IsPlaying(string name)
-        {
-            AnimationState s = this[name];
-            return s != null && s.playing;
-        }
 
         public bool Play() { return clip != null && Play(clip.name); }
 

@@ -190,7 +190,7 @@ namespace UnityEngine
         static void AdvanceLoad(AsyncOperation op)
         {
             op.m_frames++;
-            if (op.m_frames < 4 || !op.allowSceneActivation)
+            if (op.m_frames < 4)
             {
                 op.progress = Math.Min(0.9f, op.m_frames * 0.3f);
                 return;
@@ -361,11 +361,6 @@ namespace UnityEngine
         internal static void CancelInvokes(MonoBehaviour owner, string method)
         {
             s_invokes.RemoveAll(e => e.owner == (object)owner && (method == null || e.method == method));
-        }
-
-        internal static bool IsInvoking(MonoBehaviour owner, string method)
-        {
-            return s_invokes.Any(e => e.owner == (object)owner && e.method == method);
         }
 
         static void RunInvokes()

@@ -169,14 +169,6 @@ namespace UnityEngine
                 Debug.LogError("SendMessage " + methodName + " has no receiver!");
         }
 
-        public void BroadcastMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-        {
-            foreach (Transform t in m_transform.SelfAndDescendants())
-            {
-                if (t.gameObject.activeInHierarchy) t.gameObject.SendMessage(methodName, value, SendMessageOptions.DontRequireReceiver);
-            }
-        }
-
         /// <summary>A primitive with its collider and renderer; there is no mesh to draw.</summary>
         public static GameObject CreatePrimitive(PrimitiveType type)
         {
@@ -209,8 +201,6 @@ namespace UnityEngine
         }
 
         public static GameObject FindWithTag(string tag) { return FindGameObjectsWithTag(tag).FirstOrDefault(); }
-
-        public static GameObject FindGameObjectWithTag(string tag) { return FindWithTag(tag); }
 
         public static GameObject[] FindGameObjectsWithTag(string tag)
         {

@@ -15,8 +15,6 @@ namespace UnityEngine
 
         public virtual string name { get { return m_name; } set { m_name = value; } }
 
-        public int GetInstanceID() { return m_id; }
-
         static bool IsNull(Object o) { return ReferenceEquals(o, null) || o.m_destroyed; }
 
         public static bool operator ==(Object a, Object b)

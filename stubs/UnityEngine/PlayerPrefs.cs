@@ -67,12 +67,6 @@ namespace UnityEngine
         public static string GetString(string key, string defaultValue = "") { return Get(key, defaultValue); }
         public static bool HasKey(string key) { return s_values.ContainsKey(key); }
 
-        public static void DeleteKey(string key)
-        {
-            s_values.Remove(key);
-            Save();
-        }
-
         public static void DeleteAll()
         {
             s_values.Clear();

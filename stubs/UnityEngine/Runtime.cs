@@ -116,14 +116,11 @@ namespace UnityEngine
         public static int height { get; set; } = 720;
     }
 
-    public enum RuntimePlatform { Android }
-
     public static class Application
     {
         public static string persistentDataPath { get; internal set; }
         public static string loadedLevelName { get; internal set; }
         public static int loadedLevel { get; internal set; }
-        public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }
 
         /// <summary>The last address OpenURL was asked to open.</summary>
         public static string lastOpenedURL { get; private set; }
@@ -153,7 +150,6 @@ namespace UnityEngine
 
         public static void Log(object message) { Write("", message); }
         public static void Log(object message, Object context) { Write("", message); }
-        public static void LogWarning(object message) { Write("Warning: ", message); }
         public static void LogError(object message) { Write("Error: ", message); }
         public static void LogError(object message, Object context) { Write("Error: ", message); }
         public static void LogException(Exception e) { Write("Exception: ", e); }
