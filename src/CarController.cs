@@ -228,8 +228,8 @@ public class CarController : MonoBehaviour
         AttachedEnemies = new List<ZombieController>();
         distance = 0;
         _isCrashed = false;
-        // _game is not set yet here, so the 1.5x health bonus is applied only when Start reloads
-        // armour through LoadUpgrades.
+        // DoubleArmor comes after the car is made, so the 1.5x health bonus is applied only when
+        // Start reloads armour through LoadUpgrades.
         LoadArmor();
     }
 
@@ -292,7 +292,7 @@ public class CarController : MonoBehaviour
         }
 
         maxHealth = armorLevels[currentArmorLevel].Health;
-        if (_game != null && _game._doubleHealth)
+        if (_doubleHealth)
         {
             maxHealth *= 1.5f;
         }
@@ -309,6 +309,9 @@ public class CarController : MonoBehaviour
     public void DoubleAmmo()
     {
         _doubleAmmo = true;
+        // The weapon is already loaded when the booster comes; it doubles its clip in Start.
+        if (_weapon != null)
+            _weapon.DoubleAmmo();
     }
 
     public bool GetDoubleAmmo()
@@ -913,6 +916,9 @@ public class CarController : MonoBehaviour
     {
         GuiManager.instance.LimitHUD(false, false, false, false);
         currentSpeed = 0;
+        // Update stops measuring once crashed; Game would otherwise keep adding the last frame's
+        // distance every frame until the run ends.
+        speedometer.Distance = 0;
         
         rigidbody.isKinematic = true;
         rigidbody.mass = 150;

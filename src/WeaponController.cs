@@ -46,7 +46,7 @@ public class WeaponController : MonoBehaviour {
         int ClipSizeLevel = Mathf.RoundToInt(Market.Store.Current.FindProduct(weaponType.ToString(Configuration.Instance.currentCulture) + "ClipSize").Quantity);
         // With double ammo the clip is doubled twice: here the level doubles, and ApplyUpgrades
         // doubles maxAmmo again. Example: base 10, level 1, +5 per level gives (10+10)*2 = 40.
-        if (Game.instance && Game.instance._doubleAmmo) ClipSizeLevel *= 2;
+        if (_doubleAmmo) ClipSizeLevel *= 2;
         int DamageLevel = Mathf.RoundToInt(Market.Store.Current.FindProduct(weaponType.ToString(Configuration.Instance.currentCulture) + "Damage").Quantity);
         int ReloadTimeLevel = Mathf.RoundToInt(Market.Store.Current.FindProduct(weaponType.ToString(Configuration.Instance.currentCulture) + "ReloadTime").Quantity);
         ApplyUpgrades(RateOfFireLevel, ClipSizeLevel, DamageLevel, ReloadTimeLevel);
@@ -87,7 +87,7 @@ public class WeaponController : MonoBehaviour {
     public void ApplyUpgrades( int rateOfFireLevel, int maxAmmoLevel, int damageLevel, int reloadTimeLevel) {
         _actualWeapon.rateOfFire += rateOfFireLevel * Upgrades.rateOfFirePerLevel;
         _actualWeapon.maxAmmo += maxAmmoLevel * Upgrades.maxAmmoPerLevel;
-        if (Game.instance && Game.instance._doubleAmmo) _actualWeapon.maxAmmo *= 2;
+        if (_doubleAmmo) _actualWeapon.maxAmmo *= 2;
         _actualWeapon.damage += damageLevel * Upgrades.damagePerLevel;
         _actualWeapon.reloadTime -= reloadTimeLevel * Upgrades.reloadTimePerLevel;
         _actualWeapon.CurrentAmmo = _actualWeapon.maxAmmo;
