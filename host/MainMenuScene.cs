@@ -34,8 +34,13 @@ public static partial class Scenes
         GameObject mainCamera = Object("Main Camera");
         mainCamera.tag = "MainCamera";
         mainCamera.AddComponent<AudioListener>();
-        var setting = new CameraController.CameraSetting { Position = new Vector3(0f, 6f, -10f), Rotation = new Vector3(20f, 0f, 0f) };
-        Add<CameraController>(mainCamera, "_cameraSettings", new[] { setting, setting, setting });
+        // The menu view, then the two in-game views the player switches between.
+        Add<CameraController>(mainCamera, "_cameraSettings", new[]
+        {
+            new CameraController.CameraSetting { Position = new Vector3(0f, 6f, -10f), Rotation = new Vector3(20f, 0f, 0f) },
+            new CameraController.CameraSetting { Position = new Vector3(0f, 5f, -9f), Rotation = new Vector3(15f, 0f, 0f), FieldOfView = 50 },
+            new CameraController.CameraSetting { Position = new Vector3(0f, 9f, -6f), Rotation = new Vector3(40f, 0f, 0f), FieldOfView = 60 },
+        });
 
         GameObject guiCamera = Object("GUI Camera");
         Camera gui = guiCamera.AddComponent<Camera>();
@@ -66,7 +71,7 @@ public static partial class Scenes
         return endless;
     }
 
-    /// <summary>The screen of a GUIType; one the menus of this scene do not reach is a blank GuiBehaviour.</summary>
+    /// <summary>The screen of a GUIType; one no job of this scene reaches yet is a blank GuiBehaviour.</summary>
     static GuiBehaviour Screen(GUIType type, GameObject manager, Camera guiCamera)
     {
         GameObject go = Object(type.ToString(), manager);
@@ -110,9 +115,41 @@ public static partial class Scenes
                 return Add<RateSimple>(go);
             case GUIType.InAppStore:
                 return Fill(Add<GuiStoreController>(go));
+            case GUIType.HUD:
+                return Hud(go);
+            case GUIType.EndGame:
+                Buttons(go, "btn_restart", "btn_mainmenu", "btn_achievements");
+                return Fill(Add<GuiEndGame>(go, "labelController", Fill(Add<LabelsGuiEndGame>(Object("Labels", go))),
+                    "Buttons", new[] { "btn_restart", "btn_mainmenu", "btn_achievements" }.Select(b => go.transform.Find(b).gameObject).ToArray()));
+            case GUIType.Revive:
+                Buttons(go, "btn_revive_video", "btn_revive_cash", "Resume");
+                GameObject[] counts = Children(go, "Count", 3);
+                foreach (GameObject number in counts) Object("Number", number).AddComponent<SpriteRenderer>();
+                return Fill(Add<GuiReviveController>(go, "countdownNumbers", counts,
+                    "reviveVideoButton", new[] { go.transform.Find("btn_revive_video").gameObject, Object("VideoOff", go) },
+                    "reviveCashButton", new[] { go.transform.Find("btn_revive_cash").gameObject, Object("CashOff", go) }));
             default:
                 return Add<GuiBehaviour>(go);
         }
+    }
+
+    /// <summary>
+    /// The in-game HUD: steering, fire, aim, reload, pulse, repair and pause buttons, the bars and
+    /// the labels of the run.
+    /// </summary>
+    static HUDController Hud(GameObject go)
+    {
+        Buttons(go, "btn_pause", "btn_left", "btn_right", "btn_fire", "btn_reload", "btn_pulse", "btn_repair", "aim_hud", "btn_killAll");
+        GameObject labels = Object("Labels", go);
+        MultilanguageTextMesh achievement = Label("LabelAchievement", labels, "");
+        achievement.gameObject.AddComponent<Animation>().AddClip(new AnimationClip { name = "achievementAnim", length = 1f }, "achievementAnim");
+        GameObject reloading = Object("Reloading", labels);
+        reloading.AddComponent<Animation>();
+        Text("Text", reloading, "");
+        HUDController hud = Add<HUDController>(go, "_labels", labels.transform);
+        Set(hud, "_labelController", Fill(Add<LabelsHud>(labels, "_hud", hud, "LabelAchievement", achievement, "reloadingIndicator", reloading,
+            "scaleBar", Engine.Prefab("ScaleBar"), "scaleBarMid", Engine.Prefab("ScaleBarMid"))));
+        return Fill(hud);
     }
 
     /// <summary>The objectives list of a mission screen, with its row prefab.</summary>

@@ -9,7 +9,7 @@ public static partial class Scenes
 {
     public static void BuildPrefabsList(GameObject go)
     {
-        GameObject road = Engine.Prefab("Road", r => r.AddComponent<PoolObject>());
+        GameObject road = Road();
         GameObject[] weapons = Enum.GetValues(typeof(eWeaponType)).Cast<eWeaponType>().Select(Weapon).ToArray();
         Add<PrefabsList>(go,
             "PlayerCars", Enum.GetValues(typeof(ePlayerCarType)).Cast<ePlayerCarType>().Select(t => Car(t, weapons)).ToArray(),
@@ -23,7 +23,11 @@ public static partial class Scenes
     /// </summary>
     public static GameObject[] Levels(GameObject road)
     {
-        GameObject goal = Engine.Prefab("Goal", g => g.AddComponent<GoalController>());
+        GameObject goal = Engine.Prefab("Goal", g =>
+        {
+            g.AddComponent<BoxCollider>().isTrigger = true;
+            g.AddComponent<GoalController>();
+        });
         var levels = new List<GameObject> { Level("Menu", road), Level("Endless", road) };
         for (int mission = 1; mission <= 8; mission++)
         {
@@ -41,6 +45,29 @@ public static partial class Scenes
         return levels.ToArray();
     }
 
+    /// <summary>
+    /// A pooled road segment, 400 long from its origin: the asphalt and, halfway, the trigger that
+    /// asks Game for the next segment.
+    /// </summary>
+    public static GameObject Road()
+    {
+        return Engine.Prefab("Road", go =>
+        {
+            go.AddComponent<PoolObject>();
+            GameObject asphalt = Object("Asphalt", go);
+            asphalt.AddComponent<MeshRenderer>();
+            BoxCollider ground = asphalt.AddComponent<BoxCollider>();
+            ground.center = new Vector3(0f, -0.5f, 200f);
+            ground.size = new Vector3(18f, 1f, 400f);
+            GameObject spawner = Object("RoadSpawner", go);
+            spawner.transform.localPosition = new Vector3(0f, 0f, 200f);
+            BoxCollider trigger = spawner.AddComponent<BoxCollider>();
+            trigger.isTrigger = true;
+            trigger.size = new Vector3(18f, 10f, 1f);
+            Add<RoadController>(go, "spawner", spawner.AddComponent<RoadSpawner>());
+        });
+    }
+
     /// <summary>A pooled effect: a particle system, or for the combo text a fading label.</summary>
     public static GameObject Effect(eEffectType type)
     {
@@ -52,7 +79,7 @@ public static partial class Scenes
                 go.AddComponent<ParticleSystem>();
                 return;
             }
-            go.AddComponent<Animation>();
+            go.AddComponent<Animation>().AddClip(new AnimationClip { name = "CoinUpAnim", length = 1f }, "CoinUpAnim");
             GameObject text = Label("Text", go, "").gameObject;
             text.AddComponent<TextFadeOut>();
         });
@@ -64,7 +91,11 @@ public static partial class Scenes
         return Engine.Prefab(name, go => Add<LevelModuleController>(go, "enviromentList", new[] { road }));
     }
 
-    /// <summary>A car: body, collider and rigidbody, one wheel, the weapon holder and the car's weapon list.</summary>
+    /// <summary>
+    /// A car: body, collider and rigidbody, one wheel, the weapon holder, the pulse's tesla coil,
+    /// the side trigger that pulls it off obstacles, an armor level per upgrade level and the
+    /// car's weapon list.
+    /// </summary>
     public static GameObject Car(ePlayerCarType type, GameObject[] weapons)
     {
         return Engine.Prefab(type.ToString(), go =>
@@ -78,27 +109,37 @@ public static partial class Scenes
             object weaponList = Activator.CreateInstance(typeof(CarController).GetNestedType("WeaponList", System.Reflection.BindingFlags.NonPublic));
             Set(weaponList, "carType", type);
             Set(weaponList, "weapons", weapons);
-            Add<CarController>(go,
+            GameObject pullAside = Object("PullAside", go);
+            pullAside.AddComponent<CapsuleCollider>().isTrigger = true;
+            CarController car = Add<CarController>(go,
                 "_carType", type,
                 "_wheels", new[] { Object("Wheel", go) },
                 "_wheelColliders", new[] { wheel },
-                "TeslaPrefab", Engine.Prefab("Tesla"),
+                "TeslaPrefab", Engine.Prefab("Tesla", t =>
+                {
+                    t.AddComponent<ParticleEmitter>();
+                    t.AddComponent<ParticleRenderer>();
+                    Fill(t.AddComponent<TeslaLighting>());
+                }),
                 "TeslaPosition", Object("TeslaPosition", go).transform,
-                "armorLevels", new[] { new CarController.ArmorLevel { Health = 100, objectsToEnable = new GameObject[0], detachables = new GameObject[0] } },
+                "armorLevels", Enumerable.Range(0, 6).Select(level => new CarController.ArmorLevel { Health = 3 + level, objectsToEnable = new GameObject[0], detachables = new GameObject[0] }).ToArray(),
                 "_weaponList", weaponList);
+            Add<PullAside>(pullAside, "_carController", car);
         });
     }
 
-    /// <summary>A weapon: muzzle and pivots, its audio clips and the extra objects some weapons fire.</summary>
+    /// <summary>A weapon: muzzle, its flash and pivots, its audio clips and the extra objects some weapons fire.</summary>
     public static GameObject Weapon(eWeaponType type)
     {
         return Engine.Prefab(type.ToString(), go =>
         {
             GameObject pivotY = Object("PivotY", go), pivotX = Object("PivotX", pivotY), muzzle = Object("Muzzle", pivotX);
+            GameObject flash = Object("MuzzleFlash", muzzle);
+            ParticleSystem particles = flash.AddComponent<ParticleSystem>();
             var properties = new WeaponProperties
             {
                 MaxAmmo = 30, Damage = 10f, Range = 60f, FireRadius = 0.5f, RateOfFire = 5f, ReloadTime = 1.5f,
-                Muzzle = muzzle.transform, PivotX = pivotX.transform, PivotY = pivotY.transform,
+                Muzzle = muzzle.transform, PivotX = pivotX.transform, PivotY = pivotY.transform, ParticleTransform = flash.transform, ParticleSystem = particles,
                 HitLayers = ~0, audioClips = Blanks<AudioClip>(3), extraGameObjects = new[] { Engine.Prefab("Projectile"), Engine.Prefab("Extra") }
             };
             Add<WeaponController>(go, "weaponType", type, "weaponProperties", properties,
