@@ -1,0 +1,58 @@
+using UnityEngine;
+using Xunit;
+
+public class ReviveTests
+{
+    [Fact]
+    public void ACashReviveTakesTheCostRaisesItAndPlaysOn()
+    {
+        using (new GameWorld())
+        {
+            MainMenu.Start();
+            ZombieStore.instance.Give("Cash", 12000);
+            Run.Endless();
+            Run.Drive(200f);
+            Run.Wreck();
+            Assert.True(MainMenu.Shown(GUIType.Revive));
+            Transform revive = MainMenu.Screen(GUIType.Revive).transform;
+            Assert.False(revive.Find("btn_revive_video").gameObject.activeSelf);   // no video from the stand-in
+            Assert.True(revive.Find("btn_revive_cash").gameObject.activeSelf);
+            Assert.Equal("Revive for 5,000", revive.Find("reviveCashText").GetComponent<TextMesh>().text);
+
+            MainMenu.Tap(GUIType.Revive, "btn_revive_cash");
+            Engine.RunUntil(() => MainMenu.Shown(GUIType.HUD), 300);
+            Engine.Step(30);
+            Assert.Equal(7000f, Run.Cash);
+            Assert.Equal(10000f, Run.Game._reviveCost);
+            Assert.Equal(eGameState.Play, Run.Game.gameState);
+            Assert.False(Run.Car.isCrashed);
+            Assert.Equal(new Vector3(0f, 0.5f, 250f), Run.Car.transform.position);
+            Assert.Equal(1f, Time.timeScale);
+
+            // 7,000 no longer covers 10,000: the run ends at once and the price is reset.
+            Run.Wreck();
+            Assert.True(MainMenu.Shown(GUIType.EndGame));
+            Assert.Equal(5000f, Run.Game._reviveCost);
+        }
+    }
+
+    [Theory]
+    [InlineData("btn_revive_video")]
+    [InlineData("Resume")]
+    public void DecliningOrAnUnwatchedVideoEndsTheRun(string button)
+    {
+        using (new GameWorld())
+        {
+            MainMenu.Start();
+            ZombieStore.instance.Give("Cash", 6000);
+            Run.Endless();
+            Run.Drive(200f);
+            Run.Wreck();
+            MainMenu.Tap(GUIType.Revive, button);
+
+            Assert.True(MainMenu.Shown(GUIType.EndGame));
+            Assert.Equal(eGameState.End, Run.Game.gameState);
+            Assert.Equal(6000f + Run.Game.TotalScore * 0.1f, Run.Cash, 1);
+        }
+    }
+}
