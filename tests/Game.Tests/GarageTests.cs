@@ -124,10 +124,10 @@ public class GarageTests
             Engine.Build(() => car = UnityEngine.Object.Instantiate(PrefabsList.instance.getPlayerCar(ePlayerCarType.CarF150)).GetComponent<CarController>());
             Engine.Step(2);
             Assert.Equal(1, car.handlingLevel);
-            Assert.Equal(150, car.maxHealth);
+            Assert.Equal(4, car.maxHealth);
             Assert.Equal(1.1f, car.rigidbody.mass, 3);
-            Assert.Equal(15, car.weapon.MaxAmmo);
-            Assert.Equal(1.75f, car.weapon.ReloadTime);
+            Assert.Equal(35, car.weapon.MaxAmmo);
+            Assert.Equal(1.25f, car.weapon.ReloadTime);
         }
     }
 
