@@ -54,6 +54,8 @@ namespace UnityEngine
             Application.persistentDataPath = dataPath;
             Application.loadedLevelName = "";
             Application.loadedLevel = -1;
+            Application.lastOpenedURL = null;
+            AudioListener.volume = 1f;
             PlayerPrefs.Load();
         }
 

@@ -123,7 +123,7 @@ namespace UnityEngine
         public static int loadedLevel { get; internal set; }
 
         /// <summary>The last address OpenURL was asked to open.</summary>
-        public static string lastOpenedURL { get; private set; }
+        public static string lastOpenedURL { get; internal set; }
 
         /// <summary>Loads the scene at the end of this frame.</summary>
         public static void LoadLevel(string name) { Engine.RequestLevel(name); }
