@@ -82,6 +82,7 @@ public static partial class Scenes
                 Buttons(go, "Missions", "Endless", "Menu");
                 return Add<GuiModeSelectionController>(go);
             case GUIType.LevelSelection:
+                Buttons(go, "Menu");
                 return Add<LevelSelectController>(go, "guiLevelSelection", Object("Levels", go), "levelButton", Engine.Prefab("LevelButton", b =>
                     {
                         b.AddComponent<BoxCollider>();
@@ -93,7 +94,7 @@ public static partial class Scenes
                 foreach (GameObject number in numbers) Object("Number", number).AddComponent<SpriteRenderer>();
                 return Fill(Add<BoosterSelectionController>(go, "countdownNumbers", numbers,
                     "healthButton", go.transform.Find("DoubleHealt").gameObject, "ammohButton", go.transform.Find("DoubleAmmo").gameObject,
-                    "wrong", Fill(Add<wrong>(Object("Wrong", go))),
+                    "wrong", Wrong(go),
                     "curve", new AnimationCurve(new Keyframe(0f, 0f, 1f, 1f), new Keyframe(1f, 1f, 1f, 1f))));
             case GUIType.MissionBrief:
                 Buttons(go, "Play", "Back");
@@ -115,6 +116,17 @@ public static partial class Scenes
         }
     }
 
+    /// <summary>The refusal shake of the booster screen: its animation holds a clip for each booster.</summary>
+    static wrong Wrong(GameObject parent)
+    {
+        GameObject go = Object("Wrong", parent);
+        Animation animation = go.AddComponent<Animation>();
+        AnimationClip ammo = new AnimationClip { name = "WrongAmmo" }, health = new AnimationClip { name = "WrongHealth" };
+        animation.AddClip(ammo, ammo.name);
+        animation.AddClip(health, health.name);
+        return Add<wrong>(go, "_animation", animation, "ammoClip", ammo, "healthClip", health);
+    }
+
     /// <summary>The objectives list of a mission screen, with its row prefab.</summary>
     static GuiObjectiveDisplay Objectives(GameObject parent)
     {
@@ -131,14 +143,16 @@ public static partial class Scenes
     static GUIPopup Popup(GameObject parent)
     {
         GameObject go = Object("Popup", parent);
-        Buttons(go, "AcceptOnClick", "CancelOnClick");
+        Buttons(go, "AcceptPopupButton", "CancelPopupButton");
         GameObject background = Object("Background", go);
         background.AddComponent<SpriteRenderer>();
+        GameObject[] gifts = Children(go, "Gift", 5);
+        foreach (GameObject gift in gifts) gift.AddComponent<SpriteRenderer>();
         return Fill(Add<GUIPopup>(go,
-            "acceptButton", go.transform.Find("AcceptOnClick").gameObject,
-            "cancelButton", go.transform.Find("CancelOnClick").gameObject,
+            "acceptButton", go.transform.Find("AcceptPopupButton").gameObject,
+            "cancelButton", go.transform.Find("CancelPopupButton").gameObject,
             "backgroundTransform", background.transform,
-            "Gifts", Children(go, "Gift", 5),
+            "Gifts", gifts,
             "GiftStatus", Blanks<Sprite>(3),
             "DayText", Array.ConvertAll(Children(go, "Day", 5), d => d.AddComponent<TextMesh>())));
     }

@@ -34,6 +34,8 @@ public class BoosterSelectionController : GuiBehaviour
 		}
 		ammoDisabledButton.SetActive(false);
 		healthDisabledhButton.SetActive(false);
+		healthButton.GetComponent<BoxCollider>().enabled = true;
+		ammohButton.GetComponent<BoxCollider>().enabled = true;
 		_doubleHealth = false;
 		_doubleAmmo = false;
 
