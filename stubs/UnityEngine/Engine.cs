@@ -51,6 +51,7 @@ namespace UnityEngine
             Input.Reset();
             Screen.width = 1280;
             Screen.height = 720;
+            AudioListener.volume = 1f;
             Application.persistentDataPath = dataPath;
             Application.loadedLevelName = "";
             Application.loadedLevel = -1;
