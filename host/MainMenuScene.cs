@@ -42,15 +42,21 @@ public static partial class Scenes
             new CameraController.CameraSetting { Position = new Vector3(0f, 9f, -6f), Rotation = new Vector3(40f, 0f, 0f), FieldOfView = 60 },
         });
 
+        GuiBehaviour[] screens = Gui(Screen);
+        Set(screens[(int)GUIType.MainMenu], "store", screens[(int)GUIType.InAppStore]);
+    }
+
+    /// <summary>The GUI camera and GuiManager with the scene's screens, the popup and the overlays.</summary>
+    static GuiBehaviour[] Gui(Func<GUIType, GameObject, Camera, GuiBehaviour> screen)
+    {
         GameObject guiCamera = Object("GUI Camera");
         Camera gui = guiCamera.AddComponent<Camera>();
         gui.orthographic = true;
         guiCamera.transform.position = new Vector3(0f, 0f, -10f);
 
-
         GameObject manager = Object("GuiManager");
         var screens = new GuiBehaviour[Enum.GetValues(typeof(GUIType)).Length];
-        foreach (GUIType type in Enum.GetValues(typeof(GUIType))) screens[(int)type] = Screen(type, manager, gui);
+        foreach (GUIType type in Enum.GetValues(typeof(GUIType))) screens[(int)type] = screen(type, manager, gui);
         GameObject overlays = Object("Overlays", manager);
         Add<GuiManager>(manager,
             "GUIs", screens,
@@ -60,7 +66,7 @@ public static partial class Scenes
             "sceneCurtain", Add<GuiAnimationFade>(Object("SceneCurtain", manager)),
             "_guiCamera", gui,
             "_loginShown", true);
-        Set(screens[(int)GUIType.MainMenu], "store", screens[(int)GUIType.InAppStore]);
+        return screens;
     }
 
     /// <summary>The endless run lays the endless level again and again.</summary>
@@ -115,7 +121,7 @@ public static partial class Scenes
             case GUIType.RateSimple:
                 return Add<RateSimple>(go);
             case GUIType.InAppStore:
-                return Fill(Add<GuiStoreController>(go));
+                return Store(go);
             case GUIType.HUD:
                 return Hud(go);
             case GUIType.EndGame:
@@ -162,6 +168,33 @@ public static partial class Scenes
         animation.AddClip(ammo, ammo.name);
         animation.AddClip(health, health.name);
         return Add<wrong>(go, "_animation", animation, "ammoClip", ammo, "healthClip", health);
+    }
+
+    /// <summary>The in-app store: its power-ups, cash packs and offers tabs, prices, confirm and not-enough popups.</summary>
+    static GuiStoreController Store(GameObject root)
+    {
+        Func<string, GameObject> o = name => Object(name, root);
+        Func<string, TextMesh> t = name => Text(name, root, "");
+        GameObject powerUps = o("PowerUps"), store = o("Store"), offers = o("Offers"), video = o("VideoReward");
+        video.AddComponent<SetRenderQueue>();
+        Label("Reward", video).text.text = "Watch a video: {0}";
+        GuiStoreController screen = Add<GuiStoreController>(root,
+            "loadingpopup", o("Loading"), "loadingWeel", o("Wheel"), "removeAdsButton", o("RemoveAds"), "removeAdsText", o("RemoveAdsText"),
+            "moneyBar", o("MoneyBar"), "confirm", o("Confirm"), "PowerUps", powerUps, "Store", store, "Offers", offers,
+            "PowerUpsAnchor", Object("Anchor", powerUps), "StoreAnchor", Object("Anchor", store), "OffersAnchor", Object("Anchor", offers),
+            "PowerUpButton", o("PowerUpsTab"), "StoreButton", o("StoreTab"), "OffersButton", o("OffersTab"), "RewardedButton", o("Rewarded"),
+            "btn_buy_pack1_text", t("Pack1Price"), "btn_buy_pack2_text", t("Pack2Price"), "btn_buy_pack3_text", t("Pack3Price"),
+            "btn_buy_pack4_text", t("Pack4Price"), "btn_buy_pack5_text", t("Pack5Price"), "btn_buy_pack6_text", t("Pack6Price"),
+            "offerPriceText", t("OfferPrice"), "offerValueText", t("OfferValue"), "offerPriceTextBig", t("OfferPriceBig"), "offerValueTextBig", t("OfferValueBig"),
+            "btn_buy_starter1", t("Starter1Price"), "btn_buy_starter2", t("Starter2Price"), "bundlePriceText", t("BundlePrice"),
+            "storeProducts", Enumerable.Range(1, 6).Select(i => Object("Pack" + i, store)).ToArray(), "videoReward", video,
+            "storeOffer", Object("Offer", store), "starterPack1", Object("Starter1", offers), "starterPack2", Object("Starter2", offers),
+            "offersBundle", Object("Bundle", offers), "offersOffer", Object("Offer", offers),
+            "_btnLeft", o("Left"), "_btnRight", o("Right"), "noVideoAvailable", o("NoVideo"), "_guiStore", o("Items"),
+            "_guiConfirmProduct", o("ConfirmProduct"), "_guiNoEnought", o("NotEnough"), "_guiConfirmText", Label("ConfirmText", root),
+            "medkits", t("Medkits"), "pulses", t("Pulses"), "Starter1Text", t("Starter1Time"), "Starter2Text", t("Starter2Time"));
+        root.transform.Find("NotEnough").gameObject.SetActive(false);
+        return screen;
     }
 
     /// <summary>The objectives list of a mission screen, with its row prefab.</summary>

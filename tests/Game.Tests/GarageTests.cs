@@ -165,59 +165,22 @@ public class GarageTests
         public string CarName { get { return carName.text; } }
         public string WeaponName { get { return weaponName.text; } }
 
+        /// <summary>The garage, entered from the main menu's cars button.</summary>
         public static Garage Open()
         {
-            var g = new Garage();
-            Engine.Build(() =>
-            {
-                MenuParts.Managers();
-                GameObject camera = Scenes.Object("Main Camera");
-                camera.AddComponent<Camera>();
-                GameObject root = Scenes.Object("CarSelectionController");
-                Func<string, GameObject> o = name => Scenes.Object(name, root);
-                GameObject carUI = o("SelectCar"), weaponUI = o("SelectWeapon");
-                foreach (eCarUpgradeType u in Enum.GetValues(typeof(eCarUpgradeType))) UpgradePanel(carUI, u.ToString());
-                foreach (eWeaponUpgradeType u in Enum.GetValues(typeof(eWeaponUpgradeType))) UpgradePanel(weaponUI, u.ToString());
-                g.confirm = o("Confirm");
-                g.notEnough = o("NotEnough");
-                GameObject store = Scenes.Object("Store", g.notEnough), noVideo = Scenes.Object("NoVideoPos", g.notEnough);
-                GUINotEnoughController popup = Scenes.Add<GUINotEnoughController>(g.notEnough, "labelText", Scenes.Label("Text", g.notEnough),
-                    "_buttonStore", store, "_buttonVideo", Scenes.Object("Video", g.notEnough), "_noVideoPos", noVideo, "_videoPos", Scenes.Object("VideoPos", g.notEnough));
-                g.priceTexts = new[] { Scenes.Text("CarPrice", root, ""), Scenes.Text("WeaponPrice", root, "") };
-                g.nextButton = o("Next");
-                g.carName = Scenes.Text("CarName", root, "");
-                g.weaponName = Scenes.Text("WeaponName", root, "");
-                MultilanguageTextMesh confirmText = Scenes.Label("ConfirmText", g.confirm);
-                g.confirmText = confirmText.text;
-                g.screen = Scenes.Add<CarSelectionController>(root, "_onlyXmasItems", false,
-                    "_mainUI", o("MainUI"), "_selectCarUI", carUI, "_selectWeaponUI", weaponUI,
-                    "_buyCarButton", o("BuyCar"), "_buyWeaponButton", o("BuyWeapon"), "_selectCarButton", o("SelectCarButton"), "_selectWeaponButton", o("SelectWeaponButton"),
-                    "_guiConfirmProduct", g.confirm, "_guiConfirmText", confirmText, "_guiRewarded", o("Rewarded"), "_guiRewardFailed", o("RewardFailed"),
-                    "_guiNotEnough", popup, "_currencySprites", new[] { new Sprite(), new Sprite() },
-                    "priceIcons", new[] { o("CarPriceIcon").AddComponent<SpriteRenderer>(), o("WeaponPriceIcon").AddComponent<SpriteRenderer>() },
-                    "priceTexts", g.priceTexts, "_arrowObjects", new[] { o("Arrows") },
-                    "_mainCameraDrag", camera.AddComponent<DragMouseOrbit>(), "_carBase", o("Base").transform,
-                    "doneButton", o("Done"), "nextButton", g.nextButton, "BackButton", o("Back"), "CarsButton", o("Cars"), "WeaponsButton", o("Weapons"),
-                    "CarUpgradePivot", o("CarUpgradePivot"), "WeaponUpgradePivot", o("WeaponUpgradePivot"),
-                    "imageSeparation", 2f, "CarouselParent", o("CarCarousel").transform, "CarSprites", new Sprite[16],
-                    "CarsBar", o("CarsBar"), "CarNames", g.carName.gameObject, "_ChangeCarButtons", o("ChangeCar"),
-                    "imageSeparationW", 2f, "CarouselParentW", o("WeaponCarousel").transform, "WeaponSprites", new Sprite[9],
-                    "WeaponsBar", o("WeaponsBar"), "WeaponsNames", g.weaponName.gameObject, "_ChangeWeaponButtons", o("ChangeWeapon"),
-                    "carNames", Enum.GetValues(typeof(ePlayerCarType)).Cast<ePlayerCarType>().Select(c => new CarName { id = c, name = c.ToString().Substring(3) }).ToArray(),
-                    "weaponNames", Enum.GetValues(typeof(eWeaponType)).Cast<eWeaponType>().Select(w => new WeaponName { id = w, name = w == eWeaponType.Cal50 ? "Cal .50" : w == eWeaponType.PlasmaCannon ? "Plasma" : w.ToString() }).ToArray());
-                g.confirm.SetActive(false);
-                g.notEnough.SetActive(false);
-            });
+            MainMenu.Start();
+            MainMenu.Tap(GUIType.MainMenu, "btn_cars");
+            Engine.RunUntil(() => Application.loadedLevelName == Scenes.CarSelection);
             Engine.Step();
-            return g;
-        }
-
-        static void UpgradePanel(GameObject panel, string suffix)
-        {
-            GameObject go = Scenes.Object(suffix, panel);
-            Scenes.Add<GuiUpgradeController>(go, "upgradeSuffix", suffix,
-                "_icons", Enumerable.Range(0, 5).Select(i => Scenes.Object("Level" + i, go).AddComponent<SpriteRenderer>()).ToArray(),
-                "_plusArrow", Scenes.Add<ButtonController>(Scenes.Object("Plus", go), "spriteRenderers", new SpriteRenderer[0], "meshRenderers", new MeshRenderer[0]));
+            Transform root = GameObject.Find("CarSelectionController").transform;
+            Func<string, GameObject> o = name => root.Find(name).gameObject;
+            return new Garage
+            {
+                screen = root.GetComponent<CarSelectionController>(), confirm = o("Confirm"), notEnough = o("NotEnough"), nextButton = o("Next"),
+                confirmText = o("Confirm").transform.Find("ConfirmText").GetComponent<TextMesh>(),
+                carName = o("CarName").GetComponent<TextMesh>(), weaponName = o("WeaponName").GetComponent<TextMesh>(),
+                priceTexts = new[] { o("CarPrice").GetComponent<TextMesh>(), o("WeaponPrice").GetComponent<TextMesh>() },
+            };
         }
 
         /// <summary>A button of the screen, as the touch dispatcher calls it; then the slide finishes.</summary>

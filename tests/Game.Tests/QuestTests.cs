@@ -72,11 +72,11 @@ public class QuestTests
         {
             var s = new QuestScreen();
             GuiQuestController screen = null;
+            MainMenu.Start();
             Engine.Build(() =>
             {
-                MenuParts.Managers();
                 GameObject root = s.root = Scenes.Object("Quests");
-                Func<string, GameObject, TextMesh> t = (name, parent) => { TextMesh m = Scenes.Text(name, parent, ""); m.gameObject.AddComponent<MeshRenderer>(); return m; };
+                Func<string, GameObject, TextMesh> t = (name, parent) => Scenes.Text(name, parent, "");
                 s.loading = Scenes.Object("Loading", root);
                 s.list = Scenes.Object("List", root);
                 s.confirm = Scenes.Object("Confirm", root);
@@ -93,7 +93,7 @@ public class QuestTests
         static GameObject Row(GameObject parent)
         {
             GameObject row = Scenes.Object("QuestRow", parent);
-            Func<string, TextMesh> t = name => { TextMesh m = Scenes.Text(name, row, ""); m.gameObject.AddComponent<MeshRenderer>(); return m; };
+            Func<string, TextMesh> t = name => Scenes.Text(name, row, "");
             Func<string, SpriteRenderer> sprite = name => Scenes.Object(name, row).AddComponent<SpriteRenderer>();
             SpriteRenderer accept = sprite("Accept");
             accept.gameObject.AddComponent<BoxCollider>();

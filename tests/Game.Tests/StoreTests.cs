@@ -92,39 +92,10 @@ public class StoreTests
 
         public static Store Open()
         {
-            var s = new Store();
-            Engine.Build(() => MenuParts.Managers(() =>
-            {
-                Scenes.Add<NotificationSchedduler>(Scenes.Object("NotificationSchedduler"));
-                Scenes.Add<PushesManager>(Scenes.Object("PushesManager"));
-                GameObject root = s.root = Scenes.Object("InAppStore");
-                Func<string, GameObject> o = name => Scenes.Object(name, root);
-                Func<string, TextMesh> t = name => Scenes.Text(name, root, "");
-                GameObject powerUps = o("PowerUps"), store = o("Store"), offers = o("Offers");
-                GameObject video = o("VideoReward");
-                video.AddComponent<SetRenderQueue>();
-                Scenes.Label("Reward", video).text.text = "Watch a video: {0}";
-                GuiStoreController screen = Scenes.Add<GuiStoreController>(root,
-                    "loadingpopup", o("Loading"), "loadingWeel", o("Wheel"), "removeAdsButton", o("RemoveAds"), "removeAdsText", o("RemoveAdsText"),
-                    "moneyBar", o("MoneyBar"), "confirm", o("Confirm"), "PowerUps", powerUps, "Store", store, "Offers", offers,
-                    "PowerUpsAnchor", Scenes.Object("Anchor", powerUps), "StoreAnchor", Scenes.Object("Anchor", store), "OffersAnchor", Scenes.Object("Anchor", offers),
-                    "PowerUpButton", o("PowerUpsTab"), "StoreButton", o("StoreTab"), "OffersButton", o("OffersTab"), "RewardedButton", o("Rewarded"),
-                    "btn_buy_pack1_text", t("Pack1Price"), "btn_buy_pack2_text", t("Pack2Price"), "btn_buy_pack3_text", t("Pack3Price"),
-                    "btn_buy_pack4_text", t("Pack4Price"), "btn_buy_pack5_text", t("Pack5Price"), "btn_buy_pack6_text", t("Pack6Price"),
-                    "offerPriceText", t("OfferPrice"), "offerValueText", t("OfferValue"), "offerPriceTextBig", t("OfferPriceBig"), "offerValueTextBig", t("OfferValueBig"),
-                    "btn_buy_starter1", t("Starter1Price"), "btn_buy_starter2", t("Starter2Price"), "bundlePriceText", t("BundlePrice"),
-                    "storeProducts", Enumerable.Range(1, 6).Select(i => Scenes.Object("Pack" + i, store)).ToArray(), "videoReward", video,
-                    "storeOffer", Scenes.Object("Offer", store), "starterPack1", Scenes.Object("Starter1", offers), "starterPack2", Scenes.Object("Starter2", offers),
-                    "offersBundle", Scenes.Object("Bundle", offers), "offersOffer", Scenes.Object("Offer", offers),
-                    "_btnLeft", o("Left"), "_btnRight", o("Right"), "noVideoAvailable", o("NoVideo"), "_guiStore", o("Items"),
-                    "_guiConfirmProduct", o("ConfirmProduct"), "_guiNoEnought", o("NotEnough"), "_guiConfirmText", Scenes.Label("ConfirmText", root),
-                    "medkits", t("Medkits"), "pulses", t("Pulses"), "Starter1Text", t("Starter1Time"), "Starter2Text", t("Starter2Time"));
-                s.Find("NotEnough").SetActive(false);
-                return screen;
-            }));
+            MainMenu.Start();
             GuiManager.instance.ChangeGUI(GUIType.InAppStore);
             Engine.Step(10);
-            return s;
+            return new Store { root = MainMenu.Screen(GUIType.InAppStore).gameObject };
         }
 
         public GameObject Find(string name)
