@@ -47,9 +47,11 @@ public class GuiManager : MonoBehaviour
 
     /// <summary>
     /// When true, the mode selection menu button reloads car selection instead of going to the main
-    /// menu.
+    /// menu. The garage sets it before it loads the main menu scene, so it outlives a scene's
+    /// GuiManager.
     /// </summary>
-    public bool _caseB;
+    public bool _caseB { get { return s_caseB; } set { s_caseB = value; } }
+    static bool s_caseB;
 
     public bool _loginShown = false;
 
@@ -128,7 +130,6 @@ public class GuiManager : MonoBehaviour
         GUIStarterPack.HidePopup();
         GUIOffer.HidePopup();
         GUIPopup.HidePopup();
-        _caseB = false;
 	}
 
 	public void AttachListener(GUIType gui, GameObject listener)

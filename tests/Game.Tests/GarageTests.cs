@@ -154,6 +154,24 @@ public class GarageTests
         }
     }
 
+    [Fact]
+    public void NextOnTheWeaponsGoesBackToTheMenuSceneOnModeSelection()
+    {
+        using (new GameWorld())
+        {
+            PlayerPrefs.SetInt("TutorialShown", 1);
+            Garage garage = Garage.Open();
+            garage.Click("NextOnClick");
+            garage.Click("NextOnClick");
+            Assert.True(Engine.RunUntil(() => Application.loadedLevelName == Scenes.MainMenu, 100));
+            Engine.Step(30);
+            Assert.True(MainMenu.Shown(GUIType.ModeSelection));
+
+            MainMenu.Tap(GUIType.ModeSelection, "Menu");
+            Assert.True(Engine.RunUntil(() => Application.loadedLevelName == Scenes.CarSelection, 100));
+        }
+    }
+
     /// <summary>SceneCarSelection: CarSelectionController with its panels, carousels, popups and preview car.</summary>
     class Garage
     {
