@@ -11,10 +11,11 @@ public class Flamethrower : Weapon
     private Light flameLight;
     private AudioSource startAudio;
     private AudioSource loopAudio;
+    private FlamethrowerController flamethrowerController;
 
     public Flamethrower(WeaponProperties properties, Transform transform) : base(properties, transform)
     {
-	    var flamethrowerController = _particleTransform.GetComponentInChildren<FlamethrowerController>();
+	    flamethrowerController = _particleTransform.GetComponentInChildren<FlamethrowerController>();
 	    // Damage ticks once per firing interval, e.g. rate 20 gives 0.05 s per tick.
 	    flamethrowerController.fireDamageRate = 1 / _rateOfFire;
 	    flamethrowerController.damage = _damage;
@@ -51,7 +52,7 @@ public class Flamethrower : Weapon
     /// </summary>
     public Flamethrower(Transform Transform, int MaxAmmo, float Damage, float Range, float FireRadius, float MissRatio, Transform Muzzle, Transform PivotX, Transform PivotY, Transform ParticleTransform, ParticleSystem ParticleSystem, LayerMask HitLayers, float RateOfFire, float ReloadTime) : base(Transform, MaxAmmo, Damage, Range, FireRadius, MissRatio, Muzzle, PivotX, PivotY, ParticleTransform, ParticleSystem, HitLayers, RateOfFire, ReloadTime, null)
     {
-	    var flamethrowerController = _particleTransform.GetComponentInChildren<FlamethrowerController>();
+	    flamethrowerController = _particleTransform.GetComponentInChildren<FlamethrowerController>();
 	    flamethrowerController.fireDamageRate = 1 / _rateOfFire;
 	    flamethrowerController.damage = _damage;
 	    flamethrowerController.timeOnFire = 3;
@@ -129,6 +130,11 @@ public class Flamethrower : Weapon
         var missVector = new Vector3(UnityEngine.Random.Range(-_missRatio, _missRatio), UnityEngine.Random.Range(-_missRatio, _missRatio), UnityEngine.Random.Range(-_missRatio, _missRatio));
 			// Missing along all three axes gives the flame vertical spread as well.
 			velocity += (_muzzle.transform.forward + missVector) * _range / 2;
+
+            // The store upgrades come after the constructor, so the flames take the weapon's
+            // current damage and rate.
+            flamethrowerController.damage = _damage;
+            flamethrowerController.fireDamageRate = 1 / _rateOfFire;
 
             // Each particle lives a random 2.25 to 3.25 seconds.
             _particleSystems[0].Emit(_muzzle.transform.position, velocity, UnityEngine.Random.Range(2.25f, 3.25f), 1.0f, Color.white);
