@@ -56,7 +56,8 @@ namespace UnityEngine
 
     public class LineRenderer : Renderer
     {
-        readonly List<Vector3> m_positions = new List<Vector3>();
+        /// <summary>A new line has two points at the origin, as in Unity.</summary>
+        readonly List<Vector3> m_positions = new List<Vector3> { Vector3.zero, Vector3.zero };
 
         public Color startColor { get; private set; }
         public Color endColor { get; private set; }
