@@ -121,6 +121,16 @@ public static partial class Scenes
                 Buttons(go, "btn_restart", "btn_mainmenu", "btn_achievements");
                 return Fill(Add<GuiEndGame>(go, "labelController", Fill(Add<LabelsGuiEndGame>(Object("Labels", go))),
                     "Buttons", new[] { "btn_restart", "btn_mainmenu", "btn_achievements" }.Select(b => go.transform.Find(b).gameObject).ToArray()));
+            case GUIType.Tutorial:
+                // Pages of how to play, each with its pulsing clip; a tap anywhere turns the page.
+                Buttons(go, "Tutorial");
+                GameObject[] pages = Children(go, "Page", 3);
+                foreach (GameObject page in pages)
+                {
+                    page.AddComponent<SpriteRenderer>();
+                    page.AddComponent<Animation>().clip = new AnimationClip { name = "PagePulse", length = 0.5f };
+                }
+                return Add<TutorialController>(go, "Tutorials", pages);
             case GUIType.Revive:
                 Buttons(go, "btn_revive_video", "btn_revive_cash", "Resume");
                 GameObject[] counts = Children(go, "Count", 3);
