@@ -68,17 +68,7 @@ public static class Run
     /// <summary>An obstacle as a level holds one: a pooled group with one damaging wreck.</summary>
     public static GameObject Obstacle()
     {
-        return Engine.Prefab("Barrier", group =>
-        {
-            group.AddComponent<PoolObject>();
-            group.AddComponent<ObstaclePoolManager>();
-            GameObject wreck = Scenes.Object("Wreck", group);
-            wreck.tag = "Obstacle";
-            wreck.AddComponent<BoxCollider>();
-            wreck.AddComponent<Rigidbody>();
-            wreck.AddComponent<MeshRenderer>();
-            wreck.AddComponent<ObstacleController>();
-        });
+        return Scenes.Obstacle("Barrier");
     }
 
     /// <summary>An obstacle from the pool, its wreck this far ahead of the car.</summary>
@@ -88,12 +78,68 @@ public static class Run
         return group.transform.GetChild(0).gameObject;
     }
 
-    /// <summary>What the physics tells the car and the obstacle when they meet.</summary>
-    public static void Hit(GameObject obstacle)
+    /// <summary>What the physics tells the car and what it meets (an obstacle, a zombie) when they touch.</summary>
+    public static void Hit(GameObject other)
     {
-        var contact = new[] { new ContactPoint { point = obstacle.transform.position } };
-        Car.SendMessage("OnCollisionEnter", new Collision { collider = obstacle.GetComponent<Collider>(), contacts = contact });
-        obstacle.SendMessage("OnCollisionEnter", new Collision { collider = Car.collider, contacts = contact });
+        Collider them = other.GetComponent<Collider>();
+        Vector3 point = them.bounds.ClosestPoint(Car.collider.bounds.center);
+        Car.SendMessage("OnCollisionEnter", new Collision { collider = them, contacts = new[] { new ContactPoint { point = point, thisCollider = Car.collider, otherCollider = them } } });
+        other.SendMessage("OnCollisionEnter", new Collision { collider = Car.collider, contacts = new[] { new ContactPoint { point = point, thisCollider = them, otherCollider = Car.collider } } });
+    }
+
+    /// <summary>
+    /// A zombie from the pool as a level lays one, offset from the car on the road, with its
+    /// hunting on or off; a frame later it stands there at full health.
+    /// </summary>
+    public static ZombieController Zombie(GameObject prefab, float x, float z, bool hunts = false)
+    {
+        Vector3 at = new Vector3(Car.transform.position.x + x, 0f, Car.transform.position.z + z);
+        ZombieController zombie = GlobalPool.instance.GetElement(prefab, at, Quaternion.identity, false).GetComponent<ZombieController>();
+        zombie.MoveBoundaries = new Bounds(at, new Vector3(6f, 0f, 6f));
+        zombie.IAactive = hunts;
+        Engine.Step();
+        return zombie;
+    }
+
+    /// <summary>A hunting zombie by the road just ahead on one side (-1 left, 1 right), driven past and landed on the car.</summary>
+    public static ZombieController Jumper(GameObject prefab, float side)
+    {
+        ZombieController zombie = Zombie(prefab, 3f * side, 4f, hunts: true);
+        Drive(6f);
+        Land(zombie);
+        return zombie;
+    }
+
+    /// <summary>
+    /// A zombie that has turned on the car chases it, moved as the physics would move it, jumps,
+    /// and lands against the car's side, which both are told of.
+    /// </summary>
+    public static void Land(ZombieController zombie)
+    {
+        Engine.RunUntil(() => zombie.state == eEnemy.Chasing, 5);
+        for (int frame = 0; frame < 30 && zombie.state == eEnemy.Chasing; frame++)
+        {
+            Vector3 target = zombie._currentMovePoint;
+            zombie.transform.position = Vector3.MoveTowards(zombie.transform.position, new Vector3(target.x, 0f, target.z), 1f);
+            Engine.Step();
+        }
+        Engine.RunUntil(() => zombie.state == eEnemy.OnAir, 5);
+        float side = zombie.transform.position.x < Car.transform.position.x ? -1f : 1f;
+        zombie.transform.position = Car.transform.position + new Vector3(1.5f * side, 0.2f, 0f);
+        Hit(zombie.gameObject);
+    }
+
+    /// <summary>What the physics tells a zombie that touches something else than the car.</summary>
+    public static void Touch(ZombieController zombie, GameObject other)
+    {
+        Collider them = other.GetComponent<Collider>();
+        zombie.SendMessage("OnCollisionEnter", new Collision { collider = them, contacts = new[] { new ContactPoint { point = them.bounds.ClosestPoint(zombie.transform.position), thisCollider = zombie.collider, otherCollider = them } } });
+    }
+
+    /// <summary>The health the zombie's bar shows.</summary>
+    public static float Health(ZombieController zombie)
+    {
+        return zombie.GetComponentInChildren<HealthBar>().Health;
     }
 
     /// <summary>Obstacles hit until the car is wrecked; the run ends a second later.</summary>

@@ -1,0 +1,116 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+public class EffectTests
+{
+    static Transform Effects(string path)
+    {
+        return VFXController.instance.transform.Find(path);
+    }
+
+    [Fact]
+    public void AKillingShotPlacesBloodTheRagdollAndTheComboTextWhereTheZombieWas()
+    {
+        using (new GameWorld())
+        {
+            MainMenu.Start();
+            Run.Endless();
+            GameObject prefab = Scenes.Zombie();
+            prefab.GetComponent<ZombieController>().MaxHealth = 10f;
+            ZombieController zombie = Run.Zombie(prefab, 0f, 20f);
+            MainMenu.Screen(GUIType.HUD).SendMessage("btn_fireOnPointerDown");
+            Engine.Step();
+            MainMenu.Screen(GUIType.HUD).SendMessage("btn_fireOnPointerUp");
+
+            // Blood squirts from the front of the zombie where the shot hit.
+            ParticleSystem blood = Effects("Active Particles/BloodSquirt(Clone)").GetComponent<ParticleSystem>();
+            Assert.Equal(zombie.collider.bounds.min.z, blood.transform.position.z);
+            Assert.True(zombie.collider.bounds.Contains(blood.transform.position));
+            Assert.Equal(2, blood.particleCount);
+
+            // A ragdoll from the pool takes its place, in its skin, flung along the shot.
+            RagdollController ragdoll = Effects("Active Ragdolls").GetComponentInChildren<RagdollController>();
+            Assert.Equal(zombie.transform.position, ragdoll.transform.position);
+            Assert.Same(zombie.GetComponentInChildren<SkinnedMeshRenderer>().sharedMaterial, ragdoll.GetComponentInChildren<SkinnedMeshRenderer>().sharedMaterial);
+            Assert.True(ragdoll.GetComponent<Rigidbody>().velocity.z > 0f);
+
+            // The money it is worth rises over it from the pool, and goes back 2 s later.
+            TextFadeOut text = Object.FindObjectsOfType<TextFadeOut>().Single(t => t.gameObject.activeInHierarchy);
+            Assert.EndsWith(" />10", text.textMesh.text);
+            Assert.Equal(Common.greenColor, text.textMesh.color);
+            PoolObject label = text.GetComponentInParent<PoolObject>();
+            Engine.Step(59);
+            Assert.True(label.IsActive);
+            Engine.Step();
+            Assert.False(label.IsActive);
+        }
+    }
+
+    [Fact]
+    public void DecalsAndParticlesRemoveThemselvesAfterTheirTime()
+    {
+        using (new GameWorld())
+        {
+            MainMenu.Start();
+            Run.Endless();
+            Vector3 at = Run.Car.transform.position + Vector3.forward * 10f;
+            ZombieController zombie = Run.Zombie(Scenes.Zombie(), 0f, 10f);
+            GameObject ragdoll = VFXController.instance.CreateRagdoll(zombie.transform, zombie.ragdollPrefab);
+            GameObject decal = PrefabsList.instance.GetEffect(eEffectType.BloodDecal), holder = null, splash = null;
+            Engine.Build(() =>
+            {
+                holder = Scenes.Object("Fiambre");
+                holder.transform.position = at + Vector3.up;
+                holder.AddComponent<FiambreController>();
+                splash = Scenes.Object("Splash", holder);
+                splash.AddComponent<ParticleSystem>();
+                splash.AddComponent<ParticleDestroyer>();
+                Scenes.Add<particleDecal>(splash, "splatterDecal", decal);
+            });
+            VFXController.instance.GoreExplosion(at);
+
+            // The flung ragdoll drips blood decals on the road below it; the splash drops one.
+            for (int i = 0; i < 21; i++)
+            {
+                ragdoll.transform.position += Vector3.forward * 0.5f + Vector3.up * 0.1f;
+                Engine.Step();
+            }
+            Transform[] decals = Object.FindObjectsOfType<DecalDestroy>().Select(d => d.transform).ToArray();
+            Assert.Equal(2, decals.Count(d => d.parent == Effects("Active Decals")));
+            Assert.Single(decals, d => d.parent == null && d.position.z == at.z);
+            Assert.All(decals, d => Assert.Equal(0.02f, d.position.y, 3));
+
+            // The splash is gone after 1.5 s and its holder with it, the gore after 3 s, the
+            // decals after 5 s.
+            Engine.Step(34);
+            Assert.True(splash == null);
+            Assert.True(holder == null);
+            Assert.NotNull(Object.FindObjectOfType<GoreController>());
+            Engine.Step(60);
+            Assert.Null(Object.FindObjectOfType<GoreController>());
+            Engine.Step(70);
+            Assert.Empty(Object.FindObjectsOfType<DecalDestroy>());
+        }
+    }
+
+    [Fact]
+    public void SnowFallsAheadOfTheCarOnALevelSetToSnow()
+    {
+        using (new GameWorld())
+        {
+            MainMenu.Start();
+            Scenes.Set(PrefabsList.instance.GetSpawners()[1].GetComponentInChildren<WeatherController>(), "_WithSnow", true);
+            Run.Endless();
+            Run.Drive(20f);
+
+            WeatherController weather = Object.FindObjectsOfType<WeatherController>().Single(w => w.transform.root.name == "Endless(Clone)");
+            Transform snow = weather.transform.Find("Snow");
+            Assert.True(snow.gameObject.activeSelf);
+            Assert.False(weather.transform.Find("Rain").gameObject.activeSelf);
+            Assert.False(weather.transform.Find("Sand").gameObject.activeSelf);
+            Assert.Equal(new Vector3(0f, 5f, Run.Car.transform.position.z + 8f + Run.Car.rigidbody.velocity.z), snow.position);
+            Assert.False(Object.FindObjectsOfType<WeatherController>().Any(w => w != weather && w.transform.Find("Snow").gameObject.activeSelf));
+        }
+    }
+}

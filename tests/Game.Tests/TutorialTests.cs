@@ -1,0 +1,79 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+public class TutorialTests
+{
+    static GameObject[] Pages()
+    {
+        Transform screen = MainMenu.Screen(GUIType.Tutorial).transform;
+        return Enumerable.Range(0, 3).Select(i => screen.Find("Page" + i).gameObject).ToArray();
+    }
+
+    [Fact]
+    public void TheTutorialScreenTurnsAPageAtEachTapAndGoesBackAfterTheLast()
+    {
+        using (new GameWorld())
+        {
+            MainMenu.Start();
+            MainMenu.Tap(GUIType.MainMenu, "btn_options");
+            MainMenu.Tap(GUIType.Options, "Tutorial");
+            Assert.True(MainMenu.Shown(GUIType.Tutorial));
+            Assert.Equal(new[] { true, false, false }, Pages().Select(p => p.activeSelf));
+
+            MainMenu.Tap(GUIType.Tutorial, "Tutorial");
+            Assert.Equal(new[] { false, true, false }, Pages().Select(p => p.activeSelf));
+            Assert.True(Pages()[1].GetComponent<Animation>()["PagePulse"].time > 0f);   // the shown page pulses
+            MainMenu.Tap(GUIType.Tutorial, "Tutorial");
+            Assert.Equal(new[] { false, false, true }, Pages().Select(p => p.activeSelf));
+            MainMenu.Tap(GUIType.Tutorial, "Tutorial");
+            Assert.True(MainMenu.Shown(GUIType.Options));
+            Assert.False(MainMenu.Shown(GUIType.Tutorial));
+
+            // Opened again it starts from the first page; Escape also goes back.
+            MainMenu.Tap(GUIType.Options, "Tutorial");
+            Assert.Equal(new[] { true, false, false }, Pages().Select(p => p.activeSelf));
+            Input.SetKey(KeyCode.Escape, true, pressed: true);
+            Engine.Step(30);
+            Assert.True(MainMenu.Shown(GUIType.Options));
+        }
+    }
+
+    [Fact]
+    public void TheTutorialRunShowsHowToSteerThenHowToShootAndIsMarkedShown()
+    {
+        using (new GameWorld())
+        {
+            PlayerPrefs.SetInt("TurnMode", (int)eInputMode.turnAccelerometer);
+            MainMenu.Start();
+            Assert.False(Configuration.Instance.GetTutorialShown());
+            MainMenu.Tap(GUIType.MainMenu, "btn_tutorial2");
+            Assert.Equal(eGameState.Play, Run.Game.gameState);
+            Assert.True(MainMenu.Shown(GUIType.HUD));
+            Assert.Equal(1, PlayerPrefs.GetInt("TutorialShown"));
+
+            // The car cannot be wrecked here.
+            Assert.Equal(-1f, Run.Car.maxHealth);
+            Run.Hit(Run.Ahead(2f));
+            Assert.False(Run.Car.isCrashed);
+
+            // The steps come as the car reaches them: steering, with the touch buttons, then shooting.
+            Run.Drive(80f);
+            Assert.Null(GameObject.Find("TutorialSteer(Clone)"));
+            Run.Drive(40f);
+            Assert.NotNull(GameObject.Find("TutorialSteer(Clone)"));
+            Assert.Equal(eInputMode.turnTouchButton, Configuration.Instance.GetTurnMode());
+            Assert.True(MainMenu.Screen(GUIType.HUD).transform.Find("MoveInput1").gameObject.activeSelf);
+            Assert.Null(GameObject.Find("TutorialShoot(Clone)"));
+            Run.Drive(200f);
+            Assert.NotNull(GameObject.Find("TutorialShoot(Clone)"));
+            Assert.Single(Object.FindObjectsOfType<SpriteRenderer>(), s => s.name == "TutorialSteer(Clone)");
+
+            // Leaving for the menu gives the player back the tilt steering.
+            MainMenu.Tap(GUIType.HUD, "btn_pause");
+            MainMenu.Tap(GUIType.Options, "Menu");
+            Assert.Equal(eGameState.MainMenu, Run.Game.gameState);
+            Assert.Equal(eInputMode.turnAccelerometer, Configuration.Instance.GetTurnMode());
+        }
+    }
+}
