@@ -110,7 +110,7 @@ public class EffectTests
             Assert.False(weather.transform.Find("Rain").gameObject.activeSelf);
             Assert.False(weather.transform.Find("Sand").gameObject.activeSelf);
             Assert.Equal(new Vector3(0f, 5f, Run.Car.transform.position.z + 8f + Run.Car.rigidbody.velocity.z), snow.position);
-            Assert.False(Object.FindObjectsOfType<WeatherController>().Any(w => w != weather && w.transform.Find("Snow").gameObject.activeSelf));
+            Assert.DoesNotContain(Object.FindObjectsOfType<WeatherController>(), w => w != weather && w.transform.Find("Snow").gameObject.activeSelf);
         }
     }
 }

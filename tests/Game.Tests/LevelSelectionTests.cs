@@ -4,20 +4,20 @@ using Xunit;
 public class LevelSelectionTests
 {
     /// <summary>Mission mode's level selection, as the missions button opens it.</summary>
-    public static void Open()
+    static void Open()
     {
         GuiManager.instance.SetGameMode(1);
         GuiManager.instance.ChangeGUI(GUIType.LevelSelection);
         Engine.Step(30);
     }
 
-    public static Transform Tile(int level)
+    static Transform Tile(int level)
     {
         return MainMenu.Screen(GUIType.LevelSelection).transform.Find("Levels/Level Buttons").GetChild(level - 1);
     }
 
     /// <summary>What GuiController sends when a tile (its collider is named LevelButton) is tapped.</summary>
-    public static void TapTile(int level)
+    static void TapTile(int level)
     {
         PointerEventArgs args;
         args.position = Vector2.zero;

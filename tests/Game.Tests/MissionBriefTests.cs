@@ -27,8 +27,7 @@ public class MissionBriefTests
         using (new GameWorld())
         {
             MainMenu.Start();
-            LevelSelectionTests.Open();
-            LevelSelectionTests.TapTile(1);
+            Run.Mission(1, false);
             Assert.Equal(new[] { "Kill 10 zombies in total", "Drive 500 m", "Crash into 1 obstacles" }, Rows(GUIType.MissionBrief));
 
             MainMenu.Tap(GUIType.MissionBrief, "Play");
@@ -67,8 +66,7 @@ public class MissionBriefTests
         {
             MainMenu.Start();
             Configuration.Instance.SetMissionUnlocked(8);
-            LevelSelectionTests.Open();
-            LevelSelectionTests.TapTile(8);
+            Run.Mission(8, false);
             MainMenu.Tap(GUIType.MissionBrief, "Play");
             Win();
             Assert.False(MainMenu.Screen(GUIType.MissionDebrief).transform.Find("Next").gameObject.activeSelf);

@@ -98,8 +98,7 @@ public class OptionsTests
         using (new GameWorld())
         {
             MainMenu.Start();
-            LevelSelectionTests.Open();
-            LevelSelectionTests.TapTile(1);
+            Run.Mission(1, false);
             PlayMissionAndPause();
             Assert.True(MainMenu.Shown(GUIType.Options));
             Assert.Equal(0f, Time.timeScale);

@@ -23,8 +23,7 @@ public class RateTests
         using (new GameWorld())
         {
             MainMenu.Start();
-            LevelSelectionTests.Open();
-            LevelSelectionTests.TapTile(1);
+            Run.Mission(1, false);
             MainMenu.Tap(GUIType.MissionBrief, "Play");
             Game.instance.SetGameState(eGameState.Win);
             Engine.Step(60);
