@@ -243,14 +243,21 @@ public static partial class Scenes
         Add<UpdateLabelMoney>(Object("MoneyBar", parent), "labelMoney", Text("Cash", parent, ""), "currencyID", "Cash", "updateCash", true);
     }
 
-    /// <summary>Touchable buttons: a collider on the UI layer named after its handler.</summary>
+    /// <summary>
+    /// Touchable buttons: a collider on the UI layer named after its handler, each in its own place
+    /// on its screen (the nearest object with a GuiController): nine to a row, seven rows.
+    /// </summary>
     public static void Buttons(GameObject parent, params string[] names)
     {
+        GuiController screen = parent.GetComponentInParent<GuiController>();
+        Transform root = screen != null ? screen.transform : parent.transform;
         foreach (string name in names)
         {
+            int place = root.GetComponentsInChildren<BoxCollider>(true).Count(c => c.gameObject.layer == UILayer);
             GameObject button = Object(name, parent);
             button.layer = UILayer;
             button.AddComponent<BoxCollider>();
+            button.transform.position = root.position + new Vector3(-7.2f + 1.8f * (place % 9), 4.5f - 1.5f * (place / 9 % 7), 0f);
         }
     }
 

@@ -374,8 +374,9 @@ public class HUDController : GuiBehaviour {
 	void aim_hudOnPointerDown(PointerEventArgs args) {
 		if(this.fireEnabled) {
 			// Maps the touch x to -1..1 across the collider: the centre gives 0 and either edge
-			// gives plus or minus 1.
-			_aimAngle = (args.position.x - args.gameObject.GetComponent<Collider>().bounds.center.x) / ((args.gameObject.GetComponent<Collider>().bounds.size.x) * 0.5f);
+			// gives plus or minus 1. The touch is on the screen, the collider in the GUI camera's world.
+			float touchX = GuiManager.instance.guiCamera.ScreenToWorldPoint(args.position).x;
+			_aimAngle = (touchX - args.gameObject.GetComponent<Collider>().bounds.center.x) / ((args.gameObject.GetComponent<Collider>().bounds.size.x) * 0.5f);
 			// A full-width offset of 1 rotates the aim marker 55 degrees, negated so touching
 			// right turns it clockwise.
 			_aimTransform.localRotation = Quaternion.Euler (0, 0, -(_aimAngle * 55));

@@ -136,19 +136,14 @@ namespace UnityEngine
 
             foreach (AsyncOperation op in s_loads.ToArray()) AdvanceLoad(op);
 
-            foreach (MonoBehaviour b in LiveScripts())
-            {
-                if (!b.m_started && b.m_live)
-                {
-                    b.m_started = true;
-                    Lifecycle.Call(b, "Start");
-                }
-            }
+            StartNew();
             CallAll("FixedUpdate");
             RunCoroutines(typeof(WaitForFixedUpdate));
+            StartNew();
             CallAll("Update");
             RunCoroutines(null);
             RunInvokes();
+            StartNew();
             CallAll("LateUpdate");
             RunCoroutines(typeof(WaitForEndOfFrame));
 
@@ -168,6 +163,19 @@ namespace UnityEngine
             }
             Input.EndFrame();
             s_inFrame = false;
+        }
+
+        /// <summary>Start for the scripts made or enabled since the last pass: as in Unity, before their first FixedUpdate, Update or LateUpdate.</summary>
+        static void StartNew()
+        {
+            foreach (MonoBehaviour b in LiveScripts())
+            {
+                if (!b.m_started && b.m_live)
+                {
+                    b.m_started = true;
+                    Lifecycle.Call(b, "Start");
+                }
+            }
         }
 
         static void CallAll(string message)

@@ -17,10 +17,9 @@ public class HudTests
             Run.Endless();
             Run.Drive(300f);
             Run.Game.kills += 2;   // as two zombies dying raise it
-            PointerEventArgs touch;
-            touch.position = new Vector2(0.25f, 0f);
-            touch.gameObject = MainMenu.Screen(GUIType.HUD).transform.Find("aim_hud").gameObject;
-            MainMenu.Screen(GUIType.HUD).SendMessage("aim_hudOnPointerDown", touch);
+            // A finger a quarter of the aim's width right of its centre (72 pixels a GUI unit).
+            Vector2 aim = MainMenu.Point(MainMenu.Screen(GUIType.HUD).transform.Find("aim_hud").gameObject);
+            MainMenu.Finger(aim + new Vector2(18f, 0f), TouchPhase.Began);
             Engine.Step(10);
 
             Assert.Equal("300", Label("LabelScore"));

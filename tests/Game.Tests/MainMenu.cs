@@ -16,16 +16,50 @@ public static class MainMenu
         return GameObject.Find("GuiManager").transform.Find(type.ToString()).GetComponent<GuiBehaviour>();
     }
 
-    /// <summary>What GuiController sends when the button named so is tapped.</summary>
+    /// <summary>A finger on the button named so on the screen, then 30 frames.</summary>
     public static void Tap(GUIType type, string button)
     {
-        GameObject screen = Screen(type).gameObject;
-        Transform target = screen.transform.Find(button);
-        PointerEventArgs args;
-        args.position = Vector2.zero;
-        args.gameObject = target == null ? screen : target.gameObject;
-        screen.SendMessage(button + "OnClick", args);
+        Transform target = Screen(type).transform.Find(button);
+        if (target == null || target.GetComponent<Collider>() == null)
+        {
+            PointerEventArgs args;
+            args.position = Vector2.zero;
+            args.gameObject = target == null ? Screen(type).gameObject : target.gameObject;
+            Screen(type).SendMessage(button + "OnClick", args);
+            Engine.Step(30);
+            return;
+        }
+        Tap(target.gameObject);
+    }
+
+    /// <summary>A finger put on the button's point on the screen and lifted the next frame, then 30 frames.</summary>
+    public static void Tap(GameObject button)
+    {
+        Hold(button, 0);
         Engine.Step(30);
+    }
+
+    /// <summary>A finger put on the button's point on the screen, held there for frames, then lifted.</summary>
+    public static void Hold(GameObject button, int frames)
+    {
+        Vector2 at = Point(button);
+        Finger(at, TouchPhase.Began);
+        for (int i = 0; i < frames; i++) Finger(at, TouchPhase.Stationary);
+        Finger(at, TouchPhase.Ended);
+    }
+
+    /// <summary>One frame with a finger at the screen point in the phase given.</summary>
+    public static void Finger(Vector2 at, TouchPhase phase)
+    {
+        Input.SetTouches(new Touch { position = at, phase = phase, deltaTime = Engine.frameTime });
+        Engine.Step();
+    }
+
+    /// <summary>Where the button shows on the screen, through the GUI camera.</summary>
+    public static Vector2 Point(GameObject button)
+    {
+        Camera camera = GameObject.Find("GUI Camera").GetComponent<Camera>();
+        return camera.WorldToScreenPoint(button.GetComponent<Collider>().bounds.center);
     }
 
     public static bool Shown(GUIType type)

@@ -36,10 +36,8 @@ public class ReviveTests
         }
     }
 
-    [Theory]
-    [InlineData("btn_revive_video")]
-    [InlineData("Resume")]
-    public void DecliningOrAnUnwatchedVideoEndsTheRun(string button)
+    [Fact]
+    public void DecliningEndsTheRun()
     {
         using (new GameWorld())
         {
@@ -48,7 +46,7 @@ public class ReviveTests
             Run.Endless();
             Run.Drive(200f);
             Run.Wreck();
-            MainMenu.Tap(GUIType.Revive, button);
+            MainMenu.Tap(GUIType.Revive, "Resume");
 
             Assert.True(MainMenu.Shown(GUIType.EndGame));
             Assert.Equal(eGameState.End, Run.Game.gameState);

@@ -74,12 +74,7 @@ public class WeaponTests
             GameObject prefab = Scenes.Zombie();
             ZombieController near = Run.Zombie(prefab, 0f, 12f), far = Run.Zombie(prefab, 2.2f, 20f);
             GameObject pad = MainMenu.Screen(GUIType.HUD).transform.Find("aim_hud").gameObject;
-            PointerEventArgs touch;
-            touch.position = pad.GetComponent<Collider>().bounds.center;
-            touch.gameObject = pad;
-            MainMenu.Screen(GUIType.HUD).SendMessage("aim_hudOnPointerDown", touch);
-            Engine.Step();
-            MainMenu.Screen(GUIType.HUD).SendMessage("aim_hudOnPointerUp");
+            MainMenu.Hold(pad, 0);
 
             // Twelve pellets in a 15 degree fan: nine reach the zombie 12 m ahead, one passes
             // it and reaches the one 20 m ahead and 2.2 m aside.
@@ -87,8 +82,7 @@ public class WeaponTests
             Assert.Equal(10f, Run.Health(near));
             Assert.Equal(90f, Run.Health(far));
             Engine.Step(6);
-            MainMenu.Screen(GUIType.HUD).SendMessage("aim_hudOnPointerDown", touch);
-            Engine.Step();
+            MainMenu.Finger(MainMenu.Point(pad), TouchPhase.Began);
             Assert.True(near.isDead());
             Assert.Equal(1, Count(AchievementType.ShotgunKills));
             Assert.True(Run.Health(far) < 90f);   // the pellets the fallen one no longer stops
