@@ -12,44 +12,67 @@ public static partial class Scenes
     public static void BuildCarSelection()
     {
         Add<AudioController>(Object("AudioController"), "_musicClips", Blanks<AudioClip>(3), "_audioClips", Blanks<AudioClip>(3));
+        Add<PushesManager>(Object("PushesManager"));
         Gui((type, manager, gui) => type == GUIType.InAppStore ? Screen(type, manager, gui) : Add<GuiBehaviour>(Object(type.ToString(), manager)));
 
         GameObject camera = Object("Main Camera");
         camera.AddComponent<Camera>();
+        // The garage's buttons lie behind the GuiManager's screens, so the store covers them.
         GameObject root = Object("CarSelectionController");
+        root.transform.position = new Vector3(0f, 0f, 2f);
+        Add<GuiController>(root, "_camera", GameObject.Find("GUI Camera").GetComponent<Camera>(), "UIMask", (LayerMask)(1 << UILayer));
         Func<string, GameObject> o = name => Object(name, root);
-        GameObject carUI = o("SelectCar"), weaponUI = o("SelectWeapon"), confirm = o("Confirm"), notEnough = o("NotEnough");
-        foreach (eCarUpgradeType u in Enum.GetValues(typeof(eCarUpgradeType))) UpgradePanel(carUI, u.ToString());
-        foreach (eWeaponUpgradeType u in Enum.GetValues(typeof(eWeaponUpgradeType))) UpgradePanel(weaponUI, u.ToString());
+        GameObject mainUI = o("MainUI"), carUI = o("SelectCar"), weaponUI = o("SelectWeapon"), confirm = o("Confirm"), notEnough = o("NotEnough");
+        GameObject rewarded = o("Rewarded"), rewardFailed = o("RewardFailed"), carPivot = Object("CarUpgradePivot", carUI), weaponPivot = Object("WeaponUpgradePivot", weaponUI);
+        GameObject carsBar = Object("CarsBar", carUI), changeCar = Object("ChangeCar", carUI), weaponsBar = Object("WeaponsBar", weaponUI), changeWeapon = Object("ChangeWeapon", weaponUI);
+        Buttons(mainUI, "Next", "Back", "MainBack", "MainCarSelect", "MainWeaponSelect", "MainPlay");
+        Buttons(carUI, "CarBuy", "CarBack", "CarPreviousColor", "CarNextColor");
+        Buttons(changeCar, "CarPrevious", "CarNext");
+        Buttons(carsBar, "CarBar");
+        Buttons(weaponUI, "WeaponBuy", "WeaponBack");
+        Buttons(changeWeapon, "WeaponPrevious", "WeaponNext");
+        Buttons(weaponsBar, "WeaponBar");
+        foreach (eCarUpgradeType u in Enum.GetValues(typeof(eCarUpgradeType))) UpgradePanel(carPivot, u.ToString());
+        foreach (eWeaponUpgradeType u in Enum.GetValues(typeof(eWeaponUpgradeType))) UpgradePanel(weaponPivot, u.ToString());
+        Buttons(confirm, "AcceptProductTransaction", "CancelProductTransaction");
+        Buttons(rewarded, "AcceptRewarded");
+        Buttons(rewardFailed, "AcceptRewardFailed");
+        Buttons(notEnough, "Go_Store", "AcceptVideoReward", "AcceptYourMediocrity");
+        // A drag anywhere else turns the car.
+        GameObject area = Button(root, "AreaRotation");
+        area.transform.localPosition = new Vector3(0f, 0f, 1f);
+        area.GetComponent<BoxCollider>().size = new Vector3(17.8f, 10f, 0.1f);
+        Func<string, GameObject> find = name => root.GetComponentsInChildren<Transform>(true).First(t => t.name == name).gameObject;
         GUINotEnoughController popup = Add<GUINotEnoughController>(notEnough, "labelText", Label("Text", notEnough),
-            "_buttonStore", Object("Store", notEnough), "_buttonVideo", Object("Video", notEnough),
-            "_noVideoPos", Object("NoVideoPos", notEnough), "_videoPos", Object("VideoPos", notEnough));
+            "_buttonStore", find("Go_Store"), "_buttonVideo", find("AcceptVideoReward"),
+            "_noVideoPos", Object("NoVideoPos", notEnough), "_videoPos", Place(Object("VideoPos", notEnough)));
+        popup.transform.Find("NoVideoPos").position = find("Go_Store").transform.position;
         Add<CarSelectionController>(root, "_onlyXmasItems", false,
-            "_mainUI", o("MainUI"), "_selectCarUI", carUI, "_selectWeaponUI", weaponUI,
-            "_buyCarButton", o("BuyCar"), "_buyWeaponButton", o("BuyWeapon"), "_selectCarButton", o("SelectCarButton"), "_selectWeaponButton", o("SelectWeaponButton"),
-            "_guiConfirmProduct", confirm, "_guiConfirmText", Label("ConfirmText", confirm), "_guiRewarded", o("Rewarded"), "_guiRewardFailed", o("RewardFailed"),
+            "_mainUI", mainUI, "_selectCarUI", carUI, "_selectWeaponUI", weaponUI,
+            "_buyCarButton", find("CarBuy"), "_buyWeaponButton", find("WeaponBuy"), "_selectCarButton", find("MainCarSelect"), "_selectWeaponButton", find("MainWeaponSelect"),
+            "_guiConfirmProduct", confirm, "_guiConfirmText", Label("ConfirmText", confirm), "_guiRewarded", rewarded, "_guiRewardFailed", rewardFailed,
             "_guiNotEnough", popup, "_currencySprites", Blanks<Sprite>(2),
             "priceIcons", new[] { o("CarPriceIcon").AddComponent<SpriteRenderer>(), o("WeaponPriceIcon").AddComponent<SpriteRenderer>() },
             "priceTexts", new[] { Text("CarPrice", root, ""), Text("WeaponPrice", root, "") }, "_arrowObjects", new[] { o("Arrows") },
             "_mainCameraDrag", camera.AddComponent<DragMouseOrbit>(), "_carBase", o("Base").transform,
-            "doneButton", o("Done"), "nextButton", o("Next"), "BackButton", o("Back"), "CarsButton", o("Cars"), "WeaponsButton", o("Weapons"),
-            "CarUpgradePivot", o("CarUpgradePivot"), "WeaponUpgradePivot", o("WeaponUpgradePivot"),
+            "doneButton", Object("Done", mainUI), "nextButton", find("Next"), "BackButton", find("Back"), "CarsButton", Object("Cars", mainUI), "WeaponsButton", Object("Weapons", mainUI),
+            "CarUpgradePivot", carPivot, "WeaponUpgradePivot", weaponPivot,
             "imageSeparation", 2f, "CarouselParent", o("CarCarousel").transform, "CarSprites", Blanks<Sprite>(16),
-            "CarsBar", o("CarsBar"), "CarNames", Text("CarName", root, "").gameObject, "_ChangeCarButtons", o("ChangeCar"),
+            "CarsBar", carsBar, "CarNames", Text("CarName", root, "").gameObject, "_ChangeCarButtons", changeCar,
             "imageSeparationW", 2f, "CarouselParentW", o("WeaponCarousel").transform, "WeaponSprites", Blanks<Sprite>(9),
-            "WeaponsBar", o("WeaponsBar"), "WeaponsNames", Text("WeaponName", root, "").gameObject, "_ChangeWeaponButtons", o("ChangeWeapon"),
+            "WeaponsBar", weaponsBar, "WeaponsNames", Text("WeaponName", root, "").gameObject, "_ChangeWeaponButtons", changeWeapon,
             "carNames", Enum.GetValues(typeof(ePlayerCarType)).Cast<ePlayerCarType>().Select(c => new CarName { id = c, name = c.ToString().Substring(3) }).ToArray(),
             "weaponNames", Enum.GetValues(typeof(eWeaponType)).Cast<eWeaponType>().Select(w => new WeaponName { id = w, name = w == eWeaponType.Cal50 ? "Cal .50" : w == eWeaponType.PlasmaCannon ? "Plasma" : w.ToString() }).ToArray());
-        confirm.SetActive(false);
-        notEnough.SetActive(false);
+        foreach (GameObject hidden in new[] { confirm, notEnough, rewarded, rewardFailed }) hidden.SetActive(false);
     }
 
     /// <summary>An upgrade's bar: a level icon for each level and the plus arrow.</summary>
-    static void UpgradePanel(GameObject panel, string suffix)
+    static void UpgradePanel(GameObject pivot, string suffix)
     {
-        GameObject go = Object(suffix, panel);
+        GameObject go = Object(suffix, pivot);
         Add<GuiUpgradeController>(go, "upgradeSuffix", suffix,
             "_icons", Enumerable.Range(0, 5).Select(i => Object("Level" + i, go).AddComponent<SpriteRenderer>()).ToArray(),
-            "_plusArrow", Add<ButtonController>(Object("Plus", go), "spriteRenderers", new SpriteRenderer[0], "meshRenderers", new MeshRenderer[0]));
+            "_plusArrow", Add<ButtonController>(Button(go, suffix + "Upgrade"), "spriteRenderers", new SpriteRenderer[0], "meshRenderers", new MeshRenderer[0]));
+        Place(go);
     }
 }

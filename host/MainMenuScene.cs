@@ -4,6 +4,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Runtime.CompilerServices;
 using UnityEngine;
 
 public static partial class Scenes
@@ -57,12 +58,14 @@ public static partial class Scenes
         GameObject manager = Object("GuiManager");
         var screens = new GuiBehaviour[Enum.GetValues(typeof(GUIType)).Length];
         foreach (GUIType type in Enum.GetValues(typeof(GUIType))) screens[(int)type] = screen(type, manager, gui);
+        // The overlays show in front of the screens.
         GameObject overlays = Object("Overlays", manager);
+        overlays.transform.position = new Vector3(0f, 0f, -2f);
         Add<GuiManager>(manager,
             "GUIs", screens,
-            "GUIPopup", Popup(overlays),
-            "GUIStarterPack", StarterPack(overlays),
-            "GUIOffer", Fill(Add<GuiOffer>(Object("Offer", overlays))),
+            "GUIPopup", Popup(overlays, gui),
+            "GUIStarterPack", StarterPack(overlays, gui),
+            "GUIOffer", Offer(overlays, gui),
             "sceneCurtain", Add<GuiAnimationFade>(Object("SceneCurtain", manager)),
             "_guiCamera", gui,
             "_loginShown", true);
@@ -94,8 +97,12 @@ public static partial class Scenes
                 return Add<GuiModeSelectionController>(go);
             case GUIType.LevelSelection:
                 Buttons(go, "Menu");
-                return Add<LevelSelectController>(go, "guiLevelSelection", Object("Levels", go), "levelButton", Engine.Prefab("LevelButton", b =>
+                // The tiles are laid four to a row from the top left of the level list.
+                GameObject levels = Object("Levels", go);
+                levels.transform.position = new Vector3(-3.3f, 1.5f, 0f);
+                return Add<LevelSelectController>(go, "guiLevelSelection", levels, "levelButton", Engine.Prefab("LevelButton", b =>
                     {
+                        b.layer = UILayer;
                         b.AddComponent<BoxCollider>();
                         Fill(Add<LevelButtonController>(b, "inactiveStars", Children(b, "StarOff", 3), "activeStars", Children(b, "StarOn", 3)));
                     }));
@@ -111,14 +118,20 @@ public static partial class Scenes
                 Buttons(go, "Play", "Back");
                 return Add<GuiMissionBriefController>(go, "objectiveDisplay", Objectives(go));
             case GUIType.MissionDebrief:
-                Buttons(go, "Next", "Restart", "Menu");
+                Buttons(go, "Next", "Restart", "Menu", "Back");
                 return Add<GuiMissionDebriefController>(go, "objectiveDisplay", Objectives(go),
                     "_buttons", new[] { "Next", "Restart", "Menu" }.Select(b => go.transform.Find(b).gameObject).ToArray());
             case GUIType.Options:
-                return Fill(Add<GUIOptionsController>(go, "languageSprites", Blanks<Sprite>(4), "objectiveDisplay", Objectives(go)));
+                return Options(go);
             case GUIType.Rate:
-                return Fill(Add<RateController>(go, "Stars", Children(go, "Star", 5)));
+                // A finger held on a star lights the stars up to it.
+                Buttons(go, "star1", "star2", "star3", "star4", "star5", "Rate", "SendFeedback", "Exit");
+                GameObject google = Object("GoToGoogle", go);
+                Buttons(google, "RateNow");
+                return Fill(Add<RateController>(go, "Stars", Children(go, "Star", 5), "GoToGoogle", google,
+                    "RateButton", go.transform.Find("Rate").gameObject, "SendFeedback", go.transform.Find("SendFeedback").gameObject));
             case GUIType.RateSimple:
+                Buttons(go, "RateNow", "Exit");
                 return Add<RateSimple>(go);
             case GUIType.InAppStore:
                 return Store(go);
@@ -169,6 +182,57 @@ public static partial class Scenes
         return Fill(hud);
     }
 
+    /// <summary>
+    /// Options, also the pause menu: the main panel with Resume, Restart, Menu and the mission tab;
+    /// the settings (controls, aim, sound, music, language, camera, cloud, privacy, consent); the
+    /// mission's objectives; the cloud and consent popups. The controls and aim pickers move to
+    /// their pause anchors, which stand where they are.
+    /// </summary>
+    static GUIOptionsController Options(GameObject go)
+    {
+        GameObject panel = Object("MainPanel", go), options = Object("optionsGUI", panel), missions = Object("missionsGUI", panel);
+        Buttons(go, "Tutorial");
+        Buttons(panel, "Resume", "Restart", "Menu", "ShowMissions");
+        Buttons(missions, "ShowOptions");
+        // The aim picker's two buttons take two places; the third stays free for their pause size.
+        GameObject inputRoot = Place(Object("InputRoot", options)), aimRoot = Place(Object("AimRoot", options), 3);
+        GameObject movement = Button(inputRoot, "Movement1_On"), aim1 = Button(aimRoot, "Aiming1_On"), aim2 = Button(aimRoot, "Aiming2_On");
+        aim2.transform.localPosition = new Vector3(1.8f, 0f, 0f);
+        foreach (GameObject picker in new[] { movement, aim1, aim2 }) picker.AddComponent<SpriteRenderer>();
+        Buttons(options, "SoundOn", "SoundOff", "MusicOn", "MusicOff", "btIdiomas", "btCamera", "Connect", "SaveOnCloud", "LoadFromCloud",
+            "EditCloud", "BackOn", "btnPrivacy", "btnConsent");
+        GameObject confirm = Object("ConfirmPopUp", go), revoke = Object("RevokeConsentPopup", go);
+        Buttons(confirm, "AcceptCloudTransaction", "CancelCloudTransaction");
+        Buttons(revoke, "btnRevoke", "btnDontRevoke");
+        Func<string, GameObject> find = name => go.transform.Find(name) != null ? go.transform.Find(name).gameObject
+            : go.GetComponentsInChildren<Transform>(true).First(t => t.name == name).gameObject;
+        GameObject[] texts = new[] { "_overwriteSaveString", "_savingString", "_savedString", "_saveFailedString", "_overwriteLoadString",
+            "_savedDateTime", "_loadingString", "_loadedString", "_waitString", "_LoadfailedString" }.Select(n => Text(n, confirm, "").gameObject).ToArray();
+        // Without consent the privacy button moves to the middle, where the consent button was.
+        GUIOptionsController screen = Add<GUIOptionsController>(go, "languageSprites", Blanks<Sprite>(4), "objectiveDisplay", Objectives(missions),
+            "_MainPanel", panel, "optionsGUI", options, "missionsGUI", missions, "Tutorial", find("Tutorial"),
+            "_menuButton", find("Menu"), "_restartButton", find("Restart"), "ShowMissions", find("ShowMissions"),
+            "_inputRoot", inputRoot, "_input2", movement, "_aimRoot", aimRoot, "_aiming1", aim1, "_aiming2", aim2,
+            "ButtonsPosition", Object("ButtonsPosition", go).transform, "ButtonsPositionPause", Object("ButtonsPositionPause", go).transform,
+            "AimPosition", Object("AimPosition", go).transform, "AimPositionPause", Object("AimPositionPause", go).transform,
+            "_soundOn", find("SoundOn"), "_soundOff", find("SoundOff"), "_musicOn", find("MusicOn"), "_musicOff", find("MusicOff"),
+            "_ConnectToCloud", find("Connect"), "_SaveOnCloud", find("SaveOnCloud"), "_LoadFromCloud", find("LoadFromCloud"), "_EditCloud", find("EditCloud"),
+            "_PrivacyPolicies", find("btnPrivacy"), "_ConsentButton", find("btnConsent"), "_RevokeConsentPopup", revoke,
+            "_ConfirmPopUp", confirm, "_btnYes", find("AcceptCloudTransaction"), "_btnNo", find("CancelCloudTransaction"),
+            "_acceptPosition", Object("AcceptPosition", confirm).transform, "_acceptOnlyPosition", Place(Object("AcceptOnlyPosition", confirm)).transform);
+        for (int i = 0; i < texts.Length; i++)
+        {
+            Set(screen, texts[i].name, texts[i]);
+            texts[i].SetActive(false);
+        }
+        screen.transform.Find("ButtonsPosition").position = screen.transform.Find("ButtonsPositionPause").position = inputRoot.transform.position;
+        screen.transform.Find("AimPosition").position = screen.transform.Find("AimPositionPause").position = aimRoot.transform.position;
+        confirm.transform.Find("AcceptPosition").position = find("AcceptCloudTransaction").transform.position;
+        confirm.SetActive(false);
+        revoke.SetActive(false);
+        return Fill(screen);
+    }
+
     /// <summary>The refusal shake of the booster screen: its animation holds a clip for each booster.</summary>
     static wrong Wrong(GameObject parent)
     {
@@ -180,30 +244,57 @@ public static partial class Scenes
         return Add<wrong>(go, "_animation", animation, "ammoClip", ammo, "healthClip", health);
     }
 
-    /// <summary>The in-app store: its power-ups, cash packs and offers tabs, prices, confirm and not-enough popups.</summary>
+    /// <summary>
+    /// The in-app store: its tabs, back, scroll arrows and remove-ads button; the power-ups, cash
+    /// packs and offers sections, whose items the screen lays out on a line and scrolls itself;
+    /// the confirm, not-enough and no-video popups. The scroll area behind the buttons takes the
+    /// drags and keeps a touch from what lies behind the store.
+    /// </summary>
     static GuiStoreController Store(GameObject root)
     {
         Func<string, GameObject> o = name => Object(name, root);
         Func<string, TextMesh> t = name => Text(name, root, "");
-        GameObject powerUps = o("PowerUps"), store = o("Store"), offers = o("Offers"), video = o("VideoReward");
+        Buttons(root, "btn_powerups", "btn_store", "btn_Offers", "btn_back", "btn_left", "btn_right", "btn_remove_ads");
+        GameObject scroll = Button(root, "ScrollArea");
+        scroll.transform.localPosition = new Vector3(0f, 0f, 0.6f);
+        scroll.GetComponent<BoxCollider>().size = new Vector3(17.8f, 10f, 0.1f);
+        GameObject items = o("Items"), powerUps = Object("PowerUps", items), store = Object("Store", items), offers = Object("Offers", items);
+        GameObject powerUpsAnchor = Object("Anchor", powerUps), storeAnchor = Object("Anchor", store), offersAnchor = Object("Anchor", offers);
+        Buttons(powerUpsAnchor, "btn_repair1", "btn_repair5", "btn_repair15", "btn_tesla1", "btn_tesla10", "btn_tesla20");
+        storeAnchor.transform.position = offersAnchor.transform.position = new Vector3(0f, -1.5f, 0f);
+        Func<GameObject, string, string, GameObject> item = (anchor, name, button) =>
+        {
+            GameObject go = Object(name, anchor);
+            Button(go, button);
+            return go;
+        };
+        GameObject video = Object("VideoReward", storeAnchor);
         video.AddComponent<SetRenderQueue>();
         Label("Reward", video).text.text = "Watch a video: {0}";
+        GameObject confirm = o("Confirm"), confirmProduct = o("ConfirmProduct"), notEnough = o("NotEnough"), noVideo = o("NoVideo");
+        Buttons(confirm, "AcceptConfirm");
+        Buttons(confirmProduct, "AcceptProductTransaction", "CancelProductTransaction");
+        Buttons(notEnough, "AcceptNotEnough");
+        Buttons(noVideo, "AcceptRewardFailed");
+        Func<string, GameObject> button = name => root.transform.Find(name).gameObject;
         GuiStoreController screen = Add<GuiStoreController>(root,
-            "loadingpopup", o("Loading"), "loadingWeel", o("Wheel"), "removeAdsButton", o("RemoveAds"), "removeAdsText", o("RemoveAdsText"),
-            "moneyBar", o("MoneyBar"), "confirm", o("Confirm"), "PowerUps", powerUps, "Store", store, "Offers", offers,
-            "PowerUpsAnchor", Object("Anchor", powerUps), "StoreAnchor", Object("Anchor", store), "OffersAnchor", Object("Anchor", offers),
-            "PowerUpButton", o("PowerUpsTab"), "StoreButton", o("StoreTab"), "OffersButton", o("OffersTab"), "RewardedButton", o("Rewarded"),
+            "loadingpopup", o("Loading"), "loadingWeel", o("Wheel"), "removeAdsButton", button("btn_remove_ads"), "removeAdsText", o("RemoveAdsText"),
+            "moneyBar", o("MoneyBar"), "confirm", confirm, "PowerUps", powerUps, "Store", store, "Offers", offers,
+            "PowerUpsAnchor", powerUpsAnchor, "StoreAnchor", storeAnchor, "OffersAnchor", offersAnchor,
+            "PowerUpButton", button("btn_powerups"), "StoreButton", button("btn_store"), "OffersButton", button("btn_Offers"),
+            "RewardedButton", Button(video, "btn_moneyVideo"),
             "btn_buy_pack1_text", t("Pack1Price"), "btn_buy_pack2_text", t("Pack2Price"), "btn_buy_pack3_text", t("Pack3Price"),
             "btn_buy_pack4_text", t("Pack4Price"), "btn_buy_pack5_text", t("Pack5Price"), "btn_buy_pack6_text", t("Pack6Price"),
             "offerPriceText", t("OfferPrice"), "offerValueText", t("OfferValue"), "offerPriceTextBig", t("OfferPriceBig"), "offerValueTextBig", t("OfferValueBig"),
             "btn_buy_starter1", t("Starter1Price"), "btn_buy_starter2", t("Starter2Price"), "bundlePriceText", t("BundlePrice"),
-            "storeProducts", Enumerable.Range(1, 6).Select(i => Object("Pack" + i, store)).ToArray(), "videoReward", video,
-            "storeOffer", Object("Offer", store), "starterPack1", Object("Starter1", offers), "starterPack2", Object("Starter2", offers),
-            "offersBundle", Object("Bundle", offers), "offersOffer", Object("Offer", offers),
-            "_btnLeft", o("Left"), "_btnRight", o("Right"), "noVideoAvailable", o("NoVideo"), "_guiStore", o("Items"),
-            "_guiConfirmProduct", o("ConfirmProduct"), "_guiNoEnought", o("NotEnough"), "_guiConfirmText", Label("ConfirmText", root),
+            "storeProducts", Enumerable.Range(1, 6).Select(i => item(storeAnchor, "Pack" + i, "btn_buy_pack" + i)).ToArray(), "videoReward", video,
+            "storeOffer", item(storeAnchor, "Offer", "btn_buy_offer"), "starterPack1", item(offersAnchor, "Starter1", "btn_starter1"),
+            "starterPack2", item(offersAnchor, "Starter2", "btn_starter2"), "offersBundle", item(offersAnchor, "Bundle", "btn_buy_bundle"),
+            "offersOffer", item(offersAnchor, "Offer", "btn_buy_offer"),
+            "_btnLeft", button("btn_left"), "_btnRight", button("btn_right"), "noVideoAvailable", noVideo, "_guiStore", items,
+            "_guiConfirmProduct", confirmProduct, "_guiNoEnought", notEnough, "_guiConfirmText", Label("ConfirmText", confirmProduct),
             "medkits", t("Medkits"), "pulses", t("Pulses"), "Starter1Text", t("Starter1Time"), "Starter2Text", t("Starter2Time"));
-        root.transform.Find("NotEnough").gameObject.SetActive(false);
+        notEnough.SetActive(false);
         return screen;
     }
 
@@ -214,23 +305,37 @@ public static partial class Scenes
             Engine.Prefab("ObjectiveLine", row => Fill(row.AddComponent<ObjectiveLineDisplay>())));
     }
 
-    static StarterPack StarterPack(GameObject parent)
+    static StarterPack StarterPack(GameObject parent, Camera guiCamera)
     {
         GameObject go = Object("StarterPack", parent);
+        Overlay(go, guiCamera);
+        Buttons(go, "btn_buy", "btn_close");
         return Fill(Add<StarterPack>(go, "packPanels", Children(go, "Pack", 4)));
     }
 
-    static GUIPopup Popup(GameObject parent)
+    static GuiOffer Offer(GameObject parent, Camera guiCamera)
+    {
+        GameObject go = Object("Offer", parent);
+        Overlay(go, guiCamera);
+        Buttons(go, "btn_buy", "btn_close");
+        return Fill(Add<GuiOffer>(go));
+    }
+
+    /// <summary>The popup: its accept and cancel buttons go where the popup's kind puts them.</summary>
+    static GUIPopup Popup(GameObject parent, Camera guiCamera)
     {
         GameObject go = Object("Popup", parent);
-        Buttons(go, "AcceptPopupButton", "CancelPopupButton");
         GameObject background = Object("Background", go);
         background.AddComponent<SpriteRenderer>();
+        Overlay(go, guiCamera, background);
+        Buttons(go, "AcceptPopupButton", "CancelPopupButton");
         GameObject[] gifts = Children(go, "Gift", 5);
         foreach (GameObject gift in gifts) gift.AddComponent<SpriteRenderer>();
         return Fill(Add<GUIPopup>(go,
             "acceptButton", go.transform.Find("AcceptPopupButton").gameObject,
             "cancelButton", go.transform.Find("CancelPopupButton").gameObject,
+            "singleButtonPos", Anchor("SingleButtonPos", go, 0f, -1.5f), "leftButtonPos", Anchor("LeftButtonPos", go, -1.8f, -1.5f),
+            "rightButtonPos", Anchor("RightButtonPos", go, 1.8f, -1.5f), "giftsButtonPos", Anchor("GiftsButtonPos", go, 0f, -3f),
             "backgroundTransform", background.transform,
             "Gifts", gifts,
             "GiftStatus", Blanks<Sprite>(3),
@@ -245,20 +350,58 @@ public static partial class Scenes
 
     /// <summary>
     /// Touchable buttons: a collider on the UI layer named after its handler, each in its own place
-    /// on its screen (the nearest object with a GuiController): nine to a row, seven rows.
+    /// on its screen (the nearest object with a GuiController).
     /// </summary>
     public static void Buttons(GameObject parent, params string[] names)
     {
-        GuiController screen = parent.GetComponentInParent<GuiController>();
-        Transform root = screen != null ? screen.transform : parent.transform;
-        foreach (string name in names)
-        {
-            int place = root.GetComponentsInChildren<BoxCollider>(true).Count(c => c.gameObject.layer == UILayer);
-            GameObject button = Object(name, parent);
-            button.layer = UILayer;
-            button.AddComponent<BoxCollider>();
-            button.transform.position = root.position + new Vector3(-7.2f + 1.8f * (place % 9), 4.5f - 1.5f * (place / 9 % 7), 0f);
-        }
+        foreach (string name in names) Place(Button(parent, name));
+    }
+
+    /// <summary>A touchable button at its parent's place.</summary>
+    public static GameObject Button(GameObject parent, string name)
+    {
+        GameObject button = Object(name, parent);
+        button.layer = UILayer;
+        button.AddComponent<BoxCollider>();
+        return button;
+    }
+
+    /// <summary>A point on its parent where the code puts a button.</summary>
+    static Transform Anchor(string name, GameObject parent, float x, float y)
+    {
+        Transform anchor = Object(name, parent).transform;
+        anchor.localPosition = new Vector3(x, y, 0f);
+        return anchor;
+    }
+
+    static readonly ConditionalWeakTable<Transform, int[]> s_places = new ConditionalWeakTable<Transform, int[]>();
+
+    /// <summary>
+    /// Puts the object on the next free places of its screen, nine to a row and seven rows, a
+    /// place 1.8 wide and 1.5 high (a button is 1 by 1).
+    /// </summary>
+    public static GameObject Place(GameObject go, int places = 1)
+    {
+        Transform root = go.transform;
+        while (root.parent != null && root.GetComponent<GuiController>() == null) root = root.parent;
+        int[] next = s_places.GetValue(root, r => new int[1]);
+        int place = next[0];
+        next[0] += places;
+        go.transform.position = root.position + new Vector3(-7.2f + 1.8f * (place % 9), 4.5f - 1.5f * (place / 9 % 7), 0f);
+        return go;
+    }
+
+    /// <summary>
+    /// An overlay's own touch reader, and a screen-wide collider behind its buttons that keeps a
+    /// touch from reaching the screen under it.
+    /// </summary>
+    static void Overlay(GameObject go, Camera guiCamera, GameObject background = null)
+    {
+        Add<GuiController>(go, "_camera", guiCamera, "UIMask", (LayerMask)(1 << UILayer));
+        background = background ?? Object("Background", go);
+        background.layer = UILayer;
+        background.transform.localPosition = new Vector3(0f, 0f, 1f);
+        background.AddComponent<BoxCollider>().size = new Vector3(20f, 12f, 0.1f);
     }
 
     public static GameObject[] Children(GameObject parent, string name, int count)

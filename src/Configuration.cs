@@ -151,7 +151,7 @@ public class Configuration {
         
         _highScore = PlayerPrefs.GetFloat("HighScore", 0);
 
-        if (PlayerPrefs.GetFloat("RemoveAdsPurchased", 1f) == 1f) IxviRo.GetInstance().OnPurchaseCompleted();
+        if (PlayerPrefs.GetFloat("RemoveAdsPurchased", 0f) == 1f) IxviRo.GetInstance().OnPurchaseCompleted();
         
         PlayerPrefs.GetFloat("HighScore", 0);
         _tutorialShown = (PlayerPrefs.GetInt("TutorialShown", 0) == 1);

@@ -127,9 +127,11 @@ public class GuiManager : MonoBehaviour
 				HUDs.Add(hud);
 			}
 		}
-        GUIStarterPack.HidePopup();
-        GUIOffer.HidePopup();
-        GUIPopup.HidePopup();
+        // Hidden without OnPopupClosed, whose daily gift check would use up a due gift before
+        // the main menu asks for it.
+        GUIStarterPack.SetGuiActive(false);
+        GUIOffer.SetGuiActive(false);
+        GUIPopup.SetGuiActive(false);
 	}
 
 	public void AttachListener(GUIType gui, GameObject listener)

@@ -9,10 +9,19 @@ public class BoosterTests
 
     static float Cash { get { return Store.Current.FindCurrency("Cash").Stock; } }
 
+    /// <summary>A finger put on the button and lifted, then a frame.</summary>
     static void Tap(string button)
     {
-        MainMenu.Screen(GUIType.PowerUpSelection).SendMessage(button + "OnClick", default(PointerEventArgs));
+        MainMenu.Hold(MainMenu.Button(MainMenu.Screen(GUIType.PowerUpSelection).gameObject, button), 0);
         Engine.Step();
+    }
+
+    /// <summary>The endless run's boosters, as the mode screen's Endless opens them.</summary>
+    static void Open()
+    {
+        GuiManager.instance.ChangeGUI(GUIType.ModeSelection);
+        Engine.Step();
+        MainMenu.Tap(GUIType.ModeSelection, "Endless");
     }
 
     [Fact]
@@ -21,9 +30,7 @@ public class BoosterTests
         using (new GameWorld())
         {
             MainMenu.Start();
-            GuiManager.instance.SetGameMode(2);
-            GuiManager.instance.ChangeGUI(GUIType.PowerUpSelection);
-            Engine.Step();
+            Open();
 
             Tap("DoubleHealt");
             Assert.True(WrongPlays("WrongHealth"));
@@ -40,7 +47,7 @@ public class BoosterTests
             Assert.Equal(1000f, Cash);
 
             // The countdown, 5 to 1 at a second each, starts the run.
-            Engine.Step(120);
+            Engine.Step(90);
             Assert.Equal(eGameState.MainMenu, Game.instance.gameState);
             Engine.Step(60);
             Assert.Equal(eGameState.Play, Game.instance.gameState);
@@ -60,9 +67,7 @@ public class BoosterTests
         {
             MainMenu.Start();
             ZombieStore.instance.Give("Cash", 5000);
-            GuiManager.instance.ChangeGUI(GUIType.ModeSelection);
-            Engine.Step();
-            MainMenu.Tap(GUIType.ModeSelection, "Endless");
+            Open();
             Tap("DoubleHealt");
             Tap("DoubleAmmo");
             Assert.False(Tappable("DoubleHealt") || Tappable("DoubleAmmo"));

@@ -14,34 +14,34 @@ public class GarageTests
             Garage garage = Garage.Open();
             Assert.Equal("F150", garage.CarName);
 
-            garage.Click("CarNextOnClick");
+            garage.Tap("CarNext");
             Assert.Equal("Jeep", garage.CarName);
             Assert.Equal("20,000", garage.priceTexts[0].text);
             Assert.False(garage.nextButton.activeSelf);
 
-            garage.Click("CarPreviousOnClick");
-            garage.Click("CarPreviousOnClick");
+            garage.Tap("CarPrevious");
+            garage.Tap("CarPrevious");
             Assert.Equal("KFZ", garage.CarName);
-            garage.Click("CarPreviousOnClick");
+            garage.Tap("CarPrevious");
             Assert.Equal("Tank", garage.CarName);
 
             ZombieStore.instance.Give("CarHalloween", 1);
-            garage.Click("CarNextOnClick");
+            garage.Tap("CarNext");
             Assert.Equal("Halloween", garage.CarName);
             Assert.True(garage.nextButton.activeSelf);
 
-            garage.Click("NextOnClick");
+            garage.Tap("Next");
             Assert.Equal(ePlayerCarType.CarHalloween, Configuration.Instance.getPlayerCarType());
             Assert.Equal((int)ePlayerCarType.CarHalloween, PlayerPrefs.GetInt("PlayerCar"));
 
-            garage.Click("WeaponNextOnClick");
+            garage.Tap("WeaponNext");
             Assert.Equal("Cal .50", garage.WeaponName);
-            garage.Click("WeaponPreviousOnClick");
-            garage.Click("WeaponPreviousOnClick");
+            garage.Tap("WeaponPrevious");
+            garage.Tap("WeaponPrevious");
             Assert.Equal("Plasma", garage.WeaponName);
             Assert.Equal("90,000", garage.priceTexts[1].text);
 
-            garage.Click("BackOnClick");
+            garage.Tap("Back");
             Assert.Equal(eWeaponType.Machinegun, UnityEngine.Object.FindObjectOfType<CarController>().weapon.weaponType);
             Assert.Equal(0, Configuration.Instance.GetWeaponIndex());
         }
@@ -54,18 +54,18 @@ public class GarageTests
         {
             Garage garage = Garage.Open();
             ZombieStore.instance.Give("Cash", 40000);
-            garage.Click("CarNextOnClick");
-            garage.Click("CarBuyOnClick");
+            garage.Tap("CarNext");
+            garage.Tap("CarBuy");
             Assert.True(garage.confirm.activeSelf);
             Assert.StartsWith("Buy for 20,000 ", garage.confirmText.text);
-            garage.Click("AcceptProductTransactionOnClick");
+            garage.Tap("AcceptProductTransaction");
             Assert.False(garage.confirm.activeSelf);
             Assert.True(garage.nextButton.activeSelf);
 
-            garage.Click("NextOnClick");
-            garage.Click("WeaponNextOnClick");
-            garage.Click("WeaponBuyOnClick");
-            garage.Click("AcceptProductTransactionOnClick");
+            garage.Tap("Next");
+            garage.Tap("WeaponNext");
+            garage.Tap("WeaponBuy");
+            garage.Tap("AcceptProductTransaction");
             Assert.Equal(5000, ZombieStore.instance.FindCurrency("Cash").Stock);
             Assert.Equal(2, PlayerPrefs.GetInt("OwnedCars"));
 
@@ -84,16 +84,32 @@ public class GarageTests
         {
             Garage garage = Garage.Open();
             ZombieStore.instance.Give("Cash", 19999);
-            garage.Click("CarNextOnClick");
-            garage.Click("CarBuyOnClick");
-            garage.Click("AcceptProductTransactionOnClick");
+            garage.Tap("CarNext");
+            garage.Tap("CarBuy");
+            garage.Tap("AcceptProductTransaction");
 
             Assert.True(garage.notEnough.activeSelf);
             Assert.Equal("Not enough cash!", garage.notEnough.GetComponentInChildren<TextMesh>().text);
-            Assert.True(garage.notEnough.transform.Find("Store").gameObject.activeSelf);
-            Assert.False(garage.notEnough.transform.Find("Video").gameObject.activeSelf);
+            Assert.True(garage.notEnough.transform.Find("Go_Store").gameObject.activeSelf);
+            Assert.False(garage.notEnough.transform.Find("AcceptVideoReward").gameObject.activeSelf);
             Assert.Equal(19999, ZombieStore.instance.FindCurrency("Cash").Stock);
             Assert.False(ZombieStore.instance.FindProduct("CarJeep").IsBought());
+            garage.Tap("AcceptYourMediocrity");
+            Assert.False(garage.notEnough.activeSelf);
+
+            // The store opens over the garage, on its cash packs, and its back returns.
+            garage.Tap("CarBuy");
+            garage.Tap("AcceptProductTransaction");
+            garage.Tap("Go_Store");
+            Assert.True(MainMenu.Shown(GUIType.InAppStore));
+            Assert.True(MainMenu.Screen(GUIType.InAppStore).transform.Find("Items/Store").gameObject.activeSelf);
+            MainMenu.Tap(GUIType.InAppStore, "btn_back");
+            Assert.False(MainMenu.Shown(GUIType.InAppStore));
+            Assert.False(garage.notEnough.activeSelf);
+
+            // The back key leaves the garage in one press.
+            Input.SetKey(KeyCode.Escape, false, true);
+            Assert.True(Engine.RunUntil(() => Application.loadedLevelName == Scenes.MainMenu, 100));
         }
     }
 
@@ -106,15 +122,15 @@ public class GarageTests
             ZombieStore.instance.Give("Cash", 31000);
             foreach (string upgrade in new[] { "Weight", "Handling", "Armor" })
             {
-                garage.Click(upgrade + "UpgradeOnClick");
-                garage.Click("AcceptProductTransactionOnClick");
+                garage.Tap(upgrade + "Upgrade");
+                garage.Tap("AcceptProductTransaction");
                 Assert.Equal(new[] { Color.white, Color.grey, Color.grey, Color.grey, Color.grey }, garage.Bar(upgrade));
             }
-            garage.Click("NextOnClick");
+            garage.Tap("Next");
             foreach (string upgrade in new[] { "RateOfFire", "ClipSize", "Damage", "ReloadTime" })
             {
-                garage.Click(upgrade + "UpgradeOnClick");
-                garage.Click("AcceptProductTransactionOnClick");
+                garage.Tap(upgrade + "Upgrade");
+                garage.Tap("AcceptProductTransaction");
                 Assert.Equal(Color.white, garage.Bar(upgrade)[0]);
             }
             Assert.Equal(0, ZombieStore.instance.FindCurrency("Cash").Stock);
@@ -140,15 +156,15 @@ public class GarageTests
             ZombieStore.instance.Give("Cash", 75000);
             for (int level = 1; level <= 5; level++)
             {
-                garage.Click("WeightUpgradeOnClick");
+                garage.Tap("WeightUpgrade");
                 Assert.StartsWith("Buy for " + (5000 * level).ToString("n0"), garage.confirmText.text);
-                garage.Click("AcceptProductTransactionOnClick");
+                garage.Tap("AcceptProductTransaction");
             }
             Assert.Equal(0, ZombieStore.instance.FindCurrency("Cash").Stock);
             Assert.All(garage.Bar("Weight"), c => Assert.Equal(Color.white, c));
 
             ZombieStore.instance.Give("Cash", 100000);
-            garage.Click("WeightUpgradeOnClick");
+            garage.Tap("WeightUpgrade");
             Assert.False(garage.confirm.activeSelf);
             Assert.Equal(5, ZombieStore.instance.FindProduct("CarF150Weight").Quantity);
         }
@@ -161,8 +177,8 @@ public class GarageTests
         {
             PlayerPrefs.SetInt("TutorialShown", 1);
             Garage garage = Garage.Open();
-            garage.Click("NextOnClick");
-            garage.Click("NextOnClick");
+            garage.Tap("Next");
+            garage.Tap("Next");
             Assert.True(Engine.RunUntil(() => Application.loadedLevelName == Scenes.MainMenu, 100));
             Engine.Step(30);
             Assert.True(MainMenu.Shown(GUIType.ModeSelection));
@@ -191,7 +207,7 @@ public class GarageTests
             Engine.RunUntil(() => Application.loadedLevelName == Scenes.CarSelection);
             Engine.Step();
             Transform root = GameObject.Find("CarSelectionController").transform;
-            Func<string, GameObject> o = name => root.Find(name).gameObject;
+            Func<string, GameObject> o = name => root.GetComponentsInChildren<Transform>(true).First(t => t.name == name).gameObject;
             return new Garage
             {
                 screen = root.GetComponent<CarSelectionController>(), confirm = o("Confirm"), notEnough = o("NotEnough"), nextButton = o("Next"),
@@ -201,10 +217,10 @@ public class GarageTests
             };
         }
 
-        /// <summary>A button of the screen, as the touch dispatcher calls it; then the slide finishes.</summary>
-        public void Click(string handler)
+        /// <summary>A finger on the button shown; then the slide finishes.</summary>
+        public void Tap(string button)
         {
-            screen.SendMessage(handler);
+            MainMenu.Hold(MainMenu.Button(screen.gameObject, button), 0);
             Engine.Step(10);
         }
 

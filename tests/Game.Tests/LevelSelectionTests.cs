@@ -3,12 +3,12 @@ using Xunit;
 
 public class LevelSelectionTests
 {
-    /// <summary>Mission mode's level selection, as the missions button opens it.</summary>
+    /// <summary>Mission mode's level selection, as the mode screen's Missions opens it.</summary>
     static void Open()
     {
-        GuiManager.instance.SetGameMode(1);
-        GuiManager.instance.ChangeGUI(GUIType.LevelSelection);
+        GuiManager.instance.ChangeGUI(GUIType.ModeSelection);
         Engine.Step(30);
+        MainMenu.Tap(GUIType.ModeSelection, "Missions");
     }
 
     static Transform Tile(int level)
@@ -16,14 +16,9 @@ public class LevelSelectionTests
         return MainMenu.Screen(GUIType.LevelSelection).transform.Find("Levels/Level Buttons").GetChild(level - 1);
     }
 
-    /// <summary>What GuiController sends when a tile (its collider is named LevelButton) is tapped.</summary>
     static void TapTile(int level)
     {
-        PointerEventArgs args;
-        args.position = Vector2.zero;
-        args.gameObject = Tile(level).gameObject;
-        MainMenu.Screen(GUIType.LevelSelection).SendMessage("LevelButtonOnClick", args);
-        Engine.Step(30);
+        MainMenu.Tap(Tile(level).gameObject);
     }
 
     static int StarsShown(int level)

@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 
 /// <summary>The game started as the host starts it, up to the main menu with its screens.</summary>
@@ -19,17 +20,15 @@ public static class MainMenu
     /// <summary>A finger on the button named so on the screen, then 30 frames.</summary>
     public static void Tap(GUIType type, string button)
     {
-        Transform target = Screen(type).transform.Find(button);
-        if (target == null || target.GetComponent<Collider>() == null)
-        {
-            PointerEventArgs args;
-            args.position = Vector2.zero;
-            args.gameObject = target == null ? Screen(type).gameObject : target.gameObject;
-            Screen(type).SendMessage(button + "OnClick", args);
-            Engine.Step(30);
-            return;
-        }
-        Tap(target.gameObject);
+        Tap(Button(Screen(type).gameObject, button));
+    }
+
+    /// <summary>The button of that name shown under root.</summary>
+    public static GameObject Button(GameObject root, string name)
+    {
+        Collider button = root.GetComponentsInChildren<Collider>().FirstOrDefault(c => c.name == name);
+        if (button == null) throw new Xunit.Sdk.XunitException("No button '" + name + "' shows under " + root.name);
+        return button.gameObject;
     }
 
     /// <summary>A finger put on the button's point on the screen and lifted the next frame, then 30 frames.</summary>
@@ -60,6 +59,13 @@ public static class MainMenu
     {
         Camera camera = GameObject.Find("GUI Camera").GetComponent<Camera>();
         return camera.WorldToScreenPoint(button.GetComponent<Collider>().bounds.center);
+    }
+
+    /// <summary>The popup's accept button tapped while the popup shows (a daily gift takes two taps).</summary>
+    public static void AcceptPopups()
+    {
+        GameObject popup = GameObject.Find("GuiManager").transform.Find("Overlays/Popup").gameObject;
+        while (popup.activeInHierarchy) Tap(Button(popup, "AcceptPopupButton"));
     }
 
     public static bool Shown(GUIType type)

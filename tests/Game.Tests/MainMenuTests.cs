@@ -5,13 +5,14 @@ using Xunit;
 
 public class MainMenuTests
 {
-    static void BackToMenu()
+    /// <summary>The options, then Resume, which goes back to the main menu and shows it anew.</summary>
+    static void ReopenMenu()
     {
-        Game.instance.SetGameState(eGameState.MainMenu);
-        Engine.Step(30);
+        MainMenu.Tap(GUIType.MainMenu, "btn_options");
+        MainMenu.Tap(GUIType.Options, "Resume");
     }
 
-    static GUIPopup Popup { get { return GameObject.Find("GuiManager").transform.Find("Overlays/Popup").GetComponent<GUIPopup>(); } }
+    static GameObject Popup { get { return GameObject.Find("GuiManager").transform.Find("Overlays/Popup").gameObject; } }
 
     static string PopupText { get { return Popup.transform.Find("textMesh").GetComponent<TextMesh>().text; } }
 
@@ -27,16 +28,17 @@ public class MainMenuTests
             Assert.True(MainMenu.Shown(GUIType.InAppStore));
             Assert.False(MainMenu.Shown(GUIType.MainMenu));
 
-            BackToMenu();
+            MainMenu.Tap(GUIType.InAppStore, "btn_back");
             MainMenu.Tap(GUIType.MainMenu, "btn_options");
             Assert.True(MainMenu.Shown(GUIType.Options));
 
-            BackToMenu();
+            MainMenu.Tap(GUIType.Options, "Resume");
             MainMenu.Tap(GUIType.MainMenu, "btn_tutorial2");
             Assert.True(MainMenu.Shown(GUIType.HUD));
             Assert.Equal(PrefabsList.instance.GetSpawnerCount() - 2, Game.instance.currentLevel);
 
-            BackToMenu();
+            MainMenu.Tap(GUIType.HUD, "btn_pause");
+            MainMenu.Tap(GUIType.Options, "Menu");
             MainMenu.Tap(GUIType.MainMenu, "btn_play");
             Assert.Equal("SceneCarSelection", Application.loadedLevelName);
         }
@@ -69,45 +71,55 @@ public class MainMenuTests
             Engine.Step();
             Assert.True(Popup.activeInHierarchy);
             Assert.Equal("Do you really want to quit?", PopupText);
-            Popup.AcceptPopupButtonOnClick();
+            MainMenu.Tap(MainMenu.Button(Popup, "AcceptPopupButton"));
             Assert.Contains("Application.Quit", Engine.log);
         }
     }
 
-    static void ReopenMenu()
-    {
-        MainMenu.Screen(GUIType.MainMenu).SetGuiActive(false);
-        MainMenu.Screen(GUIType.MainMenu).SetGuiActive(true);
-    }
-
     [Fact]
-    public void TheDailyGiftComesOnceADayAfterTheFirstMission()
+    public void ADayAfterAFirstRunARestartShowsTheDailyGiftAndGivesIt()
     {
-        using (new GameWorld())
+        using (var world = new GameWorld())
         {
             MainMenu.Start();
+            Run.Mission(1);
+            MainMenu.Tap(GUIType.HUD, "btn_pause");
+            MainMenu.Tap(GUIType.Options, "Menu");
+            // Back on the menu after the first run: the first gift.
+            Assert.Equal("Daily gift!", PopupText);
+            MainMenu.AcceptPopups();
+            Assert.Equal(2f, Store.Current.FindProduct("repairKit").Quantity);
             ReopenMenu();
             Assert.False(Popup.activeInHierarchy);
 
-            // The first mission start allows the gift; the first check only starts the clock.
-            PlayerPrefs.SetInt("CanShowDailyGift", 1);
-            Game.instance.CheckForDailyGift();
-            ReopenMenu();
-            Assert.False(Popup.activeInHierarchy);
-
+            // A day later.
+            float cash = Store.Current.FindCurrency("Cash").Stock;
             PlayerPrefs.SetString("giftDayTime", DateTime.Now.AddHours(-23).ToBinary().ToString());
-            ReopenMenu();
+            world.Restart();
+            MainMenu.Start();
             Assert.True(Popup.activeInHierarchy);
             Assert.Equal("Daily gift!", PopupText);
-            Assert.Equal(2f, Store.Current.FindProduct("repairKit").Quantity);
-            Assert.Equal(5f, Store.Current.FindProduct("pulse").Quantity);
-            Assert.Equal(2, PlayerPrefs.GetInt("ConsecutiveDays"));
+            Assert.Equal("5000", Popup.transform.Find("_moneyTextMesh").GetComponent<TextMesh>().text);
+            Assert.Equal(5f, Store.Current.FindProduct("repairKit").Quantity);
+            Assert.Equal(12f, Store.Current.FindProduct("pulse").Quantity);
+            Assert.Equal(cash + 5000f, Store.Current.FindCurrency("Cash").Stock);
+            Assert.Equal(3, PlayerPrefs.GetInt("ConsecutiveDays"));
             Assert.StartsWith("Your daily gift is waiting!", NotificationsAdapter.GetInstance().Scheduled["DailyGift"].Text);
+
+            // The first tap turns to the list of days, the second closes.
+            MainMenu.Tap(MainMenu.Button(Popup, "AcceptPopupButton"));
+            Assert.True(Popup.activeInHierarchy && Popup.transform.Find("GiftList").gameObject.activeSelf);
+            string[] gifts = new string[5];
+            for (int i = 0; i < 5; i++) gifts[i] = Popup.transform.Find("Gift" + i).GetComponent<SpriteRenderer>().sprite.name;
+            Assert.Equal(new[] { "Sprite0", "Sprite1", "Sprite2", "Sprite2", "Sprite2" }, gifts);
+            Assert.Equal("2", Popup.transform.Find("Day1").GetComponent<TextMesh>().text);
+            MainMenu.Tap(MainMenu.Button(Popup, "AcceptPopupButton"));
+            Assert.False(Popup.activeInHierarchy);
         }
     }
 
     [Fact]
-    public void UnusedGiftBoxesAreExchangedForCash()
+    public void UnusedGiftBoxesAreExchangedForCashAndEscapeAcceptsAPopupWithoutCancel()
     {
         using (new GameWorld())
         {
@@ -116,7 +128,10 @@ public class MainMenuTests
             ReopenMenu();
 
             Assert.Equal("You have 3 unused gift boxes.\nThey will be exchanged for 750 cash.", PopupText);
-            Popup.AcceptPopupButtonOnClick();
+            Assert.False(Popup.transform.Find("CancelPopupButton").gameObject.activeSelf);
+            Input.SetKey(KeyCode.Escape, false, true);
+            Engine.Step();
+            Assert.False(Popup.activeInHierarchy);
             Assert.Equal(750f, Store.Current.FindCurrency("Cash").Stock);
             Assert.Equal(0f, Store.Current.FindCurrency("GiftBox").Stock);
         }
@@ -137,8 +152,7 @@ public class MainMenuTests
             Assert.Equal("StarterPack1", PlayerPrefs.GetString("LastPushId"));
             Assert.True(NotificationsAdapter.GetInstance().Scheduled.ContainsKey("StarterPack"));
 
-            starter.SendMessage("btn_buyOnClick");
-            Engine.Step(30);
+            MainMenu.Tap(MainMenu.Button(starter, "btn_buy"));
             Assert.False(starter.activeSelf);
             Assert.True(MainMenu.Shown(GUIType.InAppStore));
         }

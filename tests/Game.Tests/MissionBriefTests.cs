@@ -19,6 +19,7 @@ public class MissionBriefTests
     {
         Game.instance.SetGameState(eGameState.Win);
         Engine.Step(60);
+        MainMenu.AcceptPopups();
     }
 
     [Fact]

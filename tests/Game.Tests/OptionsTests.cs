@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -5,9 +6,17 @@ public class OptionsTests
 {
     static Transform Options { get { return MainMenu.Screen(GUIType.Options).transform; } }
 
-    static bool Shown(string name) { return Options.Find(name).gameObject.activeSelf; }
+    static Transform Find(string name) { return Options.GetComponentsInChildren<Transform>(true).First(t => t.name == name); }
 
-    static string Label(string name) { return Options.Find(name).GetComponent<TextMesh>().text; }
+    static bool Shown(string name) { return Find(name).gameObject.activeInHierarchy; }
+
+    static string Label(string name) { return Find(name).GetComponent<TextMesh>().text; }
+
+    static void Escape()
+    {
+        Input.SetKey(KeyCode.Escape, false, true);
+        Engine.Step(30);
+    }
 
     static void Tap(string button) { MainMenu.Tap(GUIType.Options, button); }
 
@@ -19,13 +28,13 @@ public class OptionsTests
             MainMenu.Start();
             MainMenu.Tap(GUIType.MainMenu, "btn_options");
             Assert.True(MainMenu.Shown(GUIType.Options));
-            Assert.False(Shown("_menuButton"));
+            Assert.False(Shown("Menu"));
 
             Tap("SoundOff");
             Tap("MusicOff");
             Assert.Equal(0f, AudioListener.volume);
             Assert.Equal(0f, AudioController.instance.music.volume);
-            Assert.True(Shown("_soundOn") && !Shown("_soundOff") && Shown("_musicOn") && !Shown("_musicOff"));
+            Assert.True(Shown("SoundOn") && !Shown("SoundOff") && Shown("MusicOn") && !Shown("MusicOff"));
 
             Assert.Equal("Buttons", Label("ControlsString"));
             Tap("Movement1_On");
@@ -36,7 +45,7 @@ public class OptionsTests
 
             Tap("btIdiomas");
             Assert.Equal("Inclinación", Label("ControlsString"));
-            Assert.Equal("Sprite1", Options.Find("_languageFlag").GetComponent<SpriteRenderer>().sprite.name);
+            Assert.Equal("Sprite1", Find("_languageFlag").GetComponent<SpriteRenderer>().sprite.name);
             var seen = new string[3];
             for (int i = 0; i < seen.Length; i++)
             {
@@ -54,6 +63,18 @@ public class OptionsTests
             Assert.Equal(0f, AudioController.instance.music.volume);
             Assert.Equal(eInputMode.turnAccelerometer, Configuration.Instance.GetTurnMode());
             Assert.Equal(2, Configuration.Instance.GetAutoAim());
+
+            MainMenu.Tap(GUIType.MainMenu, "btn_options");
+            Tap("SoundOn");
+            Tap("MusicOn");
+            Assert.Equal(1f, AudioListener.volume);
+            Assert.Equal(1f, AudioController.instance.music.volume);
+            Tap("Aiming1_On");
+            Assert.Equal(1, Configuration.Instance.GetAutoAim());
+            Tap("Aiming2_On");
+            Assert.Equal(2, Configuration.Instance.GetAutoAim());
+            Tap("BackOn");
+            Assert.True(MainMenu.Shown(GUIType.MainMenu));
         }
     }
 
@@ -64,23 +85,30 @@ public class OptionsTests
         {
             MainMenu.Start();
             MainMenu.Tap(GUIType.MainMenu, "btn_options");
-            Assert.True(Shown("_ConnectToCloud") && !Shown("_SaveOnCloud") && !Shown("_LoadFromCloud"));
+            Assert.True(Shown("Connect") && !Shown("SaveOnCloud") && !Shown("LoadFromCloud"));
 
             Tap("btnPrivacy");
             Assert.Equal("http://studio.example/game/privacy-policy/", Application.lastOpenedURL);
 
             Tap("Connect");
             Assert.Contains("Not Connected to Google Play", Engine.log);
-            Assert.True(Shown("_ConnectToCloud") && !Shown("_SaveOnCloud") && Shown("_MainPanel") && !Shown("_ConfirmPopUp"));
+            Assert.True(Shown("Connect") && !Shown("SaveOnCloud") && Shown("MainPanel") && !Shown("ConfirmPopUp"));
 
-            Assert.True(Shown("_ConsentButton"));
+            Assert.True(Shown("btnConsent"));
             Tap("btnConsent");
-            Assert.True(Shown("_RevokeConsentPopup"));
+            Assert.True(Shown("RevokeConsentPopup"));
             Tap("btnRevoke");
             Assert.False(IxviRo.GetInstance().isConsentAccepted());
             Assert.Contains("IxviRo.restartApp", Engine.log);
 
+            Tap("btnDontRevoke");
+            Assert.False(Shown("RevokeConsentPopup"));
             Tap("Resume");
+            Assert.True(MainMenu.Shown(GUIType.MainMenu));
+
+            // The back key leaves the options in one press.
+            MainMenu.Tap(GUIType.MainMenu, "btn_options");
+            Escape();
             Assert.True(MainMenu.Shown(GUIType.MainMenu));
         }
     }
@@ -88,8 +116,7 @@ public class OptionsTests
     static void PlayMissionAndPause()
     {
         MainMenu.Tap(GUIType.MissionBrief, "Play");
-        Game.instance.SetGameState(eGameState.Pause);
-        Engine.Step(30);
+        MainMenu.Tap(GUIType.HUD, "btn_pause");
     }
 
     [Fact]
@@ -102,8 +129,8 @@ public class OptionsTests
             PlayMissionAndPause();
             Assert.True(MainMenu.Shown(GUIType.Options));
             Assert.Equal(0f, Time.timeScale);
-            Assert.True(Shown("_menuButton") && Shown("_restartButton") && Shown("missionsGUI") && !Shown("optionsGUI"));
-            Assert.False(Shown("_ConnectToCloud") || Shown("_PrivacyPolicies"));
+            Assert.True(Shown("Menu") && Shown("Restart") && Shown("missionsGUI") && !Shown("optionsGUI"));
+            Assert.False(Shown("Connect") || Shown("btnPrivacy"));
             Assert.Equal(3, Options.GetComponentsInChildren<ObjectiveLineDisplay>().Length);
 
             Tap("Resume");
@@ -111,8 +138,17 @@ public class OptionsTests
             Assert.Equal(eGameState.Play, Game.instance.gameState);
             Assert.Equal(1f, Time.timeScale);
 
-            Game.instance.SetGameState(eGameState.Pause);
-            Engine.Step(30);
+            // Back on the pause menu, the back key resumes in one press.
+            MainMenu.Tap(GUIType.HUD, "btn_pause");
+            Escape();
+            Assert.True(MainMenu.Shown(GUIType.HUD));
+            MainMenu.Tap(GUIType.HUD, "btn_pause");
+            Tap("ShowOptions");
+            Assert.True(Shown("optionsGUI") && !Shown("missionsGUI"));
+            Tap("btCamera");
+            Assert.Equal(2, PlayerPrefs.GetInt("IngameCamera"));
+            Tap("Movement1_On");
+            Assert.Equal(eInputMode.turnAccelerometer, Configuration.Instance.GetTurnMode());
             Tap("Restart");
             Assert.True(MainMenu.Shown(GUIType.MissionBrief));
             Assert.Equal(eGameState.Begin, Game.instance.gameState);

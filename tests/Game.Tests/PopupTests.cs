@@ -1,15 +1,9 @@
-using Market;
 using UnityEngine;
-using UnityEngine.Purchasing;
 using Xunit;
 
 public class PopupTests
 {
-    static Transform Overlay(string name) { return GameObject.Find("GuiManager").transform.Find("Overlays/" + name); }
-
-    static GUIPopup Popup { get { return Overlay("Popup").GetComponent<GUIPopup>(); } }
-
-    static bool Shown(Transform overlay, string child) { return overlay.Find(child).gameObject.activeSelf; }
+    static GameObject Popup { get { return GameObject.Find("GuiManager").transform.Find("Overlays/Popup").gameObject; } }
 
     static void Escape()
     {
@@ -18,87 +12,30 @@ public class PopupTests
     }
 
     [Fact]
-    public void ThePopupRunsTheCallbackOfTheButtonPressedAndGivesTheInputBack()
+    public void ThePopupTakesTheTouchesOverTheScreenAndRunsTheCallbackOfTheButtonPressed()
     {
         using (new GameWorld())
         {
             MainMenu.Start();
-            string pressed = "";
-            GuiManager.instance.ShowPopup("lblConfirmQuit", true, () => pressed += "accept ", () => pressed += "cancel ");
-            Assert.True(Popup.activeInHierarchy && Shown(Popup.transform, "CancelPopupButton"));
+            Escape();
+            Assert.True(Popup.activeInHierarchy);
             Assert.Equal("Do you really want to quit?", Popup.transform.Find("textMesh").GetComponent<TextMesh>().text);
             Assert.False(MainMenu.Screen(GUIType.MainMenu).inputActive);
 
-            Popup.CancelPopupButtonOnClick();
+            // A finger on a menu button under the popup reaches the popup, not the button.
+            MainMenu.Tap(MainMenu.Button(MainMenu.Screen(GUIType.MainMenu).gameObject, "btn_store"));
+            Assert.True(Popup.activeInHierarchy);
+            Assert.False(MainMenu.Shown(GUIType.InAppStore));
+
+            MainMenu.Tap(MainMenu.Button(Popup, "CancelPopupButton"));
             Assert.False(Popup.activeInHierarchy);
             Assert.True(MainMenu.Screen(GUIType.MainMenu).inputActive);
 
-            // Without a cancel button, escape accepts.
-            GuiManager.instance.ShowPopup("lblConfirmQuit", false, () => pressed += "accept ", () => pressed += "cancel ");
-            Assert.False(Shown(Popup.transform, "CancelPopupButton"));
+            // With the cancel button shown, escape cancels.
+            Escape();
             Escape();
             Assert.False(Popup.activeInHierarchy);
-            Assert.Equal("cancel accept ", pressed);
-        }
-    }
-
-    [Fact]
-    public void TheDailyGiftPopupTurnsToTheListOfDaysBeforeItCloses()
-    {
-        using (new GameWorld())
-        {
-            MainMenu.Start();
-            GuiManager.instance.ShowDailyGift("lblDailyGift", 3, false);
-            Assert.Equal("10000", Popup.transform.Find("_moneyTextMesh").GetComponent<TextMesh>().text);
-
-            Popup.AcceptPopupButtonOnClick();
-            Assert.True(Popup.activeInHierarchy && Shown(Popup.transform, "GiftList") && !Shown(Popup.transform, "textMesh"));
-            string[] gifts = new string[5];
-            for (int i = 0; i < 5; i++) gifts[i] = Popup.transform.Find("Gift" + i).GetComponent<SpriteRenderer>().sprite.name;
-            Assert.Equal(new[] { "Sprite0", "Sprite0", "Sprite1", "Sprite2", "Sprite2" }, gifts);
-            Assert.Equal("3", Popup.transform.Find("Day2").GetComponent<TextMesh>().text);
-
-            Popup.AcceptPopupButtonOnClick();
-            Assert.False(Popup.activeInHierarchy);
-        }
-    }
-
-    [Fact]
-    public void TheStarterPackShowsThePackAskedForAndCloses()
-    {
-        using (new GameWorld())
-        {
-            MainMenu.Start();
-            Transform starter = Overlay("StarterPack");
-            starter.GetComponent<StarterPack>().ShowPopup(3);
-            Assert.True(Shown(starter, "Pack2") && !Shown(starter, "Pack0"));
-
-            starter.SendMessage("btn_closeOnClick");
-            Assert.False(starter.gameObject.activeSelf);
-            Assert.False(MainMenu.Shown(GUIType.InAppStore));
-        }
-    }
-
-    [Fact]
-    public void TheOfferShowsItsPackAndClosesOnlyOncePaid()
-    {
-        using (new GameWorld())
-        {
-            UnityPurchasing.SetLocalizedPrice("cashPack4", "$4.99");
-            MainMenu.Start();
-            Transform offer = Overlay("Offer");
-            offer.GetComponent<GuiOffer>().ShowPopup("cashPack4");
-            Assert.Equal("850,000", offer.Find("valueText").GetComponent<TextMesh>().text);
-            Assert.Equal("$4.99", offer.Find("priceText").GetComponent<TextMesh>().text);
-
-            offer.SendMessage("btn_buyOnClick");
-            Assert.True(offer.gameObject.activeSelf);
-            Assert.Equal(0f, Store.Current.FindCurrency("Cash").Stock);
-
-            UnityPurchasing.PaymentsSucceed = true;
-            offer.SendMessage("btn_buyOnClick");
-            Assert.False(offer.gameObject.activeSelf);
-            Assert.Equal(850000f, Store.Current.FindCurrency("Cash").Stock);
+            Assert.DoesNotContain("Application.Quit", Engine.log);
         }
     }
 }

@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using UnityEngine;
+using UnityEngine.Purchasing;
 using Xunit;
 
 public class PushTests
@@ -12,16 +13,17 @@ public class PushTests
     {
         Transform overlays = GameObject.Find("GuiManager").transform.Find("Overlays");
         Transform starter = overlays.Find("StarterPack"), offer = overlays.Find("Offer");
-        if (starter.gameObject.activeSelf) return starter.Cast<Transform>().First(t => t.gameObject.activeSelf).name;
+        if (starter.gameObject.activeSelf) return starter.Cast<Transform>().First(t => t.gameObject.activeSelf && t.name.StartsWith("Pack")).name;
         if (offer.gameObject.activeSelf) return offer.Find("valueText").GetComponent<TextMesh>().text;
         return "none";
     }
 
     [Fact]
-    public void EachMenuStartShowsTheNextPushInTurnOncePerTwelveHours()
+    public void EachMenuStartShowsTheNextPushInTurnOncePerTwelveHoursAndItsButtonsWork()
     {
         using (var world = new GameWorld())
         {
+            UnityPurchasing.SetLocalizedPrice("cashPack4", "$4.99");
             PlayerPrefs.SetInt("SPWinCount", 6);
             var shown = new string[5];
             for (int i = 0; i < shown.Length; i++)
@@ -38,10 +40,31 @@ public class PushTests
             Assert.Equal(new[] { "Pack0", "Pack2", "Pack1", "Pack3", "850,000" }, shown);
             Assert.Equal("offer6", PushesManager.Instance.currentIAPOffer);
 
-            GameObject.Find("GuiManager/Overlays/Offer").SendMessage("btn_closeOnClick");
-            MainMenu.Screen(GUIType.MainMenu).SetGuiActive(false);
-            MainMenu.Screen(GUIType.MainMenu).SetGuiActive(true);
+            // The offer is bought right there, and closes only once paid.
+            GameObject offer = GameObject.Find("GuiManager/Overlays/Offer");
+            Assert.Equal("$4.99", offer.transform.Find("priceText").GetComponent<TextMesh>().text);
+            MainMenu.Tap(MainMenu.Button(offer, "btn_buy"));
+            Assert.True(offer.activeSelf);
+            Assert.Equal(0f, ZombieStore.instance.FindCurrency("Cash").Stock);
+            UnityPurchasing.PaymentsSucceed = true;
+            MainMenu.Tap(MainMenu.Button(offer, "btn_buy"));
+            Assert.False(offer.activeSelf);
+            Assert.Equal(850000f, ZombieStore.instance.FindCurrency("Cash").Stock);
+
+            // Within twelve hours the menu shows no push again.
+            MainMenu.Tap(GUIType.MainMenu, "btn_options");
+            MainMenu.Tap(GUIType.Options, "Resume");
             Assert.Equal("none", OverlayShown());
+
+            // A push's starter pack closes without opening the store.
+            PlayerPrefs.SetInt("pushIndex", 0);
+            PlayerPrefs.SetString("LastPush", Ago(13));
+            world.Restart();
+            MainMenu.Start();
+            GameObject starter = GameObject.Find("GuiManager/Overlays/StarterPack");
+            MainMenu.Tap(MainMenu.Button(starter, "btn_close"));
+            Assert.False(starter.activeSelf);
+            Assert.True(MainMenu.Shown(GUIType.MainMenu));
         }
     }
 

@@ -5,11 +5,13 @@ public class RateTests
 {
     static bool Shown(GUIType screen, string name) { return MainMenu.Screen(screen).transform.Find(name).gameObject.activeSelf; }
 
+    /// <summary>A finger held a moment on the star.</summary>
     static void Hold(string star)
     {
-        MainMenu.Screen(GUIType.Rate).SendMessage(star + "OnPointerHold");
+        MainMenu.Hold(MainMenu.Button(MainMenu.Screen(GUIType.Rate).gameObject, star), 1);
     }
 
+    /// <summary>The screen as the end of a run opens it; the rate stand-in never asks for the simple one.</summary>
     static void Open(GUIType screen, int mode)
     {
         GuiManager.instance.SetGameMode(mode);
@@ -27,12 +29,13 @@ public class RateTests
             MainMenu.Tap(GUIType.MissionBrief, "Play");
             Game.instance.SetGameState(eGameState.Win);
             Engine.Step(60);
+            MainMenu.AcceptPopups();
             MainMenu.Tap(GUIType.MissionDebrief, "Next");
             Assert.True(MainMenu.Shown(GUIType.Rate));
-            Assert.False(Shown(GUIType.Rate, "RateButton"));
+            Assert.False(Shown(GUIType.Rate, "Rate"));
 
             Hold("star3");
-            Assert.True(Shown(GUIType.Rate, "Star2") && !Shown(GUIType.Rate, "Star3") && Shown(GUIType.Rate, "RateButton"));
+            Assert.True(Shown(GUIType.Rate, "Star2") && !Shown(GUIType.Rate, "Star3") && Shown(GUIType.Rate, "Rate"));
             MainMenu.Tap(GUIType.Rate, "Rate");
             Assert.True(Shown(GUIType.Rate, "Thanks") && !Shown(GUIType.Rate, "GoToGoogle"));
 
@@ -48,15 +51,19 @@ public class RateTests
     }
 
     [Fact]
-    public void FeedbackThanksAndExitInTheEndlessRunGoesBackToThePowerUps()
+    public void ALowScoreAfterAnEndlessRunThanksAndExitGoesBackToThePowerUps()
     {
         using (new GameWorld())
         {
             MainMenu.Start();
-            Open(GUIType.Rate, 2);
-            MainMenu.Tap(GUIType.Rate, "SendFeedback");
-            Assert.Contains("IxviRo.SendFeedback", Engine.log);
+            Run.Endless();
+            Run.Wreck();
+            MainMenu.AcceptPopups();
+            MainMenu.Tap(GUIType.EndGame, "btn_restart");
+            Hold("star2");
+            MainMenu.Tap(GUIType.Rate, "Rate");
             Assert.True(Shown(GUIType.Rate, "Thanks"));
+            Assert.DoesNotContain(Engine.log, l => l.StartsWith("IxviRo.Rate"));
 
             MainMenu.Tap(GUIType.Rate, "Exit");
             Assert.True(MainMenu.Shown(GUIType.PowerUpSelection));

@@ -26,6 +26,7 @@ public class ResultsTests
             Assert.Equal("235", Label("LabelMoney"));
             Assert.True(MainMenu.Screen(GUIType.EndGame).transform.Find("btn_restart").gameObject.activeSelf);
 
+            MainMenu.AcceptPopups();   // the first daily gift
             MainMenu.Tap(GUIType.EndGame, "btn_achievements");
             Assert.Contains("Not Connected to Google Play", Engine.log);
             Assert.True(MainMenu.Shown(GUIType.EndGame));
@@ -52,6 +53,7 @@ public class ResultsTests
             MainMenu.Start();
             if (mode == 1) Run.Mission(1); else Run.Endless();
             Run.Wreck();
+            MainMenu.AcceptPopups();
             MainMenu.Tap(GUIType.EndGame, button);
 
             Assert.True(MainMenu.Shown(screen));

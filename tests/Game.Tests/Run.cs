@@ -20,11 +20,7 @@ public static class Run
         GuiManager.instance.ChangeGUI(GUIType.ModeSelection);
         Engine.Step(30);
         MainMenu.Tap(GUIType.ModeSelection, "Missions");
-        PointerEventArgs args;
-        args.position = Vector2.zero;
-        args.gameObject = Object.FindObjectsOfType<LevelButtonController>().First(b => b.level == level).gameObject;
-        MainMenu.Screen(GUIType.LevelSelection).SendMessage("LevelButtonOnClick", args);
-        Engine.Step(30);
+        MainMenu.Tap(Object.FindObjectsOfType<LevelButtonController>().First(b => b.level == level).gameObject);
         if (play) MainMenu.Tap(GUIType.MissionBrief, "Play");
     }
 

@@ -106,6 +106,7 @@ public class RunTests
             Assert.Equal(60, Run.Car.weapon.MaxAmmo);
 
             Run.Wreck();
+            MainMenu.AcceptPopups();
             MainMenu.Tap(GUIType.EndGame, "btn_mainmenu");
             Run.Mission(1);
             Assert.Equal(3f, Run.Car.maxHealth);

@@ -13,79 +13,110 @@ public class StoreTests
         {
             UnityPurchasing.SetLocalizedPrice("cashPack1", "$0.99");
             UnityPurchasing.SetLocalizedPrice("bundlePack", "$9.99");
-            // A save that says ads not removed (with no key, Configuration reads them as removed).
-            PlayerPrefs.SetFloat("RemoveAdsPurchased", 0f);
             Store store = Store.Open();
             Assert.Equal("$0.99", store.Text("Pack1Price"));
             Assert.Equal("$9.99", store.Text("BundlePrice"));
             Assert.False(store.Find("Loading").activeSelf);
-            store.Click("btn_storeOnClick");
+            store.Tap("btn_store");
             Transform reward = store.Find("VideoReward").transform.Find("Reward");
             Assert.Equal("Watch a video: 500", reward.GetComponent<TextMesh>().text);
             Assert.Equal(3000, reward.GetComponent<MeshRenderer>().material.renderQueue);
 
-            store.Click("btn_buy_pack1OnClick");
+            store.Tap("btn_buy_pack1");
             Assert.Equal(0, ZombieStore.instance.FindCurrency("Cash").Stock);
             Assert.False(store.Find("Confirm").activeSelf);
             Assert.Contains("Purchase Failed: 'cashPack1'", Engine.log);
 
             UnityPurchasing.PaymentsSucceed = true;
-            store.Click("btn_buy_pack1OnClick");
+            store.Tap("btn_buy_pack1");
             Assert.Equal(120000, ZombieStore.instance.FindCurrency("Cash").Stock);
             Assert.Equal("120,000", BxNativeLanguage.Instance.GetLanguageValue("lblCashPack1"));
             Assert.True(store.Find("Confirm").activeSelf);
-            store.Click("AcceptConfirmOnClick");
+            store.Tap("AcceptConfirm");
 
-            store.Click("btn_starter1OnClick");
+            // The sixth pack lies past the screen's edge until the arrow scrolls it in.
+            Assert.True(MainMenu.Point(store.Find("btn_buy_pack6")).x > Screen.width);
+            store.Tap("btn_right");
+            store.Tap("btn_buy_pack6");
+            Assert.Equal(120000 + 4750000, ZombieStore.instance.FindCurrency("Cash").Stock);
+            store.Tap("AcceptConfirm");
+
+            store.Tap("btn_Offers");
+            store.Tap("btn_starter1");
             Assert.True(ZombieStore.instance.FindProduct("starterPack1").IsBought());
             Assert.Equal(1, PlayerPrefs.GetInt("starterPack1Bought"));
             Assert.Equal("5", store.Text("Medkits"));
             Assert.Equal("5", store.Text("Pulses"));
+            store.Tap("AcceptConfirm");
 
-            store.Click("btn_buy_bundleOnClick");
+            store.Tap("btn_Offers");
+            store.Tap("btn_buy_bundle");
             Assert.Equal(1, PlayerPrefs.GetInt("bundleBought"));
             Assert.Equal(1, ZombieStore.instance.FindProduct("bundlePack").Quantity);
-            Assert.Equal(120000 + 25000 + 150000, ZombieStore.instance.FindCurrency("Cash").Stock);
-
-            Assert.True(IxviRo.GetInstance().IsAdsEnabled());
-            store.Click("btn_remove_adsOnClick");
-            Assert.True(ZombieStore.instance.FindProduct("removeAds").IsBought());
-            Assert.False(store.Find("RemoveAds").activeSelf);
-            Assert.False(IxviRo.GetInstance().IsAdsEnabled());
+            Assert.Equal(120000 + 4750000 + 25000 + 150000, ZombieStore.instance.FindCurrency("Cash").Stock);
         }
     }
 
     [Fact]
-    public void RepairKitsAndPulsesAreBoughtWithCashAndTheRewardedVideoReportsNoVideo()
+    public void ANewPlayerSeesAdsUntilRemoveAdsIsPaidAndTheyStayOffAfterARestart()
+    {
+        using (var world = new GameWorld())
+        {
+            Store store = Store.Open();
+            Assert.True(IxviRo.GetInstance().IsAdsEnabled());
+            Assert.True(IxviRo.GetInstance().IsBannerShowing());
+            store.Tap("btn_remove_ads");
+            Assert.True(IxviRo.GetInstance().IsAdsEnabled());
+            Assert.True(store.Find("btn_remove_ads").activeSelf);
+
+            UnityPurchasing.PaymentsSucceed = true;
+            store.Tap("btn_remove_ads");
+            Assert.True(ZombieStore.instance.FindProduct("removeAds").IsBought());
+            Assert.False(store.Find("btn_remove_ads").activeSelf);
+            Assert.False(IxviRo.GetInstance().IsAdsEnabled());
+
+            world.Restart();
+            MainMenu.Start();
+            Assert.False(IxviRo.GetInstance().IsAdsEnabled());
+            Assert.False(IxviRo.GetInstance().IsBannerShowing());
+        }
+    }
+
+    [Fact]
+    public void RepairKitsAndPulsesAreBoughtWithCashOrRefusedAndNoVideoIsOffered()
     {
         using (var world = new GameWorld())
         {
             Store store = Store.Open();
             ZombieStore.instance.Give("Cash", 20000);
-            store.Click("btn_powerupsOnClick");
+            store.Tap("btn_powerups");
 
-            store.Click("btn_repair5OnClick");
+            store.Tap("btn_repair5");
             Assert.StartsWith("Buy for 13,500 ", store.Text("ConfirmText"));
-            store.Click("AcceptProductTransactionOnClick");
+            store.Tap("AcceptProductTransaction");
             Assert.Equal(5, ZombieStore.instance.FindProduct("repairKit").Quantity);
             Assert.Equal("5", store.Text("Medkits"));
             Assert.Equal(6500, ZombieStore.instance.FindCurrency("Cash").Stock);
 
-            store.Click("btn_tesla10OnClick");
-            store.Click("AcceptProductTransactionOnClick");
+            store.Tap("btn_tesla10");
+            store.Tap("AcceptProductTransaction");
             Assert.True(store.Find("NotEnough").activeSelf);
             Assert.Equal(0, ZombieStore.instance.FindProduct("pulse").Quantity);
             Assert.Equal(6500, ZombieStore.instance.FindCurrency("Cash").Stock);
-            store.Click("AcceptNotEnoughOnClick");
+            store.Tap("AcceptNotEnough");
 
-            Assert.False(store.Find("Rewarded").activeSelf);
-            store.Click("btn_moneyVideoOnClick");
-            Assert.True(store.Find("NoVideo").activeSelf);
-            Assert.Equal(6500, ZombieStore.instance.FindCurrency("Cash").Stock);
+            store.Tap("btn_tesla1");
+            store.Tap("CancelProductTransaction");
+            Assert.Equal(0, ZombieStore.instance.FindProduct("pulse").Quantity);
+            store.Tap("btn_store");
+            Assert.False(store.Find("btn_moneyVideo").activeSelf);
+
+            store.Tap("btn_back");
+            Assert.True(MainMenu.Shown(GUIType.MainMenu));
         }
     }
 
-    /// <summary>The InAppStore screen of SceneMainMenu, opened through GuiManager.</summary>
+    /// <summary>The InAppStore screen of SceneMainMenu, opened by the main menu's store button.</summary>
     class Store
     {
         GameObject root;
@@ -93,14 +124,13 @@ public class StoreTests
         public static Store Open()
         {
             MainMenu.Start();
-            GuiManager.instance.ChangeGUI(GUIType.InAppStore);
-            Engine.Step(10);
+            MainMenu.Tap(GUIType.MainMenu, "btn_store");
             return new Store { root = MainMenu.Screen(GUIType.InAppStore).gameObject };
         }
 
         public GameObject Find(string name)
         {
-            return root.transform.Find(name).gameObject;
+            return root.GetComponentsInChildren<Transform>(true).First(t => t.name == name).gameObject;
         }
 
         public string Text(string name)
@@ -108,11 +138,10 @@ public class StoreTests
             return Find(name).GetComponent<TextMesh>().text;
         }
 
-        /// <summary>A button of the screen, as the touch dispatcher calls it.</summary>
-        public void Click(string handler)
+        /// <summary>A finger on the button shown, then the store settles.</summary>
+        public void Tap(string button)
         {
-            root.SendMessage(handler);
-            Engine.Step(10);
+            MainMenu.Tap(MainMenu.Button(root, button));
         }
     }
 }
