@@ -1,5 +1,6 @@
 // Stand-in for the BX SDK's native language service: application language and text look-up
-// from the game's language table (Language.tsv beside the program).
+// from the game's language table (Language.tsv beside the program). The application language is
+// kept across starts, in BxLanguage.txt in the data folder.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -48,11 +49,22 @@ public class BxNativeLanguage
             string[] cells = lines[i].Split('\t');
             _rows[cells[0]] = cells;
         }
+        if (File.Exists(LanguageFile))
+        {
+            _language = File.ReadAllText(LanguageFile);
+        }
+    }
+
+    private static string LanguageFile
+    {
+        get { return Path.Combine(UnityEngine.Application.persistentDataPath, "BxLanguage.txt"); }
     }
 
     public void SetApplicationLanguage(string language)
     {
         _language = language;
+        Directory.CreateDirectory(UnityEngine.Application.persistentDataPath);
+        File.WriteAllText(LanguageFile, language);
     }
 
     public string GetApplicationLanguage()

@@ -12,7 +12,7 @@ public class OptionsTests
     static void Tap(string button) { MainMenu.Tap(GUIType.Options, button); }
 
     [Fact]
-    public void TheSettingsAreStoredAndTheAudioControllerAppliesThemAtTheNextStart()
+    public void TheSettingsAndTheLanguageAreStoredAndAppliedAtTheNextStart()
     {
         using (var world = new GameWorld())
         {
@@ -37,13 +37,13 @@ public class OptionsTests
             Tap("btIdiomas");
             Assert.Equal("Inclinación", Label("ControlsString"));
             Assert.Equal("Sprite1", Options.Find("_languageFlag").GetComponent<SpriteRenderer>().sprite.name);
-            var seen = new string[3];
+            var seen = new string[2];
             for (int i = 0; i < seen.Length; i++)
             {
                 Tap("btIdiomas");
                 seen[i] = Label("autoAimString");
             }
-            Assert.Equal(new[] { "Mira automática: NÃO", "Автоприцел: ВЫКЛ", "Auto aim: OFF" }, seen);
+            Assert.Equal(new[] { "Mira automática: NÃO", "Автоприцел: ВЫКЛ" }, seen);
 
             Tap("btCamera");
             Assert.Equal(2, PlayerPrefs.GetInt("IngameCamera"));
@@ -54,6 +54,10 @@ public class OptionsTests
             Assert.Equal(0f, AudioController.instance.music.volume);
             Assert.Equal(eInputMode.turnAccelerometer, Configuration.Instance.GetTurnMode());
             Assert.Equal(2, Configuration.Instance.GetAutoAim());
+            MainMenu.Tap(GUIType.MainMenu, "btn_options");
+            Assert.Equal("Автоприцел: ВЫКЛ", Label("autoAimString"));
+            Tap("btIdiomas");
+            Assert.Equal("Auto aim: OFF", Label("autoAimString"));
         }
     }
 
