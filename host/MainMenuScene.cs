@@ -115,7 +115,8 @@ public static partial class Scenes
                 return Add<GuiMissionDebriefController>(go, "objectiveDisplay", Objectives(go),
                     "_buttons", new[] { "Next", "Restart", "Menu" }.Select(b => go.transform.Find(b).gameObject).ToArray());
             case GUIType.Options:
-                return Fill(Add<GUIOptionsController>(go, "languageSprites", Blanks<Sprite>(4), "objectiveDisplay", Objectives(go)));
+                return Fill(Add<GUIOptionsController>(go, "languageSprites", Blanks<Sprite>(4), "objectiveDisplay", Objectives(go),
+                    "_savedDateTime", Text("_savedDateTime", go, "").gameObject));
             case GUIType.Rate:
                 return Fill(Add<RateController>(go, "Stars", Children(go, "Star", 5)));
             case GUIType.RateSimple:

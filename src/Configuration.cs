@@ -683,8 +683,8 @@ public class Configuration {
         MemoryStream _mem = new MemoryStream(data);
         BinaryReader _binReader = new BinaryReader(_mem);
 
-        // Each id/value pair goes straight into PlayerPrefs; _missionData in memory is not updated
-        // here. A truncated array makes BinaryReader throw partway through, after the earlier
+        // Each id/value pair goes straight into PlayerPrefs, and _missionData is read back from
+        // them. A truncated array makes BinaryReader throw partway through, after the earlier
         // pairs are already stored.
         int _count = _binReader.ReadInt32();
         
@@ -696,7 +696,7 @@ public class Configuration {
             
             PlayerPrefs.SetInt(_id, _value);
         }
-        
+        LoadMissionData();
 
         _binReader.Close();
     }

@@ -110,6 +110,14 @@ public class ZombieGooglePlayGames : MonoBehaviour
         }
     }
 
+    /// <summary>
+    /// Play Games is started as the SDK asks, which makes it the platform of Social.Active.
+    /// </summary>
+    void Awake()
+    {
+        PlayGamesPlatform.Activate();
+    }
+
     public bool isLogedIn
     {
         get { return PlayGamesPlatform.Instance.localUser.authenticated; }

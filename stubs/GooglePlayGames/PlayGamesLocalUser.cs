@@ -1,25 +1,24 @@
-// Stand-in for Google Play Games' local user: not signed in.
+// Stand-in for Google Play Games' local user.
 using System;
 using GooglePlayGames.BasicApi;
+using UnityEngine.SocialPlatforms;
 
 namespace GooglePlayGames
 {
-    public class PlayGamesLocalUser
+    public class PlayGamesLocalUser : ILocalUser
     {
         /// <summary>
-        /// Always false: sign-in never succeeds here.
+        /// Set by PlayGamesPlatform.Authenticate.
         /// </summary>
-        public bool authenticated
-        {
-            get { return false; }
-        }
+        public bool authenticated { get; internal set; }
 
         /// <summary>
-        /// Not signed in: answers at once with SignInRequired and stats that hold no value.
+        /// Not signed in: SignInRequired. Signed in: the service holds no statistics of the
+        /// player, so the stats it gives have no value.
         /// </summary>
         public void GetStats(Action<CommonStatusCodes, PlayerStats> callback)
         {
-            callback(CommonStatusCodes.SignInRequired, new PlayerStats());
+            callback(authenticated ? CommonStatusCodes.Success : CommonStatusCodes.SignInRequired, new PlayerStats());
         }
     }
 }

@@ -1,23 +1,42 @@
-// Stand-in for Google Play Games' PlayGamesPlatform: never signed in.
+// Stand-in for Google Play Games' PlayGamesPlatform: signed in only when a test's own call sets
+// SignInSucceeds.
 using System;
+using System.Collections.Generic;
+using System.Linq;
 using GooglePlayGames.BasicApi.Events;
 using GooglePlayGames.BasicApi.Quests;
 using GooglePlayGames.BasicApi.SavedGame;
+using UnityEngine;
+using UnityEngine.SocialPlatforms;
 
 namespace GooglePlayGames
 {
     /// <summary>
-    /// The player is not signed in and sign-in fails, so every request reports failure at once
-    /// and the clients it hands out report failure or do nothing.
+    /// Sign-in fails unless SignInSucceeds is set, and until the player is signed in every request
+    /// reports failure at once. Signed in, the achievement steps and unlocks the game reports are
+    /// kept and listed by the achievements UI, and the clients it hands out serve the player.
     /// </summary>
-    public class PlayGamesPlatform
+    public class PlayGamesPlatform : ISocialPlatform
     {
+        /// <summary>
+        /// Set by a test's own call only: the device has an account that signs in.
+        /// </summary>
+        public static bool SignInSucceeds;
+
         private static PlayGamesPlatform _instance;
 
-        private readonly ISavedGameClient _savedGame = new SavedGameClient();
-        private readonly IQuestsClient _quests = new QuestsClient();
-        private readonly EventsClient _events = new EventsClient();
         private readonly PlayGamesLocalUser _localUser = new PlayGamesLocalUser();
+        private readonly ISavedGameClient _savedGame;
+        private readonly IQuestsClient _quests;
+        private readonly EventsClient _events;
+        private readonly Dictionary<string, double> _achievements = new Dictionary<string, double>();
+
+        private PlayGamesPlatform()
+        {
+            _savedGame = new SavedGameClient(_localUser);
+            _quests = new QuestsClient(_localUser);
+            _events = new EventsClient(_localUser);
+        }
 
         public static PlayGamesPlatform Instance
         {
@@ -29,6 +48,15 @@ namespace GooglePlayGames
                 }
                 return _instance;
             }
+        }
+
+        /// <summary>
+        /// Makes Play Games the platform Social.Active answers for.
+        /// </summary>
+        public static PlayGamesPlatform Activate()
+        {
+            Social.Active = Instance;
+            return Instance;
         }
 
         public ISavedGameClient SavedGame
@@ -46,42 +74,60 @@ namespace GooglePlayGames
             get { return _events; }
         }
 
-        public PlayGamesLocalUser localUser
+        public ILocalUser localUser
         {
             get { return _localUser; }
         }
 
-        /// <summary>
-        /// There is no sign-in service: the attempt fails at once.
-        /// </summary>
         public void Authenticate(Action<bool> callback)
         {
-            callback(false);
+            _localUser.authenticated = SignInSucceeds;
+            callback(SignInSucceeds);
         }
 
+        /// <summary>
+        /// Adds the steps to the achievement's count.
+        /// </summary>
         public void IncrementAchievement(string achievementId, int steps, Action<bool> callback)
         {
-            callback(false);
+            if (_localUser.authenticated)
+            {
+                double count;
+                _achievements.TryGetValue(achievementId, out count);
+                _achievements[achievementId] = count + steps;
+            }
+            callback(_localUser.authenticated);
         }
 
+        /// <summary>
+        /// Sets the achievement's progress in percent (100 unlocks it).
+        /// </summary>
         public void ReportProgress(string achievementId, double progress, Action<bool> callback)
         {
-            callback(false);
+            if (_localUser.authenticated)
+            {
+                _achievements[achievementId] = progress;
+            }
+            callback(_localUser.authenticated);
         }
 
+        /// <summary>
+        /// Logs each achievement reported with its steps or progress, as the UI would list them.
+        /// </summary>
         public void ShowAchievementsUI()
         {
-            UnityEngine.Debug.Log("PlayGamesPlatform.ShowAchievementsUI: not signed in");
+            Debug.Log("PlayGamesPlatform.ShowAchievementsUI: " + (_localUser.authenticated
+                ? string.Join(", ", _achievements.Select(a => a.Key + " " + a.Value)) : "not signed in"));
         }
 
         public void ShowLeaderboardUI()
         {
-            UnityEngine.Debug.Log("PlayGamesPlatform.ShowLeaderboardUI: not signed in");
+            Debug.Log("PlayGamesPlatform.ShowLeaderboardUI" + (_localUser.authenticated ? "" : ": not signed in"));
         }
 
         public void ShowLeaderboardUI(string leaderboardId)
         {
-            UnityEngine.Debug.Log("PlayGamesPlatform.ShowLeaderboardUI " + leaderboardId + ": not signed in");
+            Debug.Log("PlayGamesPlatform.ShowLeaderboardUI " + leaderboardId + (_localUser.authenticated ? "" : ": not signed in"));
         }
     }
 }

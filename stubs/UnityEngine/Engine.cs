@@ -56,6 +56,7 @@ namespace UnityEngine
             Application.loadedLevel = -1;
             Application.lastOpenedURL = null;
             AudioListener.volume = 1f;
+            Social.Reset();
             PlayerPrefs.Load();
         }
 

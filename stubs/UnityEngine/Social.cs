@@ -1,4 +1,5 @@
-// Stand-in for Unity's Social API: the active platform's local user is not signed in.
+// Stand-in for Unity's Social API: Unity's own platform, whose local user is not signed in, until
+// the game activates another (Play Games).
 namespace UnityEngine.SocialPlatforms
 {
     public interface ILocalUser
@@ -25,5 +26,8 @@ namespace UnityEngine
         }
 
         public static ISocialPlatform Active { get; set; } = new NobodySignedIn();
+
+        /// <summary>A new start begins on Unity's own platform again.</summary>
+        internal static void Reset() { Active = new NobodySignedIn(); }
     }
 }

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using GooglePlayGames;
 using GooglePlayGames.BasicApi.Quests;
 using UnityEngine;
 using Xunit;
@@ -80,47 +81,6 @@ public class GooglePlayTests
     }
 
     [Fact]
-    public void ASaveInTheSavedGameLayoutBringsBackTheStoreAndTheMissions()
-    {
-        using (var world = new GameWorld())
-        {
-            ZombieStore store = Store();
-            store.Give("Cash", 500);
-            store.Give("pulse", 3);
-            Configuration.Instance.SetMissionData(2, 3);
-
-            var stream = new MemoryStream();
-            var writer = new BinaryWriter(stream);
-            writer.Write(Configuration.Instance.DateTimeUnParse(new DateTime(2024, 5, 6, 7, 8, 0)));
-            byte[] storeData = store.SerializeInventory();
-            writer.Write(storeData.Length);
-            writer.Write(storeData);
-            byte[] configurationData = Configuration.Instance.SerializeToByteArray();
-            writer.Write(configurationData.Length);
-            writer.Write(configurationData);
-            byte[] save = stream.ToArray();
-
-            var loaded = new List<bool>();
-            var savedGames = Cloud.Instance.GetComponent<GooglePlayServicesSavedGames>();
-            savedGames.LoadSavedGame(loaded.Add);
-            savedGames.SendMessage("loadCallback", save);
-            savedGames.LoadSavedGame(loaded.Add);
-            savedGames.SendMessage("loadCallback", new byte[0]);
-            Assert.Equal(new[] { true, false }, loaded);
-
-            store.Take(store.FindCurrency("Cash"), 200);
-            store.Take(store.FindProduct("pulse"), 3);
-            Configuration.Instance.SetMissionData(2, 0);
-            Cloud.Instance.SendMessage("ReadSavedData", save);
-            Cloud.Instance.DeserializeData();
-
-            Assert.Equal(500, store.FindCurrency("Cash").Stock);
-            Assert.Equal(3, store.FindProduct("pulse").Quantity);
-            Assert.Equal(3, PlayerPrefs.GetInt("Mission2"));
-        }
-    }
-
-    [Fact]
     public void PlayerStatTypeIsAskedOnlyWhileNoneIsStoredAndAFailedAskIsNotStored()
     {
         using (var world = new GameWorld())
@@ -139,18 +99,118 @@ public class GooglePlayTests
     }
 
     [Fact]
-    public void WithoutSignInLoginFailsAndQuestsComeBackEmpty()
+    public void WithoutSignInTheMenusButtonsFailAndQuestsComeBackEmpty()
     {
         using (var world = new GameWorld())
         {
-            bool? signedIn = null;
+            MainMenu.Start();
+            MainMenu.Tap(GUIType.MainMenu, "btn_achievements");
+            MainMenu.Tap(GUIType.MainMenu, "btn_leaderboard");
             List<IQuest> quests = null;
-            ZombieGooglePlayGames.Instance.Login(success => signedIn = success);
             ZombieGooglePlayGames.Instance.Events.GetQuests(q => quests = q, true);
 
-            Assert.False(signedIn);
+            Assert.Equal(2, Engine.log.Count(l => l == "Not Connected to Google Play"));
+            Assert.DoesNotContain(Engine.log, l => l.StartsWith("PlayGamesPlatform.Show"));
             Assert.False(ZombieGooglePlayGames.Instance.isLogedIn);
             Assert.Empty(quests);
+        }
+    }
+
+    [Fact]
+    public void SignedInTheMenusButtonsSignInAndShowWhatTheRunReportedToPlayGames()
+    {
+        using (new GameWorld())
+        {
+            PlayGamesPlatform.SignInSucceeds = true;
+            MainMenu.Start();
+            MainMenu.Tap(GUIType.MainMenu, "btn_leaderboard");
+            Assert.Contains("PlayGamesPlatform.ShowLeaderboardUI YOUR_LEADERBOARD_ID", Engine.log);
+
+            Run.Endless();
+            Run.Drive(1100f);
+            MainMenu.Tap(GUIType.HUD, "btn_pause");
+            MainMenu.Tap(GUIType.Options, "Menu");
+            Assert.Contains("PlayGamesPlatform.Events: EVENT_ID_DISTANCE_KM 1", Engine.log);
+
+            MainMenu.Tap(GUIType.MainMenu, "btn_achievements");
+            MainMenu.Tap(GUIType.MainMenu, "btn_leaderboard");
+            string shown = Engine.log.Last(l => l.StartsWith("PlayGamesPlatform.ShowAchievementsUI"));
+            Assert.Contains("ACHIEVEMENT_ID_TOTAL_METERS_1 11", shown);
+            Assert.Contains("ACHIEVEMENT_ID_DISTANCE_1000 100", shown);
+            Assert.Equal("PlayGamesPlatform.ShowLeaderboardUI", Engine.log.Last(l => l.StartsWith("PlayGamesPlatform.ShowLeaderboardUI")));
+        }
+    }
+
+    static bool OnOptions(string name)
+    {
+        return MainMenu.Screen(GUIType.Options).transform.Find(name).gameObject.activeSelf;
+    }
+
+    static string SavedGamesFile(GameWorld world)
+    {
+        return Path.Combine(world.DataPath, "PlayGamesSavedGames.bin");
+    }
+
+    [Fact]
+    public void SignedInTheCloudSaveOfOneStartIsLoadedOnAnotherAndLevelSelectionShowsItsStars()
+    {
+        byte[] cloud;
+        string savedAt;
+        using (var world = new GameWorld())
+        {
+            PlayGamesPlatform.SignInSucceeds = true;
+            MainMenu.Start();
+            ZombieStore.instance.Give("Cash", 1234);
+            ZombieStore.instance.Give("CarJeep", 1);
+            ZombieStore.instance.Save();
+            Configuration.Instance.SetMissionData(2, 3);
+            MainMenu.Tap(GUIType.MainMenu, "btn_options");
+            Assert.True(OnOptions("_ConnectToCloud") && !OnOptions("_SaveOnCloud"));
+
+            MainMenu.Tap(GUIType.Options, "Connect");
+            Assert.Contains("Connected to Google Play", Engine.log);
+            Assert.True(OnOptions("_SaveOnCloud") && OnOptions("_LoadFromCloud") && OnOptions("_EditCloud") && !OnOptions("_ConnectToCloud"));
+
+            MainMenu.Tap(GUIType.Options, "SaveOnCloud");
+            Assert.True(OnOptions("_overwriteSaveString"));
+            MainMenu.Tap(GUIType.Options, "AcceptCloudTransaction");
+            Assert.True(OnOptions("_savedString"));
+            Assert.False(OnOptions("_saveFailedString"));
+            savedAt = PlayerPrefs.GetString("LastGPSSave");
+            MainMenu.Tap(GUIType.Options, "AcceptCloudTransaction");
+            Assert.True(OnOptions("_MainPanel") && !OnOptions("_ConfirmPopUp"));
+
+            MainMenu.Tap(GUIType.Options, "EditCloud");
+            Assert.Contains("PlayGamesPlatform.ShowSelectSavedGameUI Select saved game: FilenameSaved", Engine.log);
+            cloud = File.ReadAllBytes(SavedGamesFile(world));
+        }
+
+        using (var world = new GameWorld())
+        {
+            Directory.CreateDirectory(world.DataPath);
+            File.WriteAllBytes(SavedGamesFile(world), cloud);
+            PlayGamesPlatform.SignInSucceeds = true;
+            MainMenu.Start();
+            Assert.Equal(0f, Run.Cash);
+            MainMenu.Tap(GUIType.MainMenu, "btn_options");
+            MainMenu.Tap(GUIType.Options, "Connect");
+
+            MainMenu.Tap(GUIType.Options, "LoadFromCloud");
+            Assert.True(OnOptions("_overwriteLoadString"));
+            Assert.Equal(Configuration.Instance.DateTimeParse(savedAt).ToString("g", Configuration.Instance.currentCulture),
+                MainMenu.Screen(GUIType.Options).transform.Find("_savedDateTime").GetComponent<TextMesh>().text);
+            MainMenu.Tap(GUIType.Options, "AcceptCloudTransaction");
+            Assert.True(OnOptions("_loadedString"));
+            Assert.Equal(1234f, Run.Cash);
+            Assert.Equal(1, ZombieStore.instance.FindProduct("CarJeep").Quantity);
+            Assert.Equal(3, PlayerPrefs.GetInt("Mission2"));
+
+            MainMenu.Tap(GUIType.Options, "AcceptCloudTransaction");
+            MainMenu.Tap(GUIType.Options, "BackOn");
+            GuiManager.instance.ChangeGUI(GUIType.ModeSelection);
+            Engine.Step(30);
+            MainMenu.Tap(GUIType.ModeSelection, "Missions");
+            Assert.Equal(3, LevelSelectionTests.StarsShown(2));
         }
     }
 }

@@ -11,7 +11,7 @@ public class LevelSelectionTests
         Engine.Step(30);
     }
 
-    static Transform Tile(int level)
+    internal static Transform Tile(int level)
     {
         return MainMenu.Screen(GUIType.LevelSelection).transform.Find("Levels/Level Buttons").GetChild(level - 1);
     }
@@ -26,7 +26,7 @@ public class LevelSelectionTests
         Engine.Step(30);
     }
 
-    static int StarsShown(int level)
+    internal static int StarsShown(int level)
     {
         int stars = 0;
         for (int i = 0; i < 3; i++)

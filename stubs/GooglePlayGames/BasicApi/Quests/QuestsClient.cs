@@ -1,4 +1,4 @@
-// Stand-in for Google Play Games' quests client: not signed in.
+// Stand-in for Google Play Games' quests client.
 using System;
 using System.Collections.Generic;
 using GooglePlayGames.BasicApi;
@@ -6,15 +6,26 @@ using GooglePlayGames.BasicApi;
 namespace GooglePlayGames.BasicApi.Quests
 {
     /// <summary>
-    /// Nobody is signed in, so every request calls back at once as not authorised, with no quests.
+    /// No quest is set up for the game: a signed-in player fetches none. Not signed in, every
+    /// request calls back at once as not authorised.
     /// </summary>
     internal class QuestsClient : IQuestsClient
     {
-        public void FetchMatchingState(DataSource source, QuestFetchFlags flags, Action<ResponseStatus, List<IQuest>> callback)
+        private readonly PlayGamesLocalUser _user;
+
+        internal QuestsClient(PlayGamesLocalUser user)
         {
-            callback(ResponseStatus.NotAuthorized, new List<IQuest>());
+            _user = user;
         }
 
+        public void FetchMatchingState(DataSource source, QuestFetchFlags flags, Action<ResponseStatus, List<IQuest>> callback)
+        {
+            callback(_user.authenticated ? ResponseStatus.Success : ResponseStatus.NotAuthorized, new List<IQuest>());
+        }
+
+        /// <summary>
+        /// Only a fetched quest can be accepted, and none is ever fetched.
+        /// </summary>
         public void Accept(IQuest quest, Action<QuestAcceptStatus, IQuest> callback)
         {
             callback(QuestAcceptStatus.NotAuthorized, null);
