@@ -4,6 +4,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using AlbeTix.CrossPromotion;
 using UnityEngine;
 
 public static partial class Scenes
@@ -18,7 +19,7 @@ public static partial class Scenes
         // Start runs in this order, as the project's script order had it: the managers, effects
         // and sounds before Game, Game (which spawns the car and shows the menu) before the camera
         // that follows the car.
-        Add<AlbeTix.CrossPromotion.CrossPromotionManager>(Object("CrossPromotionManager"));
+        Add<CrossPromotionManager>(Object("CrossPromotionManager"), "m_aCPViews", CrossPromotionViews(), "m_AdTypeDefault", AdType.Bubble);
         Add<PushesManager>(Object("PushesManager"));
         Add<NotificationSchedduler>(Object("NotificationSchedduler"));
         Add<VFXController>(Object("VFXController"));
@@ -44,6 +45,19 @@ public static partial class Scenes
 
         GuiBehaviour[] screens = Gui(Screen);
         Set(screens[(int)GUIType.MainMenu], "store", screens[(int)GUIType.InAppStore]);
+    }
+
+    /// <summary>The cross-promotion views, the bubble and the interstitial, each with the image of its ad.</summary>
+    static List<ACPView> CrossPromotionViews()
+    {
+        return new List<ACPView> { CrossPromotionView<BubbleCPView>("BubbleCPView"), CrossPromotionView<InterstitialCPView>("InterstitialCPView") };
+    }
+
+    static ACPView CrossPromotionView<T>(string name) where T : ACPView
+    {
+        ACPView view = null;
+        Engine.Prefab(name, root => view = Add<T>(root, "m_Image", Object("Image", root).AddComponent<SpriteRenderer>()));
+        return view;
     }
 
     /// <summary>The GUI camera and GuiManager with the scene's screens, the popup and the overlays.</summary>

@@ -1,21 +1,35 @@
-// Stand-in for the BX/IxviRo ads, consent, rating and remote-settings SDK (global class).
+// Stand-in for the BX/IxviRo ads, consent, rating and remote-settings SDK (global class), which also
+// hosts the game's cross-promotion.
+using System;
+using System.Collections;
 using System.Collections.Generic;
+using System.IO;
+using System.Reflection;
+using AlbeTix.CrossPromotion;
 
 /// <summary>
 /// No network and no ad network: no ad is ever available, an interstitial asked for is reported
 /// closed to every listener at once, a rewarded ad is reported as not watched, and remote
-/// properties return the default the caller passes. Ads stay on until OnPurchaseCompleted.
+/// properties return the default the caller passes. Ads stay on until OnPurchaseCompleted. Each
+/// CrossPromotionManager a loaded scene holds is handed the cross-promotion ads of the remote
+/// settings, with this service as its proxy.
 /// </summary>
-public class IxviRo
+public class IxviRo : ICrossPromotionProxy
 {
     private static IxviRo _instance;
 
     private readonly List<IBXListener> _listeners = new List<IBXListener>();
     private bool _adsEnabled = true;
     private bool _bannerRequested;
+    private bool _bannerHidden;
     private bool _consentAccepted = true;
     private bool _rated;
     private int _adReward;
+
+    private IxviRo()
+    {
+        UnityEngine.Engine.levelLoaded += HandCrossPromotionAds;
+    }
 
     public static IxviRo GetInstance()
     {
@@ -112,11 +126,30 @@ public class IxviRo
     }
 
     /// <summary>
-    /// The banner shows only while ads are on and a position was asked for.
+    /// The banner shows only while ads are on, a position was asked for and cross-promotion has
+    /// not hidden it.
     /// </summary>
     public bool IsBannerShowing()
     {
-        return _adsEnabled && _bannerRequested;
+        return _adsEnabled && _bannerRequested && !_bannerHidden;
+    }
+
+    public void HideBanner()
+    {
+        _bannerHidden = true;
+    }
+
+    public void ShowBanner()
+    {
+        _bannerHidden = false;
+    }
+
+    /// <summary>
+    /// No ad is ever shown here, so the last one shown was no interstitial.
+    /// </summary>
+    public bool IsShowAdsLastInterstitial()
+    {
+        return false;
     }
 
     public bool IsAdsEnabled()
@@ -149,6 +182,39 @@ public class IxviRo
     public string GetLanguageValue(string key)
     {
         return BxNativeLanguage.Instance.GetLanguageValue(key);
+    }
+
+    #endregion
+
+    #region Cross-promotion
+
+    /// <summary>
+    /// Hands a CrossPromotionManager that has no ads yet the ads of the remote settings:
+    /// CrossPromotionAds.txt in the data folder, one ad a line with its type (Interstitial or
+    /// Bubble), its link and its image address, separated by tabs; none when there is no file. In
+    /// Unity the SDK's scripts and the game's build into one assembly; this stand-in is built
+    /// apart from the game, so it reaches the manager and the ad by their names.
+    /// </summary>
+    private void HandCrossPromotionAds()
+    {
+        Type managerType = Type.GetType("AlbeTix.CrossPromotion.CrossPromotionManager, Game");
+        object manager = managerType.GetProperty("Instance").GetValue(null);
+        if (manager == null || (bool)managerType.GetProperty("isInitialized").GetValue(manager))
+        {
+            return;
+        }
+        Type adType = Type.GetType("AlbeTix.CrossPromotion.CrossPromotionAd, Game");
+        var ads = (IList)Activator.CreateInstance(typeof(List<>).MakeGenericType(adType));
+        string path = Path.Combine(UnityEngine.Application.persistentDataPath, "CrossPromotionAds.txt");
+        PropertyInfo kind = adType.GetProperty("adType");
+        foreach (string line in File.Exists(path) ? File.ReadAllLines(path) : new string[0])
+        {
+            string[] cells = line.Split('\t');
+            object ad = Activator.CreateInstance(adType, cells[1], cells[2]);
+            kind.SetValue(ad, Enum.Parse(kind.PropertyType, cells[0]));
+            ads.Add(ad);
+        }
+        managerType.GetMethod("Initialize").Invoke(manager, new object[] { ads, this });
     }
 
     #endregion

@@ -25,6 +25,9 @@ namespace UnityEngine
         /// <summary>Every line Debug wrote since the last Reset.</summary>
         public static readonly List<string> log = new List<string>();
 
+        /// <summary>Told when a scene has loaded, after its objects' Awake and OnEnable; emptied by Reset.</summary>
+        internal static event Action levelLoaded;
+
         /// <summary>Length of one frame in seconds (unscaled).</summary>
         public static float frameTime = 1f / 30f;
 
@@ -44,6 +47,7 @@ namespace UnityEngine
             s_sceneOrder.Clear();
             s_pendingLevel = null;
             s_building = 0;
+            levelLoaded = null;
             log.Clear();
             Resources.Clear();
             Random.source = new System.Random(0);
@@ -226,6 +230,7 @@ namespace UnityEngine
             if (s_scenes.TryGetValue(name, out builder)) Build(builder);
             else Debug.Log("Scene '" + name + "' has no builder: it is empty");
             foreach (MonoBehaviour b in LiveScripts()) Lifecycle.Call(b, "OnLevelWasLoaded", Application.loadedLevel);
+            if (levelLoaded != null) levelLoaded();
         }
 
         // ---- destruction ----

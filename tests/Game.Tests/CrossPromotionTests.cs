@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.IO;
 using AlbeTix.CrossPromotion;
 using UnityEngine;
 using Xunit;
@@ -96,6 +97,83 @@ public class CrossPromotionTests
 
             Assert.True(Engine.RunUntil(() => bubble == null, 40));
             Assert.Equal("https://example.com/game3", Application.lastOpenedURL);
+        }
+    }
+
+    /// <summary>A line of the remote settings' ads file, its image a file in the data folder.</summary>
+    static string Ad(GameWorld world, string type, string game)
+    {
+        string image = Path.Combine(world.DataPath, game + ".png");
+        File.WriteAllText(image, "png");
+        return type + "\thttps://example.com/" + game + "\tfile://" + image;
+    }
+
+    /// <summary>The ad view on screen, if any.</summary>
+    static ACPView View { get { return Object.FindObjectOfType<ACPView>(); } }
+
+    static Sprite Image { get { return View.transform.Find("Image").GetComponent<SpriteRenderer>().sprite; } }
+
+    static bool Banner { get { return IxviRo.GetInstance().IsBannerShowing(); } }
+
+    static string Popup
+    {
+        get
+        {
+            Transform popup = GameObject.Find("GuiManager").transform.Find("Overlays/Popup");
+            return popup.gameObject.activeInHierarchy ? popup.Find("textMesh").GetComponent<TextMesh>().text : null;
+        }
+    }
+
+    static void Back()
+    {
+        Input.SetKey(KeyCode.Escape, true, true);
+        Engine.Step(6);
+    }
+
+    [Fact]
+    public void TheAdsOfTheRemoteSettingsDownloadAndTheMainMenuShowsThemAsTheManagerChoosesAndNoneWithoutThem()
+    {
+        using (var world = new GameWorld())
+        {
+            Directory.CreateDirectory(world.DataPath);
+            string ads = Path.Combine(world.DataPath, "CrossPromotionAds.txt");
+            File.WriteAllLines(ads, new[] { Ad(world, "Interstitial", "game1"), Ad(world, "Bubble", "game2") });
+            PlayerPrefs.SetFloat("RemoveAdsPurchased", 0f);
+            MainMenu.Start();
+            Assert.Equal(2, CrossPromotionManager.Instance.adsDownloaded);
+            // The menu came up before the downloads ended, so it chose the bubble, which shows its ad.
+            Assert.Equal(AdType.Bubble, View.adType);
+            Assert.Equal("game2.png", Image.texture.name);
+            Assert.True(Banner);
+
+            MainMenu.Tap(GUIType.MainMenu, "btn_options");
+            Assert.Null(View);
+            MainMenu.Tap(GUIType.Options, "Resume");
+            Assert.Equal(AdType.Interstitial, View.adType);
+            Assert.Equal("game1.png", Image.texture.name);
+            Assert.False(Banner);
+
+            Back();
+            Assert.Equal(AdType.Bubble, View.adType);
+            Assert.Null(Image);
+            Assert.True(Banner);
+            Assert.Null(Popup);
+            Back();
+            Assert.Equal("Do you really want to quit?", Popup);
+            Assert.Null(View);
+            Back();
+            Assert.Null(Popup);
+            Assert.Equal(AdType.Bubble, View.adType);
+            Assert.True(MainMenu.Shown(GUIType.MainMenu));
+
+            File.Delete(ads);
+            world.Restart();
+            MainMenu.Start();
+            Assert.Equal(0, CrossPromotionManager.Instance.adsDownloaded);
+            Assert.Null(Image);
+            Assert.True(Banner);
+            Back();
+            Assert.Equal("Do you really want to quit?", Popup);
         }
     }
 }

@@ -5,13 +5,35 @@ namespace AlbeTix.CrossPromotion
 {
     /// <summary>
     /// Base of the on-screen cross-promotion views. CrossPromotionManager keeps one prefab per
-    /// adType, instantiates it and listens to adClosed.
+    /// adType, instantiates it and listens to adClosed. On its start the view asks the manager for
+    /// an ad of its type and shows that ad's image; with none it stays empty.
     /// </summary>
     public abstract class ACPView : MonoBehaviour
     {
         public event Action adClosed;
 
+        [SerializeField]
+        private SpriteRenderer m_Image;
+
         public abstract AdType adType { get; }
+
+        private void Start()
+        {
+            CrossPromotionManager.Instance.GetNextAd(adType, Show);
+        }
+
+        /// <summary>
+        /// A held request is answered when a download ends, whether it succeeded or not, and maybe
+        /// after this view is gone.
+        /// </summary>
+        private void Show(CrossPromotionAd ad)
+        {
+            if (this != null && ad != null && ad.isAvailable)
+            {
+                ad.isShowed = true;
+                m_Image.sprite = ad.sprite;
+            }
+        }
 
         /// <summary>
         /// Tells the listeners the view is closed, then removes it.

@@ -1,3 +1,5 @@
+// Stand-in for the BX SDK's cross-promotion proxy interface: what CrossPromotionManager asks of the
+// ad service that hosts it (IxviRo here).
 namespace AlbeTix.CrossPromotion
 {
     /// <summary>
