@@ -41,6 +41,16 @@ public class GooglePlayTests
         return GameObject.Find("Options/" + name) != null;
     }
 
+    static bool OnOptions(string name)
+    {
+        return MainMenu.Screen(GUIType.Options).transform.Find(name).gameObject.activeSelf;
+    }
+
+    static string SavedGamesFile(GameWorld world)
+    {
+        return Path.Combine(world.DataPath, "PlayGamesSavedGames.bin");
+    }
+
     [Fact]
     public void CloudSaveAndLoadOfTheOptionsScreenFailWithoutSignInAndKeepTheData()
     {
@@ -101,7 +111,7 @@ public class GooglePlayTests
     [Fact]
     public void WithoutSignInTheMenusButtonsFailAndQuestsComeBackEmpty()
     {
-        using (var world = new GameWorld())
+        using (new GameWorld())
         {
             MainMenu.Start();
             MainMenu.Tap(GUIType.MainMenu, "btn_achievements");
@@ -139,16 +149,6 @@ public class GooglePlayTests
             Assert.Contains("ACHIEVEMENT_ID_DISTANCE_1000 100", shown);
             Assert.Equal("PlayGamesPlatform.ShowLeaderboardUI", Engine.log.Last(l => l.StartsWith("PlayGamesPlatform.ShowLeaderboardUI")));
         }
-    }
-
-    static bool OnOptions(string name)
-    {
-        return MainMenu.Screen(GUIType.Options).transform.Find(name).gameObject.activeSelf;
-    }
-
-    static string SavedGamesFile(GameWorld world)
-    {
-        return Path.Combine(world.DataPath, "PlayGamesSavedGames.bin");
     }
 
     [Fact]
