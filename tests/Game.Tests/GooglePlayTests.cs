@@ -2,122 +2,21 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using GooglePlayGames;
 using GooglePlayGames.BasicApi.Quests;
 using UnityEngine;
 using Xunit;
 
 public class GooglePlayTests
 {
-    static ZombieStore Store()
+    static bool OnOptions(string name)
     {
-        TestScene.Prefabs();
-        ZombieStore store = null;
-        Engine.Build(() => store = Scenes.Add<ZombieStore>(Scenes.Object("ZombieStore")));
-        return store;
+        return MainMenu.Screen(GUIType.Options).GetComponentsInChildren<Transform>(true).First(t => t.name == name).gameObject.activeInHierarchy;
     }
 
-    /// <summary>The options screen with what its cloud buttons show and hide.</summary>
-    static GUIOptionsController Options()
+    static string SavedGamesFile(GameWorld world)
     {
-        var screen = Scenes.Object("Options");
-        var fields = new List<object>();
-        foreach (string name in new[] { "_MainPanel", "Tutorial", "_btnYes", "_btnNo", "_ConfirmPopUp", "_overwriteSaveString",
-            "_savingString", "_savedString", "_saveFailedString", "_overwriteLoadString", "_loadingString", "_loadedString",
-            "_waitString", "_LoadfailedString" })
-        {
-            fields.Add(name);
-            fields.Add(Scenes.Object(name, screen));
-        }
-        fields.AddRange(new object[] { "_savedDateTime", Scenes.Text("SavedDateTime", screen, "").gameObject,
-            "_acceptPosition", Scenes.Object("AcceptPosition", screen).transform,
-            "_acceptOnlyPosition", Scenes.Object("AcceptOnlyPosition", screen).transform });
-        Scenes.Add<AudioController>(Scenes.Object("AudioController"), "_audioClips", new AudioClip[2]);
-        return Scenes.Add<GUIOptionsController>(screen, fields.ToArray());
-    }
-
-    static bool Shown(string name)
-    {
-        return GameObject.Find("Options/" + name) != null;
-    }
-
-    [Fact]
-    public void CloudSaveAndLoadOfTheOptionsScreenFailWithoutSignInAndKeepTheData()
-    {
-        using (var world = new GameWorld())
-        {
-            ZombieStore store = Store();
-            store.Give("Cash", 1234);
-            store.Save();
-            Configuration.Instance.SetMissionData(2, 3);
-            GUIOptionsController options = null;
-            Engine.Build(() => options = Options());
-            Engine.Step();
-            string saved = PlayerPrefs.GetString("StoreInventory");
-
-            options.SendMessage("SaveOnCloudOnClick");
-            Assert.True(Shown("_overwriteSaveString"));
-            options.SendMessage("AcceptCloudTransactionOnClick");
-            Engine.Step();
-            Assert.True(Shown("_saveFailedString"));
-            Assert.False(Shown("_savingString"));
-            Assert.False(PlayerPrefs.HasKey("LastGPSSave"));
-            options.SendMessage("AcceptCloudTransactionOnClick");
-            Assert.False(Shown("_ConfirmPopUp"));
-
-            options.SendMessage("LoadFromCloudOnClick");
-            Engine.Step();
-            Assert.True(Shown("_LoadfailedString"));
-            Assert.False(Shown("_loadingString"));
-            Assert.False(Shown("_btnNo"));
-            options.SendMessage("AcceptCloudTransactionOnClick");
-            Assert.False(Shown("_ConfirmPopUp"));
-            Assert.True(Shown("_MainPanel"));
-
-            Assert.Equal(1234, store.FindCurrency("Cash").Stock);
-            Assert.Equal(saved, PlayerPrefs.GetString("StoreInventory"));
-            Assert.Equal(3, PlayerPrefs.GetInt("Mission2"));
-        }
-    }
-
-    [Fact]
-    public void ASaveInTheSavedGameLayoutBringsBackTheStoreAndTheMissions()
-    {
-        using (var world = new GameWorld())
-        {
-            ZombieStore store = Store();
-            store.Give("Cash", 500);
-            store.Give("pulse", 3);
-            Configuration.Instance.SetMissionData(2, 3);
-
-            var stream = new MemoryStream();
-            var writer = new BinaryWriter(stream);
-            writer.Write(Configuration.Instance.DateTimeUnParse(new DateTime(2024, 5, 6, 7, 8, 0)));
-            byte[] storeData = store.SerializeInventory();
-            writer.Write(storeData.Length);
-            writer.Write(storeData);
-            byte[] configurationData = Configuration.Instance.SerializeToByteArray();
-            writer.Write(configurationData.Length);
-            writer.Write(configurationData);
-            byte[] save = stream.ToArray();
-
-            var loaded = new List<bool>();
-            var savedGames = Cloud.Instance.GetComponent<GooglePlayServicesSavedGames>();
-            savedGames.LoadSavedGame(loaded.Add);
-            savedGames.SendMessage("loadCallback", save);
-            savedGames.LoadSavedGame(loaded.Add);
-            savedGames.SendMessage("loadCallback", new byte[0]);
-            Assert.Equal(new[] { true, false }, loaded);
-
-            store.Take(store.FindCurrency("Cash"), 200);
-            store.Take(store.FindProduct("pulse"), 3);
-            Configuration.Instance.SetMissionData(2, 0);
-            Cloud.Instance.SendMessage("ReadSavedData", save);
-            Cloud.Instance.DeserializeData();
-
-            Assert.Equal(500, store.FindCurrency("Cash").Stock);
-            Assert.Equal(3, store.FindProduct("pulse").Quantity);
-            Assert.Equal(3, PlayerPrefs.GetInt("Mission2"));
-        }
+        return Path.Combine(world.DataPath, "PlayGamesSavedGames.bin");
     }
 
     [Fact]
@@ -139,18 +38,109 @@ public class GooglePlayTests
     }
 
     [Fact]
-    public void WithoutSignInLoginFailsAndQuestsComeBackEmpty()
+    public void WithoutSignInTheMenusButtonsFailAndQuestsComeBackEmpty()
     {
-        using (var world = new GameWorld())
+        using (new GameWorld())
         {
-            bool? signedIn = null;
+            MainMenu.Start();
+            MainMenu.Tap(GUIType.MainMenu, "btn_achievements");
+            MainMenu.Tap(GUIType.MainMenu, "btn_leaderboard");
             List<IQuest> quests = null;
-            ZombieGooglePlayGames.Instance.Login(success => signedIn = success);
             ZombieGooglePlayGames.Instance.Events.GetQuests(q => quests = q, true);
 
-            Assert.False(signedIn);
+            Assert.Equal(2, Engine.log.Count(l => l == "Not Connected to Google Play"));
+            Assert.DoesNotContain(Engine.log, l => l.StartsWith("PlayGamesPlatform.Show"));
             Assert.False(ZombieGooglePlayGames.Instance.isLogedIn);
             Assert.Empty(quests);
+        }
+    }
+
+    [Fact]
+    public void SignedInTheMenusButtonsSignInAndShowWhatTheRunReportedToPlayGames()
+    {
+        using (new GameWorld())
+        {
+            PlayGamesPlatform.SignInSucceeds = true;
+            MainMenu.Start();
+            MainMenu.Tap(GUIType.MainMenu, "btn_leaderboard");
+            Assert.Contains("PlayGamesPlatform.ShowLeaderboardUI YOUR_LEADERBOARD_ID", Engine.log);
+
+            Run.Endless();
+            Run.Drive(1100f);
+            MainMenu.Tap(GUIType.HUD, "btn_pause");
+            MainMenu.Tap(GUIType.Options, "Menu");
+            MainMenu.AcceptPopups();   // the first daily gift
+            Assert.Contains("PlayGamesPlatform.Events: EVENT_ID_DISTANCE_KM 1", Engine.log);
+
+            MainMenu.Tap(GUIType.MainMenu, "btn_achievements");
+            MainMenu.Tap(GUIType.MainMenu, "btn_leaderboard");
+            string shown = Engine.log.Last(l => l.StartsWith("PlayGamesPlatform.ShowAchievementsUI"));
+            Assert.Contains("ACHIEVEMENT_ID_TOTAL_METERS_1 11", shown);
+            Assert.Contains("ACHIEVEMENT_ID_DISTANCE_1000 100", shown);
+            Assert.Equal("PlayGamesPlatform.ShowLeaderboardUI", Engine.log.Last(l => l.StartsWith("PlayGamesPlatform.ShowLeaderboardUI")));
+        }
+    }
+
+    [Fact]
+    public void SignedInTheCloudSaveOfOneStartIsLoadedOnAnotherAndLevelSelectionShowsItsStars()
+    {
+        byte[] cloud;
+        string savedAt;
+        using (var world = new GameWorld())
+        {
+            PlayGamesPlatform.SignInSucceeds = true;
+            MainMenu.Start();
+            ZombieStore.instance.Give("Cash", 1234);
+            ZombieStore.instance.Give("CarJeep", 1);
+            ZombieStore.instance.Save();
+            Configuration.Instance.SetMissionData(2, 3);
+            MainMenu.Tap(GUIType.MainMenu, "btn_options");
+            Assert.True(OnOptions("Connect") && !OnOptions("SaveOnCloud"));
+
+            MainMenu.Tap(GUIType.Options, "Connect");
+            Assert.Contains("Connected to Google Play", Engine.log);
+            Assert.True(OnOptions("SaveOnCloud") && OnOptions("LoadFromCloud") && OnOptions("EditCloud") && !OnOptions("Connect"));
+
+            MainMenu.Tap(GUIType.Options, "SaveOnCloud");
+            Assert.True(OnOptions("_overwriteSaveString"));
+            MainMenu.Tap(GUIType.Options, "AcceptCloudTransaction");
+            Assert.True(OnOptions("_savedString"));
+            Assert.False(OnOptions("_saveFailedString"));
+            savedAt = PlayerPrefs.GetString("LastGPSSave");
+            MainMenu.Tap(GUIType.Options, "AcceptCloudTransaction");
+            Assert.True(OnOptions("MainPanel") && !OnOptions("ConfirmPopUp"));
+
+            MainMenu.Tap(GUIType.Options, "EditCloud");
+            Assert.Contains("PlayGamesPlatform.ShowSelectSavedGameUI Select saved game: FilenameSaved", Engine.log);
+            cloud = File.ReadAllBytes(SavedGamesFile(world));
+        }
+
+        using (var world = new GameWorld())
+        {
+            Directory.CreateDirectory(world.DataPath);
+            File.WriteAllBytes(SavedGamesFile(world), cloud);
+            PlayGamesPlatform.SignInSucceeds = true;
+            MainMenu.Start();
+            Assert.Equal(0f, Run.Cash);
+            MainMenu.Tap(GUIType.MainMenu, "btn_options");
+            MainMenu.Tap(GUIType.Options, "Connect");
+
+            MainMenu.Tap(GUIType.Options, "LoadFromCloud");
+            Assert.True(OnOptions("_overwriteLoadString"));
+            Assert.Equal(Configuration.Instance.DateTimeParse(savedAt).ToString("g", Configuration.Instance.currentCulture),
+                MainMenu.Screen(GUIType.Options).GetComponentsInChildren<TextMesh>().First(t => t.name == "_savedDateTime").text);
+            MainMenu.Tap(GUIType.Options, "AcceptCloudTransaction");
+            Assert.True(OnOptions("_loadedString"));
+            Assert.Equal(1234f, Run.Cash);
+            Assert.Equal(1, ZombieStore.instance.FindProduct("CarJeep").Quantity);
+            Assert.Equal(3, PlayerPrefs.GetInt("Mission2"));
+
+            MainMenu.Tap(GUIType.Options, "AcceptCloudTransaction");
+            MainMenu.Tap(GUIType.Options, "BackOn");
+            GuiManager.instance.ChangeGUI(GUIType.ModeSelection);
+            Engine.Step(30);
+            MainMenu.Tap(GUIType.ModeSelection, "Missions");
+            Assert.Equal(3, LevelSelectionTests.StarsShown(2));
         }
     }
 }

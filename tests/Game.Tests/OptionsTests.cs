@@ -21,7 +21,7 @@ public class OptionsTests
     static void Tap(string button) { MainMenu.Tap(GUIType.Options, button); }
 
     [Fact]
-    public void TheSettingsAreStoredAndTheAudioControllerAppliesThemAtTheNextStart()
+    public void TheSettingsAndTheLanguageAreStoredAndAppliedAtTheNextStart()
     {
         using (var world = new GameWorld())
         {
@@ -46,13 +46,13 @@ public class OptionsTests
             Tap("btIdiomas");
             Assert.Equal("Inclinación", Label("ControlsString"));
             Assert.Equal("Sprite1", Find("_languageFlag").GetComponent<SpriteRenderer>().sprite.name);
-            var seen = new string[3];
+            var seen = new string[2];
             for (int i = 0; i < seen.Length; i++)
             {
                 Tap("btIdiomas");
                 seen[i] = Label("autoAimString");
             }
-            Assert.Equal(new[] { "Mira automática: NÃO", "Автоприцел: ВЫКЛ", "Auto aim: OFF" }, seen);
+            Assert.Equal(new[] { "Mira automática: NÃO", "Автоприцел: ВЫКЛ" }, seen);
 
             Tap("btCamera");
             Assert.Equal(2, PlayerPrefs.GetInt("IngameCamera"));
@@ -65,6 +65,9 @@ public class OptionsTests
             Assert.Equal(2, Configuration.Instance.GetAutoAim());
 
             MainMenu.Tap(GUIType.MainMenu, "btn_options");
+            Assert.Equal("Автоприцел: ВЫКЛ", Label("autoAimString"));
+            Tap("btIdiomas");
+            Assert.Equal("Auto aim: OFF", Label("autoAimString"));
             Tap("SoundOn");
             Tap("MusicOn");
             Assert.Equal(1f, AudioListener.volume);
