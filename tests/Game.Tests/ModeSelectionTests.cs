@@ -34,8 +34,8 @@ public class ModeSelectionTests
 
     /// <summary>The world screen has no GUIType slot: it is built here as its scene object would be.</summary>
     [Theory]
-    [InlineData(1, "World1OnClick", GUIType.LevelSelection)]
-    [InlineData(2, "World2OnClick", GUIType.PowerUpSelection)]
+    [InlineData(1, "World1", GUIType.LevelSelection)]
+    [InlineData(2, "World2", GUIType.PowerUpSelection)]
     public void TheWorldScreenShowsTheSecondWorldForEndlessOnlyAndGoesOnByMode(int mode, string button, GUIType next)
     {
         using (new GameWorld())
@@ -45,18 +45,20 @@ public class ModeSelectionTests
             GameObject world = null;
             Engine.Build(() =>
             {
+                // In front of the menu's screens, with its own touch reader.
                 world = Scenes.Object("WorldSelection");
-                Scenes.Add<GuiWorldSelectionController>(world, "world2Enabled", Scenes.Object("World2", world), "locked", Scenes.Object("Locked", world));
+                world.transform.position = new Vector3(0f, 0f, -1f);
+                Scenes.Add<GuiController>(world, "_camera", GameObject.Find("GUI Camera").GetComponent<Camera>(), "UIMask", (LayerMask)(1 << Scenes.UILayer));
+                Scenes.Buttons(world, "World1", "World2", "Menu");
+                Scenes.Add<GuiWorldSelectionController>(world, "world2Enabled", world.transform.Find("World2").gameObject, "locked", Scenes.Object("Locked", world));
             });
             Assert.Equal(mode == 2, world.transform.Find("World2").gameObject.activeSelf);
             Assert.Equal(mode == 1, world.transform.Find("Locked").gameObject.activeSelf);
 
-            world.SendMessage(button);
-            Engine.Step(30);
+            MainMenu.Tap(MainMenu.Button(world, button));
             Assert.True(MainMenu.Shown(next));
 
-            world.SendMessage("MenuOnClick");
-            Engine.Step(30);
+            MainMenu.Tap(MainMenu.Button(world, "Menu"));
             Assert.True(MainMenu.Shown(GUIType.MainMenu));
         }
     }

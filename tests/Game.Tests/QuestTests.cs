@@ -33,7 +33,7 @@ public class QuestTests
             Assert.Equal("1,500", item.transform.Find("Money").GetComponent<TextMesh>().text);
 
             // Not signed in, the claim comes back unclaimed: nothing is given yet.
-            screen.root.SendMessage("btn_claimOnClick", new PointerEventArgs { gameObject = item.transform.Find("Claim").gameObject });
+            MainMenu.Tap(MainMenu.Button(item.gameObject, "btn_claim"));
             Assert.True(screen.confirm.activeSelf);
             Assert.Equal("1500", screen.confirm.transform.Find("Money").GetComponent<TextMesh>().text);
             Assert.Equal(0, ZombieStore.instance.FindCurrency("Cash").Stock);
@@ -75,7 +75,10 @@ public class QuestTests
             MainMenu.Start();
             Engine.Build(() =>
             {
+                // In front of the menu's screens, with its own touch reader.
                 GameObject root = s.root = Scenes.Object("Quests");
+                root.transform.position = new Vector3(0f, 0f, -1f);
+                Scenes.Add<GuiController>(root, "_camera", GameObject.Find("GUI Camera").GetComponent<Camera>(), "UIMask", (LayerMask)(1 << Scenes.UILayer));
                 Func<string, GameObject, TextMesh> t = (name, parent) => Scenes.Text(name, parent, "");
                 s.loading = Scenes.Object("Loading", root);
                 s.list = Scenes.Object("List", root);
@@ -97,10 +100,12 @@ public class QuestTests
             Func<string, SpriteRenderer> sprite = name => Scenes.Object(name, row).AddComponent<SpriteRenderer>();
             SpriteRenderer accept = sprite("Accept");
             accept.gameObject.AddComponent<BoxCollider>();
+            GameObject claim = Scenes.Button(row, "btn_claim");
+            claim.AddComponent<SpriteRenderer>();
             Scenes.Add<GuiQuestItem>(row, "_content", Scenes.Object("Content", row), "_name", t("Name"), "_description", t("Description"),
                 "_progress", t("Progress"), "_endTime", t("EndTime"), "_progressRender", Scenes.Object("Bar", row).AddComponent<MeshRenderer>(),
                 "_icon", sprite("Icon"), "_clockIcon", sprite("Clock"), "_QuestInfo", Scenes.Object("Info", row),
-                "LabelMedkits", t("Medkits"), "LabelPulses", t("Pulses"), "LabelMoney", t("Money"), "_btnAccept", accept.gameObject, "_btnClaim", sprite("Claim").gameObject);
+                "LabelMedkits", t("Medkits"), "LabelPulses", t("Pulses"), "LabelMoney", t("Money"), "_btnAccept", accept.gameObject, "_btnClaim", claim);
             return row;
         }
     }
