@@ -8,12 +8,12 @@ namespace UnityEngine
 {
     internal static class Lifecycle
     {
-        static readonly Dictionary<string, MethodInfo[]> s_methods = new Dictionary<string, MethodInfo[]>();
+        static readonly Dictionary<(Type, string), MethodInfo[]> s_methods = new Dictionary<(Type, string), MethodInfo[]>();
 
         /// <summary>The methods of that name on the script's class and its bases, most derived first.</summary>
         static MethodInfo[] Find(Type type, string name)
         {
-            string key = type.AssemblyQualifiedName + "|" + name;
+            var key = (type, name);
             MethodInfo[] found;
             if (s_methods.TryGetValue(key, out found)) return found;
             var list = new List<MethodInfo>();
