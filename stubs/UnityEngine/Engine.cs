@@ -13,6 +13,7 @@ namespace UnityEngine
         static readonly List<InvokeEntry> s_invokes = new List<InvokeEntry>();
         static readonly List<KeyValuePair<Object, float>> s_destroyQueue = new List<KeyValuePair<Object, float>>();
         static readonly List<AsyncOperation> s_loads = new List<AsyncOperation>();
+        static readonly List<MonoBehaviour> s_toStart = new List<MonoBehaviour>();
         static readonly Dictionary<string, Action> s_scenes = new Dictionary<string, Action>();
         static readonly List<string> s_sceneOrder = new List<string>();
         static string s_pendingLevel;
@@ -40,6 +41,7 @@ namespace UnityEngine
             s_invokes.Clear();
             s_destroyQueue.Clear();
             s_loads.Clear();
+            s_toStart.Clear();
             s_scenes.Clear();
             s_sceneOrder.Clear();
             s_pendingLevel = null;
@@ -168,14 +170,22 @@ namespace UnityEngine
         /// <summary>Start for the scripts made or enabled since the last pass: as in Unity, before their first FixedUpdate, Update or LateUpdate.</summary>
         static void StartNew()
         {
-            foreach (MonoBehaviour b in LiveScripts())
+            List<MonoBehaviour> pending = s_toStart.ToList();
+            s_toStart.Clear();
+            foreach (MonoBehaviour b in pending)
             {
-                if (!b.m_started && b.m_live)
+                if (!b.m_started && b.m_live && !b.m_destroyed && b.m_gameObject.inScene)
                 {
                     b.m_started = true;
                     Lifecycle.Call(b, "Start");
                 }
             }
+        }
+
+        /// <summary>A script that became live; it starts at the next pass unless it has started.</summary>
+        internal static void Woke(MonoBehaviour b)
+        {
+            if (!b.m_started) s_toStart.Add(b);
         }
 
         static void CallAll(string message)

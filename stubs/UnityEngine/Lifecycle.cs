@@ -86,6 +86,7 @@ namespace UnityEngine
             if (b.enabled && b.m_awoken && b.m_gameObject.activeInHierarchy && !b.m_live)
             {
                 b.m_live = true;
+                if (b is MonoBehaviour) Engine.Woke((MonoBehaviour)b);
                 Call(b, "OnEnable");
             }
             else if (!b.enabled && b.m_live)
@@ -124,6 +125,7 @@ namespace UnityEngine
                     if (b.enabled && !b.m_live && !b.m_destroyed && go.activeInHierarchy)
                     {
                         b.m_live = true;
+                        Engine.Woke((MonoBehaviour)b);
                         Call(b, "OnEnable");
                     }
                 }
