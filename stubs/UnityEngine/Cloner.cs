@@ -53,6 +53,7 @@ namespace UnityEngine
                 var copy = (Component)Activator.CreateInstance(c.GetType(), true);
                 copy.m_gameObject = go;
                 go.m_components.Add(copy);
+                Physics.Track(copy);
                 map[c] = copy;
             }
             foreach (Transform child in from.m_children)

@@ -50,6 +50,7 @@ namespace UnityEngine
             Resources.Clear();
             Random.source = new System.Random(0);
             Time.Reset();
+            Physics.Reset();
             Input.Reset();
             Screen.width = 1280;
             Screen.height = 720;

@@ -89,6 +89,7 @@ namespace UnityEngine
             Cloner.InitSerializedDefaults(c);
             c.m_gameObject = this;
             m_components.Add(c);
+            Physics.Track(c);
             Lifecycle.OnAdded(c);
             return c;
         }

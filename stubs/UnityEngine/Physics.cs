@@ -20,15 +20,11 @@ namespace UnityEngine
             {
                 Vector3 center, size;
                 LocalBox(out center, out size);
-                Vector3 ext = size * 0.5f, lo = Vector3.one * float.MaxValue, hi = Vector3.one * float.MinValue;
-                for (int i = 0; i < 8; i++)
-                {
-                    var corner = new Vector3((i & 1) == 0 ? -ext.x : ext.x, (i & 2) == 0 ? -ext.y : ext.y, (i & 4) == 0 ? -ext.z : ext.z);
-                    Vector3 w = transform.TransformPoint(center + corner);
-                    lo = Vector3.Min(lo, w);
-                    hi = Vector3.Max(hi, w);
-                }
-                return new Bounds((lo + hi) * 0.5f, hi - lo);
+                Quaternion r = transform.rotation;
+                Vector3 half = Vector3.Scale(transform.lossyScale, size) * 0.5f;
+                Vector3 x = r * new Vector3(half.x, 0f, 0f), y = r * new Vector3(0f, half.y, 0f), z = r * new Vector3(0f, 0f, half.z);
+                Vector3 ext = new Vector3(Math.Abs(x.x) + Math.Abs(y.x) + Math.Abs(z.x), Math.Abs(x.y) + Math.Abs(y.y) + Math.Abs(z.y), Math.Abs(x.z) + Math.Abs(y.z) + Math.Abs(z.z));
+                return new Bounds(transform.TransformPoint(center), ext * 2f);
             }
         }
 
@@ -209,17 +205,33 @@ namespace UnityEngine
     {
         public const int DefaultRaycastLayers = ~(1 << 2);
 
-        static IEnumerable<Collider> Colliders(int mask)
+        /// <summary>Every collider and rigidbody made, prefabs' too; destroyed ones are dropped as they are met.</summary>
+        static readonly List<Component> s_parts = new List<Component>();
+
+        internal static void Track(Component c)
         {
-            foreach (GameObject go in Engine.SceneObjects())
+            if (c is Collider || c is Rigidbody) s_parts.Add(c);
+        }
+
+        /// <summary>The live parts of the kind, on the mask's layers, of the active scene objects.</summary>
+        static List<T> Parts<T>(int mask) where T : Component
+        {
+            s_parts.RemoveAll(c => c.m_destroyed);
+            var list = new List<T>();
+            foreach (Component c in s_parts)
             {
-                if (!go.activeInHierarchy || (mask & (1 << go.layer)) == 0) continue;
-                foreach (Component c in go.m_components)
-                {
-                    var col = c as Collider;
-                    if (col != null && col.enabled && !col.m_destroyed) yield return col;
-                }
+                var part = c as T;
+                var col = c as Collider;
+                GameObject go = c.m_gameObject;
+                if (part != null && (col == null || col.enabled) && (mask & (1 << go.layer)) != 0 && go.activeInHierarchy && go.inScene) list.Add(part);
             }
+            return list;
+        }
+
+        /// <summary>The enabled colliders of the active scene objects on the mask's layers.</summary>
+        static List<Collider> Colliders(int mask)
+        {
+            return Parts<Collider>(mask);
         }
 
         /// <summary>Every collider the sphere (radius 0 for a ray) meets along the way, nearest first.</summary>
@@ -251,8 +263,9 @@ namespace UnityEngine
                 if (miss || tEnter < 0f || tEnter > maxDistance) continue;
                 Vector3 normal = Vector3.zero;
                 normal[axis] = dir[axis] > 0f ? -1f : 1f;
+                // The point of the collider's box nearest to where the sphere's centre is then.
                 Vector3 centre = origin + dir * tEnter;
-                hits.Add(new RaycastHit { point = centre - normal * radius, normal = normal, distance = tEnter, collider = c });
+                hits.Add(new RaycastHit { point = b.ClosestPoint(centre), normal = normal, distance = tEnter, collider = c });
             }
             return hits.OrderBy(h => h.distance).ToList();
         }
@@ -309,6 +322,11 @@ namespace UnityEngine
         public static bool CheckSphere(Vector3 position, float radius, int layerMask = DefaultRaycastLayers)
         {
             return OverlapSphere(position, radius, layerMask).Length > 0;
+        }
+
+        internal static void Reset()
+        {
+            s_parts.Clear();
         }
     }
 }
