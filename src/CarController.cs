@@ -669,7 +669,7 @@ public class CarController : MonoBehaviour
         {
             float rightAcceleration = -rigidbody.velocity.x;
 
-            rigidbody.AddForce(Vector3.right * rightAcceleration * 3f, ForceMode.VelocityChange);
+            rigidbody.AddForce(Vector3.right * rightAcceleration, ForceMode.VelocityChange);
         }
 
         Vector3 rot = rigidbody.rotation.eulerAngles;

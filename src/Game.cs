@@ -1199,7 +1199,7 @@ public class Game : MonoBehaviour, IBXListener
         // Bests are kept with Max across frames; Init clears them at the start of each run.
         _achievements[(int)AchievementType.BestMultiplierWithoutDying].quantity = Mathf.Max(_achievements[(int)AchievementType.BestMultiplierWithoutDying].quantity, (int)playerCar.distanceWithoutPickUp);
         _achievements[(int)AchievementType.DeepestRunWithoutDying].quantity = Mathf.Max(_achievements[(int)AchievementType.DeepestRunWithoutDying].quantity, (int)playerCar.distanceWithoutCrash);
-        _achievements[(int)AchievementType.TotalMetersDriven].quantity += (int)distance;
+        _achievements[(int)AchievementType.TotalMetersDriven].quantity = (int)_distance;
 
         // Distance score only; combo bonuses also go into _score, while kills go into _killScore.
         _score += distance * _pointsPerDistance;
