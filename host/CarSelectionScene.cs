@@ -31,7 +31,7 @@ public static partial class Scenes
             "_guiNotEnough", popup, "_currencySprites", Blanks<Sprite>(2),
             "priceIcons", new[] { o("CarPriceIcon").AddComponent<SpriteRenderer>(), o("WeaponPriceIcon").AddComponent<SpriteRenderer>() },
             "priceTexts", new[] { Text("CarPrice", root, ""), Text("WeaponPrice", root, "") }, "_arrowObjects", new[] { o("Arrows") },
-            "_mainCameraDrag", camera.AddComponent<DragMouseOrbit>(), "_carBase", o("Base").transform,
+            "_mainCameraDrag", camera.AddComponent<DragMouseOrbit>(), "_carBase", Base(root),
             "doneButton", o("Done"), "nextButton", o("Next"), "BackButton", o("Back"), "CarsButton", o("Cars"), "WeaponsButton", o("Weapons"),
             "CarUpgradePivot", o("CarUpgradePivot"), "WeaponUpgradePivot", o("WeaponUpgradePivot"),
             "imageSeparation", 2f, "CarouselParent", o("CarCarousel").transform, "CarSprites", Blanks<Sprite>(16),
@@ -42,6 +42,16 @@ public static partial class Scenes
             "weaponNames", Enum.GetValues(typeof(eWeaponType)).Cast<eWeaponType>().Select(w => new WeaponName { id = w, name = w == eWeaponType.Cal50 ? "Cal .50" : w == eWeaponType.PlasmaCannon ? "Plasma" : w.ToString() }).ToArray());
         confirm.SetActive(false);
         notEnough.SetActive(false);
+    }
+
+    /// <summary>The base the car stands on.</summary>
+    static Transform Base(GameObject root)
+    {
+        GameObject go = Object("Base", root);
+        BoxCollider floor = go.AddComponent<BoxCollider>();
+        floor.center = Vector3.down * 0.5f;
+        floor.size = new Vector3(6f, 1f, 6f);
+        return go.transform;
     }
 
     /// <summary>An upgrade's bar: a level icon for each level and the plus arrow.</summary>

@@ -1,6 +1,6 @@
 // The prefabs PrefabsList holds, as their prefab files would: a car of each type with its weapons,
-// the level spawners and the road they lay; and the zombies and obstacles a level places. Models,
-// sounds and effects are blank placeholders.
+// the level spawners with the road, zombies and obstacles they lay. Models, sounds and effects are
+// blank placeholders.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -20,20 +20,25 @@ public static partial class Scenes
     }
 
     /// <summary>
-    /// The spawner list by level: the menu's level, the endless run's slot (the endless controller
-    /// lays its levels itself), eight missions with their objectives and goal, and the tutorial.
+    /// The spawner list by level: the menu's level, the endless run's level (which the endless
+    /// controller lays again and again), eight missions with their objectives, zombies, obstacles
+    /// and goal across the road, and the tutorial.
     /// </summary>
     public static GameObject[] Levels(GameObject road)
     {
         GameObject goal = Engine.Prefab("Goal", g =>
         {
-            g.AddComponent<BoxCollider>().isTrigger = true;
+            BoxCollider box = g.AddComponent<BoxCollider>();
+            box.isTrigger = true;
+            box.size = new Vector3(18f, 10f, 1f);
             g.AddComponent<GoalController>();
         });
-        var levels = new List<GameObject> { Level("Menu", road), Level("Endless", road) };
+        GameObject zombie = Zombie(), obstacle = Obstacle("Barrier");
+        var levels = new List<GameObject> { Level("Menu", road), Level("Endless", road, l => Lay(l, 24, 6, zombie, obstacle)) };
         for (int mission = 1; mission <= 8; mission++)
         {
-            GameObject level = Level("Mission" + mission, road);
+            int n = mission;
+            GameObject level = Level("Mission" + mission, road, l => Lay(l, 12 * n, 3 * n, zombie, obstacle));
             Set(level.GetComponent<LevelModuleController>(), "_achievements", new[]
             {
                 new Achievement { type = AchievementType.ZombieKills, quantity = 10 * mission },
@@ -43,8 +48,32 @@ public static partial class Scenes
             level.GetComponent<LevelModuleController>().checkPoint = goal;
             levels.Add(level);
         }
-        levels.Add(Level("Tutorial", road, Tutorial));
+        levels.Add(Level("Tutorial", road, l =>
+        {
+            Tutorial(l);
+            Lay(l, 6, 3, zombie, obstacle);
+        }));
         return levels.ToArray();
+    }
+
+    /// <summary>
+    /// What a level lays along its road: the zombies in three lanes (the middle, 4 m left, 4 m
+    /// right), evenly from 100 m to 100 m short of its end, each wandering within a block, every
+    /// fourth hunting the car; the obstacles likewise, 30 m past.
+    /// </summary>
+    static void Lay(GameObject level, int zombies, int obstacles, GameObject zombie, GameObject obstacle)
+    {
+        var module = level.GetComponent<LevelModuleController>();
+        float[] lanes = { 0f, -4f, 4f };
+        Func<int, int, Vector3> at = (i, count) => new Vector3(lanes[i % 3], 0f, 100f + (module.goalDistance - 200f) * i / count);
+        module.zombieList = Enumerable.Range(0, zombies).Select(i => new ZombiePositionDef
+        {
+            position = at(i, zombies), zombies = new List<GameObject> { zombie }, moveBoundsSize = Vector2.one, ia_active = i % 4 == 3
+        }).ToList();
+        module.obstacleList = Enumerable.Range(0, obstacles).Select(i => new ObstaclePositionDef
+        {
+            position = at(i, obstacles) + Vector3.forward * 30f, obstacles = new List<GameObject> { obstacle }
+        }).ToList();
     }
 
     /// <summary>
@@ -103,8 +132,7 @@ public static partial class Scenes
 
     /// <summary>
     /// A level spawner: the road it lays, the level's limits, its weather (clear unless a test
-    /// sets snow, rain or sand) and what else it holds; no obstacles or zombies unless a test
-    /// adds them.
+    /// sets snow, rain or sand) and what else it holds.
     /// </summary>
     public static GameObject Level(string name, GameObject road, Action<GameObject> content = null)
     {
@@ -142,9 +170,9 @@ public static partial class Scenes
     }
 
     /// <summary>
-    /// A car: body and its collider (2 wide, 1.8 high, 4.5 long), rigidbody, four wheels, the weapon
-    /// holder, the pulse's tesla coil, the side trigger that pulls it off obstacles, an armor level
-    /// per upgrade level and the car's weapon list.
+    /// A car: body and its collider (2 wide, 1.8 high, 4.5 long), rigidbody of 1.5 t, four wheels
+    /// on its floor, the weapon holder 1.2 m up, the pulse's tesla coil, the side trigger that
+    /// pulls it off obstacles, an armor level per upgrade level and the car's weapon list.
     /// </summary>
     public static GameObject Car(ePlayerCarType type, GameObject[] weapons)
     {
@@ -152,14 +180,14 @@ public static partial class Scenes
         {
             go.tag = "PlayerCar";
             go.layer = CarLayer;
-            go.AddComponent<Rigidbody>();
+            go.AddComponent<Rigidbody>().mass = 1500f;
             BoxCollider body = go.AddComponent<BoxCollider>();
             body.center = new Vector3(0f, 0.9f, 0f);
             body.size = new Vector3(2f, 1.8f, 4.5f);
             go.AddComponent<AudioSource>();
-            Object("WeaponHolder", go);
+            Object("WeaponHolder", go).transform.localPosition = Vector3.up * 1.2f;
             // Front right, front left, rear right, rear left: zombies pull up the left wheels or the right ones.
-            Vector3[] corners = { new Vector3(0.8f, 0f, 1.5f), new Vector3(-0.8f, 0f, 1.5f), new Vector3(0.8f, 0f, -1.5f), new Vector3(-0.8f, 0f, -1.5f) };
+            Vector3[] corners = { new Vector3(0.8f, 0.5f, 1.5f), new Vector3(-0.8f, 0.5f, 1.5f), new Vector3(0.8f, 0.5f, -1.5f), new Vector3(-0.8f, 0.5f, -1.5f) };
             WheelCollider[] wheels = corners.Select(c =>
             {
                 GameObject wheel = Object("WheelCollider", go);
@@ -254,15 +282,17 @@ public static partial class Scenes
     }
 
     /// <summary>
-    /// A launcher's projectile: body, collider, blast sound, mesh, fire and smoke. The snow
-    /// cannon's blast is ice, its damage scaled by a random point of its curve.
+    /// A launcher's projectile: body (which falls as its controller makes it, not by gravity),
+    /// collider, blast sound, mesh, fire and smoke, on the layer that passes through the car. The
+    /// snow cannon's blast is ice, its damage scaled by a random point of its curve.
     /// </summary>
     static GameObject Projectile(eWeaponType type)
     {
         string name = type == eWeaponType.SnowCannon ? "Snowball" : type == eWeaponType.PumpkinLauncher ? "Pumpkin" : "Rocket";
         return Engine.Prefab(name, go =>
         {
-            go.AddComponent<Rigidbody>();
+            go.layer = ProjectileLayer;
+            go.AddComponent<Rigidbody>().useGravity = false;
             go.AddComponent<SphereCollider>().radius = 0.2f;
             go.AddComponent<AudioSource>();
             Add<RocketController>(go, "_iceExplosion", type == eWeaponType.SnowCannon,
@@ -275,21 +305,22 @@ public static partial class Scenes
 
     // Layers as the project's settings number them. A zombie walks on 12, chases on 27 and clings
     // on 24; the bigger collider that auto-aim looks for is on 23. An obstacle is on 15 until the
-    // car hits it, then on 16.
-    public const int CarLayer = 22, ZombieLayer = 12, AimTargetLayer = 23, ObstacleLayer = 15;
+    // car hits it, then on 16. A launcher's projectile flies on 9: it meets a zombie's bigger
+    // collider, not its body, and passes through the car, as a zombie clinging to it does.
+    public const int CarLayer = 22, ZombieLayer = 12, ChaseLayer = 27, AimTargetLayer = 23, ClingLayer = 24, ObstacleLayer = 15, ProjectileLayer = 9;
 
     /// <summary>What shots hit: the ground, obstacles and zombies in every state; not the aim targets.</summary>
-    public static readonly LayerMask WeaponHits = (1 << 0) | (1 << ZombieLayer) | (1 << ObstacleLayer) | (1 << 16) | (1 << 24) | (1 << 27);
+    public static readonly LayerMask WeaponHits = (1 << 0) | (1 << ZombieLayer) | (1 << ObstacleLayer) | (1 << 16) | (1 << ClingLayer) | (1 << ChaseLayer);
 
     static readonly string[] ZombieClips = { "idle", "walk", "run", "jumping", "fallDead", "fallCar", "damaged1", "damaged2",
         "attached1", "attached2", "attachedDamageLeft", "attachedDamageRight" };
 
     /// <summary>
-    /// A pooled zombie of a type: its body collider and rigidbody, the bigger collider auto-aim
-    /// looks for, a skinned body with two skins, a hip and four limbs of three bones for the grip
-    /// (hands 0 and 1, feet 2 and 3), a health bar, its clips and sounds (blank), the counters of
-    /// its type and the ragdoll it turns into. It is worth 100 points and does not hunt unless its
-    /// level says so.
+    /// A pooled zombie of a type: its body collider and rigidbody (moved by its controller alone,
+    /// which gives its jump its own gravity), the bigger collider auto-aim looks for, a skinned
+    /// body with two skins, a hip and four limbs of three bones for the grip (hands 0 and 1, feet
+    /// 2 and 3), a health bar, its clips and sounds (blank), the counters of its type and the
+    /// ragdoll it turns into. It is worth 100 points and does not hunt unless its level says so.
     /// </summary>
     public static GameObject Zombie(eZombieType type = eZombieType.ZombieNormal)
     {
@@ -299,7 +330,7 @@ public static partial class Scenes
             go.tag = "Enemy";
             go.layer = ZombieLayer;
             go.AddComponent<CapsuleCollider>().center = Vector3.up;
-            go.AddComponent<Rigidbody>();
+            go.AddComponent<Rigidbody>().useGravity = false;
             go.AddComponent<AudioSource>();
             go.AddComponent<PoolObject>();
             Animation animation = go.AddComponent<Animation>();
@@ -342,8 +373,9 @@ public static partial class Scenes
     }
 
     /// <summary>
-    /// The pooled ragdoll a zombie turns into: a body with the zombie's hip, dressed in its skin,
-    /// which drips blood decals on the road while it is flung along.
+    /// The pooled ragdoll a zombie turns into: a body of 70 kg, which the road soon stops, with the
+    /// zombie's hip, dressed in its skin, which drips blood decals on the road while it is flung
+    /// along.
     /// </summary>
     static GameObject Ragdoll()
     {
@@ -351,7 +383,9 @@ public static partial class Scenes
         return Engine.Prefab("ZombieRagdoll", go =>
         {
             go.AddComponent<PoolObject>();
-            go.AddComponent<Rigidbody>();
+            Rigidbody body = go.AddComponent<Rigidbody>();
+            body.mass = 70f;
+            body.drag = 2f;
             Object("Hip", go).transform.localPosition = Vector3.up;
             Object("Body", go).AddComponent<SkinnedMeshRenderer>();
             Add<RagdollController>(go);
@@ -360,8 +394,8 @@ public static partial class Scenes
     }
 
     /// <summary>
-    /// A pooled obstacle as a level places it: the group and one damaging wreck, 2 wide, 1.5 high
-    /// and 4 long. An explodable one blows up and burns when the car hits it.
+    /// A pooled obstacle as a level places it: the group and one damaging wreck of a tonne, 2 wide,
+    /// 1.5 high and 4 long. An explodable one blows up and burns when the car hits it.
     /// </summary>
     public static GameObject Obstacle(string name, bool explodable = false)
     {
@@ -375,7 +409,7 @@ public static partial class Scenes
             BoxCollider box = wreck.AddComponent<BoxCollider>();
             box.center = new Vector3(0f, 0.75f, 0f);
             box.size = new Vector3(2f, 1.5f, 4f);
-            wreck.AddComponent<Rigidbody>();
+            wreck.AddComponent<Rigidbody>().mass = 1000f;
             wreck.AddComponent<MeshRenderer>();
             wreck.AddComponent<ObstacleController>();
             if (explodable) wreck.AddComponent<Explodable>();

@@ -1,4 +1,4 @@
-// The engine stand-in's own frame loop, which the host and the tests drive: scene builders, frames of a fixed step, time, input and screen.
+// The engine stand-in's own frame loop, which the host and the tests drive: scene builders, frames of a fixed step (each with as many physics steps as fixed time lags behind), time, input and screen.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -140,9 +140,13 @@ namespace UnityEngine
             foreach (AsyncOperation op in s_loads.ToArray()) AdvanceLoad(op);
 
             StartNew();
-            CallAll("FixedUpdate");
-            RunCoroutines(typeof(WaitForFixedUpdate));
-            StartNew();
+            while (Time.NextFixedStep())
+            {
+                CallAll("FixedUpdate");
+                Physics.Simulate(Time.fixedDeltaTime);
+                RunCoroutines(typeof(WaitForFixedUpdate));
+                StartNew();
+            }
             CallAll("Update");
             RunCoroutines(null);
             RunInvokes();

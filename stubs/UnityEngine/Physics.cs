@@ -1,4 +1,4 @@
-// Stand-in for Unity's physics: ray, sphere and overlap queries against the world bounds of the active colliders; no simulation, so bodies move only when the game moves them.
+// Stand-in for Unity's physics: ray, sphere and overlap queries against the world bounds of the active colliders, and a plain step (Physics.Simulate) that moves bodies by their velocity and reports where colliders' bounds begin or stop to overlap; no solver.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -115,10 +115,11 @@ namespace UnityEngine
         FreezePosition = 14, FreezeRotation = 112, FreezeAll = 126
     }
 
-    /// <summary>Holds velocity; forces change it by Newton's law over one fixed step. Nothing integrates it into motion.</summary>
+    /// <summary>Holds velocity; forces change it by Newton's law over one fixed step, and each fixed step moves a non-kinematic body by it.</summary>
     public class Rigidbody : Component
     {
         public Vector3 velocity { get; set; }
+        public bool useGravity { get; set; } = true;
         public Vector3 angularVelocity { get; set; }
         public float mass { get; set; } = 1f;
         public float drag { get; set; }
@@ -180,15 +181,15 @@ namespace UnityEngine
         public Collider otherCollider { get; set; }
     }
 
-    /// <summary>What a test or the host hands to OnCollisionEnter.</summary>
+    /// <summary>What OnCollisionEnter gets: the other collider; its object is that of its body, if it has one, as in Unity.</summary>
     public class Collision
     {
         public Collider collider { get; set; }
         public ContactPoint[] contacts { get; set; } = new ContactPoint[0];
         public Vector3 relativeVelocity { get; set; }
-        public GameObject gameObject { get { return collider == null ? null : collider.gameObject; } }
-        public Transform transform { get { return collider == null ? null : collider.transform; } }
         public Rigidbody rigidbody { get { return collider == null ? null : collider.attachedRigidbody; } }
+        public GameObject gameObject { get { return rigidbody != null ? rigidbody.gameObject : collider == null ? null : collider.gameObject; } }
+        public Transform transform { get { return gameObject == null ? null : gameObject.transform; } }
     }
 
     public struct RaycastHit
@@ -205,12 +206,12 @@ namespace UnityEngine
     {
         public const int DefaultRaycastLayers = ~(1 << 2);
 
-        /// <summary>Every collider and rigidbody made, prefabs' too; destroyed ones are dropped as they are met.</summary>
+        /// <summary>Every collider and rigidbody made outside a prefab; destroyed ones are dropped as they are met.</summary>
         static readonly List<Component> s_parts = new List<Component>();
 
         internal static void Track(Component c)
         {
-            if (c is Collider || c is Rigidbody) s_parts.Add(c);
+            if ((c is Collider || c is Rigidbody) && !c.m_gameObject.m_isAsset) s_parts.Add(c);
         }
 
         /// <summary>The live parts of the kind, on the mask's layers, of the active scene objects.</summary>
@@ -324,9 +325,169 @@ namespace UnityEngine
             return OverlapSphere(position, radius, layerMask).Length > 0;
         }
 
+        // ---- the step the engine runs after each FixedUpdate ----
+
+        public static Vector3 gravity { get; set; } = new Vector3(0f, -9.81f, 0f);
+
+        static readonly bool[,] s_ignored = new bool[32, 32];
+        static Dictionary<long, Collider[]> s_touching = new Dictionary<long, Collider[]>();
+
+        /// <summary>Colliders on these two layers pass through each other, as the project's collision matrix says.</summary>
+        public static void IgnoreLayerCollision(int layer1, int layer2, bool ignore = true)
+        {
+            s_ignored[layer1, layer2] = s_ignored[layer2, layer1] = ignore;
+        }
+
         internal static void Reset()
         {
             s_parts.Clear();
+            Array.Clear(s_ignored, 0, s_ignored.Length);
+            s_touching.Clear();
+            gravity = new Vector3(0f, -9.81f, 0f);
+        }
+
+        /// <summary>
+        /// One fixed step: each non-kinematic body moves by its velocity (gravity and drag change
+        /// it first; a body with gravity comes to rest on the still colliders under it), then every
+        /// pair of colliders with a body on one side whose bounds began to overlap is told so
+        /// (OnTriggerEnter if one is a trigger, else OnCollisionEnter if a side is non-kinematic),
+        /// and every pair with a trigger that stopped to overlap gets OnTriggerExit. A wheel collider
+        /// only casts its ray; faces that just touch do not overlap.
+        /// </summary>
+        internal static void Simulate(float dt)
+        {
+            List<Collider> colliders = Colliders(~0);
+            colliders.RemoveAll(c => c is WheelCollider);
+            List<Rigidbody> moving = Parts<Rigidbody>(~0);
+            moving.RemoveAll(b => b.isKinematic);
+            var bodies = colliders.Select(c => c.attachedRigidbody).ToList();
+            var ground = new List<Bounds>();
+            for (int i = 0; i < colliders.Count; i++)
+            {
+                if (bodies[i] == null && !colliders[i].isTrigger) ground.Add(colliders[i].bounds);
+            }
+            foreach (Rigidbody body in moving) Move(body, dt, ground);
+
+            var shapes = colliders.Select(c => new KeyValuePair<Collider, Bounds>(c, c.bounds)).ToList();
+            var now = new Dictionary<long, Collider[]>();
+            for (int i = 0; i < shapes.Count; i++)
+            {
+                for (int j = i + 1; j < shapes.Count; j++)
+                {
+                    Collider a = shapes[i].Key, b = shapes[j].Key;
+                    Rigidbody ra = bodies[i], rb = bodies[j];
+                    if ((ra == null && rb == null) || ra == rb || s_ignored[a.gameObject.layer, b.gameObject.layer]) continue;
+                    if (!a.isTrigger && !b.isTrigger && (ra == null || ra.isKinematic) && (rb == null || rb.isKinematic)) continue;
+                    if (Overlap(shapes[i].Value, shapes[j].Value)) now[Key(a, b)] = new[] { a, b };
+                }
+            }
+            Dictionary<long, Collider[]> before = s_touching;
+            s_touching = now;
+            foreach (var pair in now)
+            {
+                if (!before.ContainsKey(pair.Key)) Begin(pair.Value[0], pair.Value[1]);
+            }
+            foreach (var pair in before)
+            {
+                Collider a = pair.Value[0], b = pair.Value[1];
+                if (!now.ContainsKey(pair.Key) && (a.isTrigger || b.isTrigger) && Live(a) && Live(b))
+                {
+                    Tell(a, "OnTriggerExit", b);
+                    Tell(b, "OnTriggerExit", a);
+                }
+            }
+        }
+
+        static void Move(Rigidbody body, float dt, List<Bounds> ground)
+        {
+            if (body.useGravity) body.velocity += gravity * dt;
+            body.velocity *= Mathf.Clamp01(1f - body.drag * dt);
+            if (!body.useGravity)
+            {
+                body.transform.position += body.velocity * dt;
+                return;
+            }
+            float before = Extent(body).min.y;
+            body.transform.position += body.velocity * dt;
+            // It comes down onto the highest still collider under it, or stays up if there is none.
+            Bounds at = Extent(body);
+            float top = float.NegativeInfinity;
+            foreach (Bounds b in ground)
+            {
+                if (at.min.x <= b.max.x && b.min.x <= at.max.x && at.min.z <= b.max.z && b.min.z <= at.max.z && b.max.y <= before + 0.01f) top = Math.Max(top, b.max.y);
+            }
+            if (float.IsNegativeInfinity(top)) top = before;
+            if (at.min.y >= top) return;
+            body.transform.position += Vector3.up * (top - at.min.y);
+            if (body.velocity.y < 0f) body.velocity = new Vector3(body.velocity.x, 0f, body.velocity.z);
+        }
+
+        /// <summary>The box around the body's solid colliders, or its position if it has none.</summary>
+        static Bounds Extent(Rigidbody body)
+        {
+            var box = new Bounds(body.transform.position, Vector3.zero);
+            bool any = false;
+            foreach (Collider c in body.GetComponentsInChildren<Collider>())
+            {
+                if (!c.enabled || c.isTrigger || c is WheelCollider || c.attachedRigidbody != body) continue;
+                if (any) box.Encapsulate(c.bounds); else box = c.bounds;
+                any = true;
+            }
+            return box;
+        }
+
+        const float Skin = 0.001f;
+
+        static bool Overlap(Bounds a, Bounds b)
+        {
+            Vector3 lo = Vector3.Max(a.min, b.min), hi = Vector3.Min(a.max, b.max);
+            return hi.x - lo.x > Skin && hi.y - lo.y > Skin && hi.z - lo.z > Skin;
+        }
+
+        static long Key(Collider a, Collider b)
+        {
+            long x = a.GetHashCode(), y = b.GetHashCode();
+            return x < y ? (x << 32) | y : (y << 32) | x;
+        }
+
+        static bool Live(Collider c)
+        {
+            return c != null && c.enabled && c.gameObject.activeInHierarchy;
+        }
+
+        static void Begin(Collider a, Collider b)
+        {
+            if (!Live(a) || !Live(b)) return;
+            if (a.isTrigger || b.isTrigger)
+            {
+                Tell(a, "OnTriggerEnter", b);
+                Tell(b, "OnTriggerEnter", a);
+                return;
+            }
+            Bounds ba = a.bounds, bb = b.bounds;
+            Vector3 point = (Vector3.Max(ba.min, bb.min) + Vector3.Min(ba.max, bb.max)) * 0.5f;
+            Collision toA = Contact(a, b, point), toB = Contact(b, a, point);
+            Tell(a, "OnCollisionEnter", toA);
+            Tell(b, "OnCollisionEnter", toB);
+        }
+
+        static Collision Contact(Collider self, Collider other, Vector3 point)
+        {
+            Rigidbody mine = self.attachedRigidbody, theirs = other.attachedRigidbody;
+            return new Collision
+            {
+                collider = other,
+                contacts = new[] { new ContactPoint { point = point, normal = (self.bounds.center - other.bounds.center).normalized, thisCollider = self, otherCollider = other } },
+                relativeVelocity = (mine == null ? Vector3.zero : mine.velocity) - (theirs == null ? Vector3.zero : theirs.velocity)
+            };
+        }
+
+        /// <summary>The message goes to the collider's object and to its body's, as in Unity.</summary>
+        static void Tell(Collider c, string message, object arg)
+        {
+            c.gameObject.SendMessage(message, arg, SendMessageOptions.DontRequireReceiver);
+            Rigidbody body = c.attachedRigidbody;
+            if (body != null && body.gameObject != c.gameObject) body.gameObject.SendMessage(message, arg, SendMessageOptions.DontRequireReceiver);
         }
     }
 }

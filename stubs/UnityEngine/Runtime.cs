@@ -15,10 +15,13 @@ namespace UnityEngine
         public static int frameCount { get; private set; }
         public static float timeScale { get; set; } = 1f;
         public static float fixedDeltaTime { get; set; } = 0.02f;
+        /// <summary>The game time the fixed steps have reached.</summary>
+        public static float fixedTime { get; private set; }
+        static float s_frameDeltaTime;
 
         internal static void Reset()
         {
-            time = deltaTime = unscaledDeltaTime = realtimeSinceStartup = timeSinceLevelLoad = 0f;
+            time = deltaTime = unscaledDeltaTime = realtimeSinceStartup = timeSinceLevelLoad = fixedTime = 0f;
             frameCount = 0;
             timeScale = 1f;
             fixedDeltaTime = 0.02f;
@@ -28,13 +31,29 @@ namespace UnityEngine
         {
             frameCount++;
             unscaledDeltaTime = dt;
-            deltaTime = dt * timeScale;
+            deltaTime = s_frameDeltaTime = dt * timeScale;
             time += deltaTime;
             timeSinceLevelLoad += deltaTime;
             realtimeSinceStartup += dt;
         }
 
         internal static void LevelLoaded() { timeSinceLevelLoad = 0f; }
+
+        /// <summary>
+        /// As in Unity: true while the fixed steps lag behind the game time, for one more step, in
+        /// which deltaTime is the fixed step; false once they have caught up.
+        /// </summary>
+        internal static bool NextFixedStep()
+        {
+            if (fixedTime + fixedDeltaTime > time + 1e-5f)
+            {
+                deltaTime = s_frameDeltaTime;
+                return false;
+            }
+            fixedTime += fixedDeltaTime;
+            deltaTime = fixedDeltaTime;
+            return true;
+        }
     }
 
     public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }

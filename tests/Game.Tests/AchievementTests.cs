@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -11,16 +12,20 @@ public class AchievementTests
             PlayerPrefs.SetInt("TotalMeters", 49950);
             PlayerPrefs.SetInt("TotalKills", 499);
             MainMenu.Start();
+            // Mission 1's level lays two zombies on the way and, 560 m from the car's start, an
+            // obstacle.
+            Run.Lay(2, new[] { 100f, 200f }.Select(z => Run.Zombie(0f, z)), new[] { Run.Obstacle(0f, 550f) });
             Run.Mission(1);
-            Run.Drive(600f);
-            Run.Game.kills += 2;   // as two zombies dying raise it
-            Run.Hit(Run.Ahead(2f));
+            Run.To(660f);
             Engine.Step(10);
 
+            // Every meter driven counts, at 30 frames a second as at any other.
             Achievement[] counts = Run.Game.achievements;
-            Assert.Equal(600, counts[(int)AchievementType.TotalMetersDriven].quantity);
-            Assert.Equal(600, counts[(int)AchievementType.DeepestRunWithoutDying].quantity);
-            Assert.Equal(600, counts[(int)AchievementType.BestMultiplierWithoutDying].quantity);
+            int meters = (int)Run.Game.distance;
+            Assert.InRange(meters, 610, 660);
+            Assert.Equal(meters, counts[(int)AchievementType.TotalMetersDriven].quantity);
+            Assert.InRange(counts[(int)AchievementType.DeepestRunWithoutDying].quantity, 550, 560);
+            Assert.Equal(meters, counts[(int)AchievementType.BestMultiplierWithoutDying].quantity);
             Assert.Equal(1, counts[(int)AchievementType.CarCrashes].quantity);
             // Mission 1's objectives of 500 m and one crash popped up on the HUD, the later last.
             Assert.Equal("Crash into 1\nobstacles", MainMenu.Screen(GUIType.HUD).transform.Find("Labels/LabelAchievement").GetComponent<TextMesh>().text);

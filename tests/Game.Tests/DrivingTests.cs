@@ -1,32 +1,45 @@
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
 public class DrivingTests
 {
+    static GameObject Button(string name)
+    {
+        return MainMenu.Screen(GUIType.HUD).transform.Find(name).gameObject;
+    }
+
     [Theory]
     [InlineData(eInputMode.turnTouchButton)]
     [InlineData(eInputMode.turnAccelerometer)]
-    public void TheHudSteersTheCarByTheStoredMode(eInputMode mode)
+    public void TheHudSteersTheCarByTheStoredModeAndLettingGoStopsTheSlide(eInputMode mode)
     {
         using (new GameWorld())
         {
             MainMenu.Start();
             Configuration.Instance.setTurnMode(mode);
+            Run.Lay(1, new ZombiePositionDef[0], new ObstaclePositionDef[0]);
             Run.Endless();
             GuiBehaviour hud = MainMenu.Screen(GUIType.HUD);
             Assert.Equal(mode == eInputMode.turnTouchButton, hud.transform.Find("MoveInput1").gameObject.activeSelf);
             Assert.Equal(mode == eInputMode.turnAccelerometer, hud.transform.Find("MoveInput2").gameObject.activeSelf);
 
-            // Each way is ignored in the other mode. The tilt is read in Update, after the
-            // frame's physics step, so the car turns on the next one.
-            hud.SendMessage("btn_rightOnPointerHold");
-            Input.acceleration = new Vector3(0.5f, 0f, 0f);
-            Engine.Step();
-            Assert.Equal(1f, Run.Car.getInputer().horizontal);
-            if (mode == eInputMode.turnAccelerometer) Engine.Step();
+            // A finger held on the right button steers only in the touch mode, a tilt to the left
+            // only in the tilt mode; each time the car stops sliding when let go.
+            MainMenu.Hold(Button("btn_right"), 10);
+            float x = Run.Car.transform.position.x;
+            Assert.Equal(mode == eInputMode.turnTouchButton, x > 1f);
+            Engine.Step(2);
+            Assert.Equal(0f, Run.Car.rigidbody.velocity.x);
+            Assert.Equal(x, Run.Car.transform.position.x);
 
-            Assert.True(Run.Car.rigidbody.velocity.x > 0f);
-            Assert.True(Run.Car.rigidbody.velocity.z > 0f);
+            Input.acceleration = new Vector3(-0.5f, 0f, 0f);
+            Engine.Step(10);
+            Input.acceleration = Vector3.zero;
+            Engine.Step(2);
+            Assert.Equal(mode == eInputMode.turnAccelerometer, Run.Car.transform.position.x < x - 1f);
+            Assert.Equal(0f, Run.Car.rigidbody.velocity.x);
+            Assert.True(Run.Car.rigidbody.velocity.z > 30f);
         }
     }
 
@@ -37,13 +50,15 @@ public class DrivingTests
         {
             MainMenu.Start();
             ZombieStore.instance.Give("CarF150Armor", 2);
+            Run.Lay(1, new ZombiePositionDef[0], Run.Roadblocks(400f).Prepend(Run.Obstacle(0f, 100f)));
             Run.Endless();
             Assert.Equal(5f, Run.Car.maxHealth);
 
-            Run.Hit(Run.Ahead(2f));
+            Engine.RunUntil(() => Run.Car.health < 5f, 300);
             float health = Run.Car.health;
             Assert.InRange(5f - health, 0.5f, 1f);
-            Engine.Step(60);
+            Assert.Equal(1, Run.Game.achievements[(int)AchievementType.CarCrashes].quantity);
+            Engine.Step(40);
             Assert.Equal(health / 5f, MainMenu.Screen(GUIType.HUD).transform.Find("Labels/healthBar").localScale.x, 2);
 
             Run.Wreck();
@@ -54,37 +69,43 @@ public class DrivingTests
     }
 
     [Fact]
-    public void CenteringPullingAsideAndCheckpointsActOnTheCar()
+    public void PullingAsideCenteringAndCheckpointsActOnTheCar()
     {
         using (new GameWorld())
         {
             MainMenu.Start();
+            Run.Lay(1, new ZombiePositionDef[0], new[] { Run.Obstacle(-1f, 100f) });
             Run.Endless();
+
+            // An obstacle just left of the car: the crash takes health and the car is pulled aside
+            // off it to the right.
+            Run.To(170f);
+            Assert.True(Run.Car.health < 3f);
+            Assert.True(Run.Car.transform.position.x > 0f);
+
             float z = Run.Car.transform.position.z;
             GameObject center = null, checkpoint = null;
             Engine.Build(() =>
             {
-                center = Trigger("Center", z + 20f);
+                center = Trigger("Center", z + 60f);
                 center.AddComponent<CenterCar>();
-                checkpoint = Trigger("Checkpoint", z + 50f);
+                checkpoint = Trigger("Checkpoint", z + 120f);
                 checkpoint.AddComponent<CheckpointController>();
             });
 
-            Run.Car.transform.position += Vector3.right * 2f;
-            Run.Drive(30f);
-            Assert.Equal(-4f, Run.Car.rigidbody.velocity.x);
-            Run.Car.transform.position += Vector3.left * 2f;
+            // Steered off the middle, the car meets the centering, which pulls it back at twice
+            // its offset a second.
+            MainMenu.Hold(Button("btn_right"), 6);
+            Assert.True(Run.Car.transform.position.x > 1f);
+            Engine.RunUntil(() => !center.GetComponent<Collider>().enabled, 60);
+            Engine.Step();
+            Assert.Equal(-2f * Run.Car.transform.position.x, Run.Car.rigidbody.velocity.x, 3);
 
-            Run.Drive(40f);
+            // The checkpoint counts once, and moves on 1000 m once the car is 20 m past it.
+            Engine.RunUntil(() => Run.Game.checkpointCount > 0, 90);
             Engine.Step(40);
             Assert.Equal(1, Run.Game.checkpointCount);
-            Assert.Equal(z + 1050f, checkpoint.transform.position.z);
-
-            GameObject obstacle = Run.Ahead(0f);
-            obstacle.transform.position += Vector3.left * 1.5f;
-            Run.Car.GetComponentInChildren<PullAside>().SendMessage("OnTriggerEnter", obstacle.GetComponent<Collider>());
-            Engine.Step(2);
-            Assert.True(Run.Car.rigidbody.velocity.x > 0f);
+            Assert.Equal(z + 1120f, checkpoint.transform.position.z);
         }
     }
 

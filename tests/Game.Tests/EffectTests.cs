@@ -9,19 +9,33 @@ public class EffectTests
         return VFXController.instance.transform.Find(path);
     }
 
+    /// <summary>A run on a level where the car stands at its start (speed 0), 20 m short of a zombie of 10 health.</summary>
+    static ZombieController Target()
+    {
+        MainMenu.Start();
+        LevelModuleController level = Run.Lay(1, new[] { Run.Zombie(0f, 10f) }, new ObstaclePositionDef[0]);
+        level.maxSpeed = 0f;
+        level.zombieLifeMultiplier = 0.1f;
+        Run.Endless();
+        return Run.Zombies().Single();
+    }
+
+    /// <summary>A finger on the fire button till the zombie falls, then lifted.</summary>
+    static void Shoot(ZombieController zombie)
+    {
+        Vector2 fire = MainMenu.Point(MainMenu.Screen(GUIType.HUD).transform.Find("btn_fire").gameObject);
+        MainMenu.Finger(fire, TouchPhase.Began);
+        while (!zombie.isDead()) MainMenu.Finger(fire, TouchPhase.Stationary);
+    }
+
     [Fact]
     public void AKillingShotPlacesBloodTheRagdollAndTheComboTextWhereTheZombieWas()
     {
         using (new GameWorld())
         {
-            MainMenu.Start();
-            Run.Endless();
-            GameObject prefab = Scenes.Zombie();
-            prefab.GetComponent<ZombieController>().MaxHealth = 10f;
-            ZombieController zombie = Run.Zombie(prefab, 0f, 20f);
-            MainMenu.Screen(GUIType.HUD).SendMessage("btn_fireOnPointerDown");
-            Engine.Step();
-            MainMenu.Screen(GUIType.HUD).SendMessage("btn_fireOnPointerUp");
+            ZombieController zombie = Target();
+            Shoot(zombie);
+            Assert.Equal(1, Run.Game.kills);
 
             // Blood squirts from the front of the zombie where the shot hit.
             ParticleSystem blood = Effects("Active Particles/BloodSquirt(Clone)").GetComponent<ParticleSystem>();
@@ -52,11 +66,8 @@ public class EffectTests
     {
         using (new GameWorld())
         {
-            MainMenu.Start();
-            Run.Endless();
-            Vector3 at = Run.Car.transform.position + Vector3.forward * 10f;
-            ZombieController zombie = Run.Zombie(Scenes.Zombie(), 0f, 10f);
-            GameObject ragdoll = VFXController.instance.CreateRagdoll(zombie.transform, zombie.ragdollPrefab);
+            ZombieController zombie = Target();
+            Vector3 at = zombie.transform.position;
             GameObject decal = PrefabsList.instance.GetEffect(eEffectType.BloodDecal), holder = null, splash = null;
             Engine.Build(() =>
             {
@@ -70,26 +81,26 @@ public class EffectTests
             });
             VFXController.instance.GoreExplosion(at);
 
-            // The flung ragdoll drips blood decals on the road below it; the splash drops one.
-            for (int i = 0; i < 21; i++)
-            {
-                ragdoll.transform.position += Vector3.forward * 0.5f + Vector3.up * 0.1f;
-                Engine.Step();
-            }
+            // The ragdoll the shot flings slides along the road and drips blood decals on it; the
+            // splash drops one.
+            Shoot(zombie);
+            Rigidbody ragdoll = Effects("Active Ragdolls").GetComponentInChildren<Rigidbody>();
+            Engine.Step(20);
+            Assert.True(ragdoll.position.z > at.z + 0.5f);
             Transform[] decals = Object.FindObjectsOfType<DecalDestroy>().Select(d => d.transform).ToArray();
             Assert.Equal(2, decals.Count(d => d.parent == Effects("Active Decals")));
             Assert.Single(decals, d => d.parent == null && d.position.z == at.z);
             Assert.All(decals, d => Assert.Equal(0.02f, d.position.y, 3));
 
-            // The splash is gone after 1.5 s and its holder with it, the gore after 3 s, the
-            // decals after 5 s.
+            // The splash is gone after 1.5 s and its holder with it, the gore after 3 s, each
+            // decal 5 s after it fell.
             Engine.Step(34);
             Assert.True(splash == null);
             Assert.True(holder == null);
             Assert.NotNull(Object.FindObjectOfType<GoreController>());
             Engine.Step(60);
             Assert.Null(Object.FindObjectOfType<GoreController>());
-            Engine.Step(70);
+            Engine.Step(130);
             Assert.Empty(Object.FindObjectsOfType<DecalDestroy>());
         }
     }
@@ -102,7 +113,7 @@ public class EffectTests
             MainMenu.Start();
             Scenes.Set(PrefabsList.instance.GetSpawners()[1].GetComponentInChildren<WeatherController>(), "_WithSnow", true);
             Run.Endless();
-            Run.Drive(20f);
+            Engine.Step(20);
 
             WeatherController weather = Object.FindObjectsOfType<WeatherController>().Single(w => w.transform.root.name == "Endless(Clone)");
             Transform snow = weather.transform.Find("Snow");

@@ -125,7 +125,7 @@ public class GarageTests
             Engine.Step(2);
             Assert.Equal(1, car.handlingLevel);
             Assert.Equal(4, car.maxHealth);
-            Assert.Equal(1.1f, car.rigidbody.mass, 3);
+            Assert.Equal(1650f, car.rigidbody.mass, 3);
             Assert.Equal(35, car.weapon.MaxAmmo);
             Assert.Equal(1.25f, car.weapon.ReloadTime);
         }

@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -8,26 +9,36 @@ public class HudTests
         return MainMenu.Screen(GUIType.HUD).transform.Find("Labels/" + name).GetComponent<TextMesh>().text;
     }
 
+    static GameObject Button(string name)
+    {
+        return MainMenu.Screen(GUIType.HUD).transform.Find(name).gameObject;
+    }
+
     [Fact]
     public void TheLabelsFollowTheRunAndTheAimFires()
     {
         using (new GameWorld())
         {
             MainMenu.Start();
+            Run.Lay(1, new[] { 100f, 200f }.Select(z => Run.Zombie(0f, z)), Run.Roadblocks(400f));
             Run.Endless();
-            Run.Drive(300f);
-            Run.Game.kills += 2;   // as two zombies dying raise it
+            Run.To(300f);
             // A finger a quarter of the aim's width right of its centre (72 pixels a GUI unit).
-            Vector2 aim = MainMenu.Point(MainMenu.Screen(GUIType.HUD).transform.Find("aim_hud").gameObject);
+            Vector2 aim = MainMenu.Point(Button("aim_hud"));
             MainMenu.Finger(aim + new Vector2(18f, 0f), TouchPhase.Began);
             Engine.Step(10);
-
-            Assert.Equal("300", Label("LabelScore"));
-            Assert.Equal("000300", Label("LabelDistance"));
-            Assert.Equal("2", Label("LabelKills"));
             Assert.Equal(Run.Car.weapon.CurrentAmmo + "/30", Label("LabelAmmo"));
             Assert.True(Run.Car.weapon.CurrentAmmo < 30);
             Assert.Equal(360f - 27.5f, MainMenu.Screen(GUIType.HUD).transform.Find("_aimTransform").localEulerAngles.z, 2);
+
+            // Wrecked on the obstacles, the run's count stands still and the labels show it.
+            Engine.RunUntil(() => Run.Car.isCrashed, 600);
+            Engine.Step(20);
+            Assert.Equal(eGameState.Play, Run.Game.gameState);
+            Assert.Equal(Run.Game.TotalScore.ToString("n0", Configuration.Instance.currentCulture), Label("LabelScore"));
+            Assert.Equal(((int)Run.Game.distance).ToString("D6"), Label("LabelDistance"));
+            Assert.InRange(Run.Game.distance, 400f, 1000f);
+            Assert.Equal("2", Label("LabelKills"));
         }
     }
 
@@ -58,17 +69,17 @@ public class HudTests
             MainMenu.Start();
             ZombieStore.instance.Give("repairKit", 1);
             ZombieStore.instance.Give("pulse", 1);
+            Run.Lay(1, new ZombiePositionDef[0], new[] { Run.Obstacle(0f, 100f) });
             Run.Endless();
             Assert.Equal("x 1", Label("LabelMedKits"));
             Assert.Equal("x 1", Label("LabelPulses"));
 
-            Run.Hit(Run.Ahead(2f));
+            Engine.RunUntil(() => Run.Car.health < 3f, 300);
             for (int press = 0; press < 2; press++)
             {
-                MainMenu.Screen(GUIType.HUD).SendMessage("btn_repairOnPointerDown");
-                MainMenu.Screen(GUIType.HUD).SendMessage("btn_pulseOnPointerDown");
+                MainMenu.Hold(Button("btn_repair"), 0);
+                MainMenu.Hold(Button("btn_pulse"), 0);
             }
-            Engine.Step();
 
             Assert.Equal(0f, ZombieStore.instance.FindProduct("repairKit").Quantity);
             Assert.Equal(0f, ZombieStore.instance.FindProduct("pulse").Quantity);

@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -9,21 +10,21 @@ public class ObstacleTests
         using (new GameWorld())
         {
             MainMenu.Start();
-            Run.Endless();
-            ZombieController rider = Run.Jumper(Scenes.Zombie(), 1f);
+            // A hunting zombie by the road on the right, an exploding barrel further on just right
+            // of the middle, and far on another of the same kind.
             GameObject prefab = Scenes.Obstacle("Barrel", explodable: true);
-            GameObject group = GlobalPool.instance.GetElement(prefab, Run.Car.transform.position + new Vector3(1.5f, -0.3f, 4f), Quaternion.identity, false);
-            GameObject barrel = group.transform.GetChild(0).gameObject;
-            Engine.Step();
+            Run.Lay(1, new[] { Run.Zombie(4f, 100f, hunts: true) }, new[] { Run.Obstacle(1.5f, 300f, prefab), Run.Obstacle(-4f, 800f, prefab) });
+            Run.Endless();
+            ZombieController rider = Run.Zombies().Single();
+            Assert.True(Engine.RunUntil(() => rider.state == eEnemy.Attached, 300));
+            GameObject barrel = Object.FindObjectsOfType<Explodable>().OrderBy(e => e.transform.position.z).First().gameObject;
+            GameObject group = barrel.transform.parent.gameObject;
 
-            // The car and the zombie clinging to its right side both meet it.
-            float health = Run.Car.health;
-            Run.Hit(barrel);
-            Run.Touch(rider, barrel);
-
-            Assert.InRange(health - Run.Car.health, 0.5f, 1f);
+            // The car and, behind its front, the zombie clinging to its right side meet it.
+            Assert.True(Engine.RunUntil(() => Run.Car.health < 3f, 300));
+            Assert.InRange(3f - Run.Car.health, 0.5f, 1f);
             Assert.Equal(1, Run.Game.achievements[(int)AchievementType.CarCrashes].quantity);
-            Assert.True(rider.isDead());
+            Assert.True(Engine.RunUntil(() => rider.isDead(), 10));
             Assert.Equal(1, Run.Game.kills);
             Assert.Equal(75f, barrel.GetComponent<ObstacleController>().damage);
             Assert.Equal(16, barrel.layer);
@@ -34,16 +35,13 @@ public class ObstacleTests
 
             // Left 7 m behind it is put away, its fire put out, and the level's next barrel is
             // this one, whole again.
-            Run.Drive(15f);
-            Engine.Step(90);
-            Assert.False(group.GetComponent<PoolObject>().IsActive);
+            Assert.True(Engine.RunUntil(() => !group.GetComponent<PoolObject>().IsActive, 120));
             Assert.False(barrel.GetComponent<Renderer>().enabled);
             Assert.Null(fire.transform.parent);
             Assert.False(fire.GetComponent<PoolObject>().IsActive);
 
-            Vector3 ahead = Run.Car.transform.position + Vector3.forward * 40f;
-            Assert.Same(group, GlobalPool.instance.GetElement(prefab, ahead, Quaternion.identity, false));
-            Assert.Equal(ahead, barrel.transform.position);
+            Assert.True(Engine.RunUntil(() => group.GetComponent<PoolObject>().IsActive, 600));
+            Assert.Equal(new Vector3(-4f, 0f, 860f), barrel.transform.position);
             Assert.Equal(15, barrel.layer);
             Assert.True(barrel.GetComponent<Renderer>().enabled);
             Assert.True(barrel.GetComponent<ObstacleController>().isActive);

@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -14,16 +15,20 @@ public class ResultsTests
         using (var world = new GameWorld())
         {
             MainMenu.Start();
+            Run.Lay(1, new[] { 100f, 150f, 200f, 250f }.Select(z => Run.Zombie(0f, z)), Run.Roadblocks(400f));
             Run.Endless();
-            Run.Drive(2350f);
-            Run.Game.kills += 4;   // as four zombies dying raise it
             Run.Wreck();
 
-            Assert.Equal("2.4", Label("InfoLabelDistance"));
-            Assert.Equal("2,350", Label("MoneyLabelDistance"));
+            // A point a meter and 100 a kill; a tenth of the points in money.
+            System.Globalization.CultureInfo culture = Configuration.Instance.currentCulture;
+            float meters = Run.Game.distance, score = meters + 400f;
+            Assert.InRange(meters, 350f, 800f);
+            Assert.Equal((meters / 1000f).ToString("n1"), Label("InfoLabelDistance"));
+            Assert.Equal(meters.ToString("n0", culture), Label("MoneyLabelDistance"));
             Assert.Equal("4", Label("InfoLabelKills"));
-            Assert.Equal("2,350", Label("LabelScore"));
-            Assert.Equal("235", Label("LabelMoney"));
+            Assert.Equal("400", Label("MoneyLabelKills"));
+            Assert.Equal(score.ToString("n0", culture), Label("LabelScore"));
+            Assert.Equal((score * 0.1f).ToString("n0", culture), Label("LabelMoney"));
             Assert.True(MainMenu.Screen(GUIType.EndGame).transform.Find("btn_restart").gameObject.activeSelf);
 
             MainMenu.Tap(GUIType.EndGame, "btn_achievements");
@@ -32,12 +37,12 @@ public class ResultsTests
 
             world.Restart();
             MainMenu.Start();
-            Assert.Equal(2350f, Configuration.Instance.GetHighScore(), 0);
-            Assert.Equal(2350, Configuration.Instance.GetTotalMeters());
-            Assert.Equal(2350, Configuration.Instance.GetMaxMeters());
+            Assert.Equal(score, Configuration.Instance.GetHighScore(), 0);
+            Assert.Equal((int)meters, Configuration.Instance.GetTotalMeters());
+            Assert.Equal((int)meters, Configuration.Instance.GetMaxMeters());
             Assert.Equal(4, Configuration.Instance.GetTotalKills());
             Assert.Equal(4, Configuration.Instance.GetMaxKills());
-            Assert.Equal(235f, Run.Cash, 0);
+            Assert.Equal(score * 0.1f, Run.Cash, 0);
         }
     }
 
@@ -50,6 +55,7 @@ public class ResultsTests
         using (new GameWorld())
         {
             MainMenu.Start();
+            Run.Lay(mode == 1 ? 2 : 1, new ZombiePositionDef[0], Run.Roadblocks(100f));
             if (mode == 1) Run.Mission(1); else Run.Endless();
             Run.Wreck();
             MainMenu.Tap(GUIType.EndGame, button);

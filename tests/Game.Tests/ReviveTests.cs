@@ -10,15 +10,17 @@ public class ReviveTests
         {
             MainMenu.Start();
             ZombieStore.instance.Give("Cash", 12000);
+            Run.Lay(1, new ZombiePositionDef[0], Run.Roadblocks(200f, 20));
             Run.Endless();
-            Run.Drive(200f);
             Run.Wreck();
             Assert.True(MainMenu.Shown(GUIType.Revive));
             Transform revive = MainMenu.Screen(GUIType.Revive).transform;
             Assert.False(revive.Find("btn_revive_video").gameObject.activeSelf);   // no video from the stand-in
             Assert.True(revive.Find("btn_revive_cash").gameObject.activeSelf);
             Assert.Equal("Revive for 5,000", revive.Find("reviveCashText").GetComponent<TextMesh>().text);
+            float z = Run.Car.transform.position.z;
 
+            // A new car, put where the wreck came to rest, drives on through the rows it cleared.
             MainMenu.Tap(GUIType.Revive, "btn_revive_cash");
             Engine.RunUntil(() => MainMenu.Shown(GUIType.HUD), 300);
             Engine.Step(30);
@@ -26,7 +28,10 @@ public class ReviveTests
             Assert.Equal(10000f, Run.Game._reviveCost);
             Assert.Equal(eGameState.Play, Run.Game.gameState);
             Assert.False(Run.Car.isCrashed);
-            Assert.Equal(new Vector3(0f, 0.5f, 250f), Run.Car.transform.position);
+            Assert.Equal(3f, Run.Car.health);
+            Assert.Equal(0f, Run.Car.transform.position.x);
+            Assert.Equal(35f, Run.Car.rigidbody.velocity.z, 1);
+            Assert.True(Run.Car.transform.position.z > z + 30f);
             Assert.Equal(1f, Time.timeScale);
 
             // 7,000 no longer covers 10,000: the run ends at once and the price is reset.
@@ -43,8 +48,8 @@ public class ReviveTests
         {
             MainMenu.Start();
             ZombieStore.instance.Give("Cash", 6000);
+            Run.Lay(1, new ZombiePositionDef[0], Run.Roadblocks(200f));
             Run.Endless();
-            Run.Drive(200f);
             Run.Wreck();
             MainMenu.Tap(GUIType.Revive, "Resume");
 

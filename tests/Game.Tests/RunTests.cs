@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -6,14 +5,14 @@ using Xunit;
 public class RunTests
 {
     [Fact]
-    public void AMissionBuildsItsLevelAndEndsInWinAtTheGoal()
+    public void AMissionIsDrivenToItsGoalAndItsDebriefShowsTheStars()
     {
         using (new GameWorld())
         {
             MainMenu.Start();
-            var mission = PrefabsList.instance.GetSpawners()[2].GetComponent<LevelModuleController>();
-            mission.obstacleList = new List<ObstaclePositionDef> { new ObstaclePositionDef { position = new Vector3(3f, 0f, 100f), obstacles = new List<GameObject> { Run.Obstacle() } } };
-            mission.zombieList = new List<ZombiePositionDef> { new ZombiePositionDef { position = new Vector3(-2f, 0f, 150f), zombies = new List<GameObject> { Engine.Prefab("Zombie", z => z.AddComponent<PoolObject>()) } } };
+            // Mission 1's objectives: 10 kills, 500 m driven, 1 crash. Its level lays ten weak
+            // zombies on the middle of the road and, after them, an obstacle.
+            Run.Lay(2, Enumerable.Range(0, 10).Select(i => Run.Zombie(0f, 100f + 30f * i)), new[] { Run.Obstacle(0f, 500f) }).zombieLifeMultiplier = 0.1f;
 
             Run.Mission(1, play: false);
             Assert.Equal(eGameState.Begin, Run.Game.gameState);
@@ -22,26 +21,25 @@ public class RunTests
             Assert.Equal(eGameState.Play, Run.Game.gameState);
             Assert.True(MainMenu.Shown(GUIType.HUD));
 
-            // The level is laid 10 ahead of the car, at z 60; its goal 55 past its goal distance.
-            GameObject obstacle = GameObject.FindWithTag("Obstacle");
-            Assert.Equal(new Vector3(3f, 0f, 160f), obstacle.transform.parent.position);
-            Assert.Equal(new Vector3(-2f, 0f, 210f), GameObject.Find("Zombie(Clone)").transform.position);
+            // The car speeds up to the level's speed; the goal lies 55 m past the level's 1000.
+            Assert.Equal(35f, Run.Car.rigidbody.velocity.z, 1);
             GoalController goal = Object.FindObjectOfType<GoalController>();
             Assert.Equal(1055f, goal.transform.position.z);
-            Assert.Equal(10000f, goal.goalScore);
-
-            // Objectives of mission 1: 10 kills, 500 m driven, 1 crash; two are met.
-            Run.Hit(obstacle);
-            Run.Drive(1010f);
+            // Fire held all the way: the gun shoots them down as they come in range.
+            MainMenu.Hold(MainMenu.Screen(GUIType.HUD).transform.Find("btn_fire").gameObject, 1000);
+            Assert.Equal(eGameState.Win, Run.Game.gameState);
+            Assert.Equal(10, Run.Game.achievements[(int)AchievementType.ZombieKills].quantity);
+            Assert.Equal(1, Run.Game.achievements[(int)AchievementType.CarCrashes].quantity);
             Engine.Step(60);
 
-            Assert.Equal(eGameState.Win, Run.Game.gameState);
-            Assert.Equal(2, PlayerPrefs.GetInt("Mission1"));
+            Assert.Equal(3, PlayerPrefs.GetInt("Mission1"));
             Assert.Equal(0, PlayerPrefs.GetInt("Mission2"));
-            Assert.True(Run.Game.TotalScore > 11000f);
+            Assert.True(Run.Game.TotalScore > 10000f + 1000f + 10 * 100f);
             Assert.Equal(Run.Game.TotalScore * 0.1f, Run.Cash, 1);
+            GuiBehaviour debrief = MainMenu.Screen(GUIType.MissionDebrief);
             Assert.True(MainMenu.Shown(GUIType.MissionDebrief));
-            Assert.True(MainMenu.Screen(GUIType.MissionDebrief).transform.Find("Next").gameObject.activeSelf);
+            Assert.Equal(3, debrief.GetComponentsInChildren<ObjectiveLineDisplay>().Count(l => l.transform.Find("starOn").gameObject.activeSelf));
+            Assert.True(debrief.transform.Find("Next").gameObject.activeSelf);
         }
     }
 
@@ -54,40 +52,43 @@ public class RunTests
             PlayerPrefs.SetInt("Mission4", 2);
             MainMenu.Start();
             Run.Mission(3);
-            Run.Drive(1010f);
+            Assert.True(Engine.RunUntil(() => Run.Game.gameState == eGameState.Win, 1200));
 
-            Assert.Equal(eGameState.Win, Run.Game.gameState);
             Assert.Equal(3, PlayerPrefs.GetInt("Mission3"));
             Assert.Equal(2, PlayerPrefs.GetInt("Mission4"));
         }
     }
 
     [Fact]
-    public void TheEndlessRoadKeepsComingAndTheEndStoresTheRun()
+    public void TheEndlessRoadKeepsComingAndTheWreckStoresTheRun()
     {
         using (new GameWorld())
         {
             MainMenu.Start();
+            // Three zombies on the way, then rows of obstacles across the road from 700 m on.
+            Run.Lay(1, new[] { 100f, 200f, 300f }.Select(z => Run.Zombie(0f, z)), Run.Roadblocks(700f));
             Run.Endless();
             Assert.Equal(0, Run.Game.currentLevel);
-            Run.Drive(1500f);
+            Assert.Equal(35f, Run.Car.rigidbody.velocity.z, 1);
+            Run.To(690f);
 
-            // Four spawner triggers laid roads up to z 1600 with the two pooled segments reused.
+            // The road's two pieces are laid ahead as the car passes their halfway marks and
+            // taken up again behind it.
             RoadController[] roads = Object.FindObjectsOfType<RoadController>();
             Assert.Equal(2, roads.Length);
-            Assert.Equal(1600f, roads.Max(r => r.transform.position.z));
-            Assert.Equal(1500f, Run.Game.distance, 0);
+            Assert.Equal(800f, roads.Max(r => r.transform.position.z));
+            Assert.Equal(3, Run.Game.kills);
+            Assert.Equal(Run.Car.transform.position.z - 50f, Run.Game.distance, 0);
             Assert.Equal(Run.Game.distance, Run.Game.score, 1);
 
-            Run.Game.kills += 3;   // as three zombies dying raise it
-            Run.Car.transform.rotation = Quaternion.Euler(0f, 0f, 90f);   // the car rolls over
-            Engine.Step(60);
-
+            Run.Wreck();
+            float distance = Run.Game.distance;
+            Assert.InRange(distance, 700f, 1200f);
             Assert.Equal(eGameState.End, Run.Game.gameState);
             Assert.True(MainMenu.Shown(GUIType.EndGame));
             Assert.Equal(Run.Game.TotalScore, PlayerPrefs.GetFloat("HighScore"), 1);
-            Assert.Equal(1500, PlayerPrefs.GetInt("TotalMeters"));
-            Assert.Equal(1500, PlayerPrefs.GetInt("MaxMeters"));
+            Assert.Equal((int)distance, PlayerPrefs.GetInt("TotalMeters"));
+            Assert.Equal((int)distance, PlayerPrefs.GetInt("MaxMeters"));
             Assert.Equal(3, PlayerPrefs.GetInt("TotalKills"));
             Assert.Equal(3, PlayerPrefs.GetInt("MaxKills"));
         }
@@ -101,6 +102,7 @@ public class RunTests
             MainMenu.Start();
             ZombieStore.instance.Give("healthBooster", 1);
             ZombieStore.instance.Give("ammoBooster", 1);
+            Run.Lay(1, new ZombiePositionDef[0], Run.Roadblocks(100f));
             Run.Endless("DoubleHealt", "DoubleAmmo");
             Assert.Equal(4.5f, Run.Car.maxHealth);
             Assert.Equal(60, Run.Car.weapon.MaxAmmo);

@@ -52,20 +52,24 @@ public class TutorialTests
             Assert.True(MainMenu.Shown(GUIType.HUD));
             Assert.Equal(1, PlayerPrefs.GetInt("TutorialShown"));
 
-            // The car cannot be wrecked here.
-            Assert.Equal(-1f, Run.Car.maxHealth);
-            Run.Hit(Run.Ahead(2f));
-            Assert.False(Run.Car.isCrashed);
-
-            // The steps come as the car reaches them: steering, with the touch buttons, then shooting.
-            Run.Drive(80f);
+            // The steps come as the car reaches them (the level starts at 60): steering at 100 m,
+            // with the touch buttons, then shooting at 300 m.
+            Run.To(155f);
             Assert.Null(GameObject.Find("TutorialSteer(Clone)"));
-            Run.Drive(40f);
+            Run.To(165f);
             Assert.NotNull(GameObject.Find("TutorialSteer(Clone)"));
             Assert.Equal(eInputMode.turnTouchButton, Configuration.Instance.GetTurnMode());
             Assert.True(MainMenu.Screen(GUIType.HUD).transform.Find("MoveInput1").gameObject.activeSelf);
             Assert.Null(GameObject.Find("TutorialShoot(Clone)"));
-            Run.Drive(200f);
+
+            // The car cannot be wrecked here: it goes through the obstacle in the middle of the
+            // road at 130 m unharmed.
+            Run.To(260f);
+            Assert.Equal(16, Object.FindObjectsOfType<ObstacleController>().Single(o => o.transform.position.z == 190f).gameObject.layer);
+            Assert.Equal(-1f, Run.Car.health);
+            Assert.False(Run.Car.isCrashed);
+
+            Run.To(365f);
             Assert.NotNull(GameObject.Find("TutorialShoot(Clone)"));
             Assert.Single(Object.FindObjectsOfType<SpriteRenderer>(), s => s.name == "TutorialSteer(Clone)");
 

@@ -1,24 +1,50 @@
+using System;
+using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Xunit;
 
 public class WeaponTests
 {
-    /// <summary>A run with the weapon bought and mounted, and level 1 of the named upgrades bought.</summary>
-    static WeaponController Arm(eWeaponType type, params string[] upgrades)
+    /// <summary>
+    /// A run with the weapon bought and mounted and level 1 of the named upgrades bought, on a
+    /// level where the car stands at its start (speed 0), 10 m short of what it lays: zombies of
+    /// the share of their full health given, and obstacles.
+    /// </summary>
+    static WeaponController Arm(eWeaponType type, float health, IEnumerable<ZombiePositionDef> zombies, IEnumerable<ObstaclePositionDef> obstacles, params string[] upgrades)
     {
         MainMenu.Start();
         ZombieStore.instance.Give(type.ToString(), 1);
         foreach (string upgrade in upgrades) ZombieStore.instance.Give(type + upgrade, 1);
         Configuration.Instance.SetWeaponIndex((int)type);
+        LevelModuleController level = Run.Lay(1, zombies, obstacles);
+        level.maxSpeed = 0f;
+        level.zombieLifeMultiplier = health;
         Run.Endless();
         return Run.Car.weapon;
     }
 
-    /// <summary>The HUD's fire button pressed or let go.</summary>
-    static void Fire(bool down)
+    static Vector2 Button(string name)
     {
-        MainMenu.Screen(GUIType.HUD).SendMessage(down ? "btn_fireOnPointerDown" : "btn_fireOnPointerUp");
+        return MainMenu.Point(MainMenu.Screen(GUIType.HUD).transform.Find(name).gameObject);
+    }
+
+    /// <summary>A finger on the fire button for a frame, kept there for frames more or till done holds.</summary>
+    static void Fire(int frames, Func<bool> done = null)
+    {
+        MainMenu.Finger(Button("btn_fire"), TouchPhase.Began);
+        Keep(frames, done);
+    }
+
+    static void Keep(int frames, Func<bool> done = null)
+    {
+        for (int i = 0; i < frames && (done == null || !done()); i++) MainMenu.Finger(Button("btn_fire"), TouchPhase.Stationary);
+    }
+
+    /// <summary>The finger lifted off the fire button.</summary>
+    static void Release()
+    {
+        MainMenu.Finger(Button("btn_fire"), TouchPhase.Ended);
     }
 
     static int Count(AchievementType type)
@@ -33,30 +59,25 @@ public class WeaponTests
     {
         using (new GameWorld())
         {
-            // Level 1 of each upgrade: damage 12, clip 35, 6 shots a second, reload 1.25 s.
-            WeaponController gun = Arm(type, "Damage", "ClipSize", "RateOfFire", "ReloadTime");
-            GameObject prefab = Scenes.Zombie();
-            ZombieController far = Run.Zombie(prefab, 0f, 65f);
-            Fire(true);
-            Engine.RunUntil(() => gun.CurrentAmmo < 35, 30);   // the minigun's barrels spin up first
-            Engine.Step(30);
+            // Level 1 of each upgrade: damage 12, clip 35, 6 shots a second, reload 1.25 s. A
+            // zombie 20 m ahead, and one 70 m ahead, beyond the range of 60.
+            WeaponController gun = Arm(type, 1f, new[] { Run.Zombie(0f, 10f), Run.Zombie(0f, 60f) }, new ObstaclePositionDef[0], "Damage", "ClipSize", "RateOfFire", "ReloadTime");
+            ZombieController near = Run.Zombies()[0], far = Run.Zombies()[1];
+            Fire(30, () => gun.CurrentAmmo < 35);   // the minigun's barrels spin up first
+            Keep(30);
             Assert.Equal(35 - 1 - 6, gun.CurrentAmmo);
-            Assert.Equal(100f, Run.Health(far));   // beyond the range of 60
-
-            ZombieController near = Run.Zombie(prefab, 0f, 20f);
-            int ammo = gun.CurrentAmmo;
-            Engine.Step(15);
-            Assert.Equal(100f - 12f * (ammo - gun.CurrentAmmo), Run.Health(near));
-            Engine.RunUntil(() => near.isDead(), 60);
-            Engine.Step(12);   // firing on past it
+            Assert.Equal(100f - 12f * (35 - gun.CurrentAmmo), Run.Health(near));
+            Keep(60, () => near.isDead());
+            Keep(12);   // firing on past it
+            Assert.Equal(100f, Run.Health(far));
             Assert.Equal(1, Count(kills));
             Assert.Equal(1, Run.Game.kills);
 
             // The clip runs dry and reloads for 1.25 s (37.5 frames).
-            Engine.RunUntil(() => gun.IsReloading, 200);
+            Keep(200, () => gun.IsReloading);
             Assert.Equal(0, gun.CurrentAmmo);
-            Fire(false);
-            Engine.Step(37);
+            Release();
+            Engine.Step(36);
             Assert.True(gun.IsReloading);
             Engine.Step();
             Assert.False(gun.IsReloading);
@@ -70,13 +91,12 @@ public class WeaponTests
         using (new GameWorld())
         {
             PlayerPrefs.SetInt("AutoAimMode", 2);   // the player aims: straight ahead
-            WeaponController gun = Arm(eWeaponType.Shotgun);
-            GameObject prefab = Scenes.Zombie();
-            ZombieController near = Run.Zombie(prefab, 0f, 12f), far = Run.Zombie(prefab, 2.2f, 20f);
+            WeaponController gun = Arm(eWeaponType.Shotgun, 1f, new[] { Run.Zombie(0f, 3f), Run.Zombie(2.2f, 10f) }, new ObstaclePositionDef[0]);
+            ZombieController near = Run.Zombies()[0], far = Run.Zombies()[1];
             GameObject pad = MainMenu.Screen(GUIType.HUD).transform.Find("aim_hud").gameObject;
             MainMenu.Hold(pad, 0);
 
-            // Twelve pellets in a 15 degree fan: nine reach the zombie 12 m ahead, one passes
+            // Twelve pellets in a 15 degree fan: nine reach the zombie 13 m ahead, one passes
             // it and reaches the one 20 m ahead and 2.2 m aside.
             Assert.Equal(29, gun.CurrentAmmo);
             Assert.Equal(10f, Run.Health(near));
@@ -94,18 +114,17 @@ public class WeaponTests
     {
         using (new GameWorld())
         {
-            WeaponController gun = Arm(eWeaponType.FlameThrower, "Damage");
-            ZombieController zombie = Run.Zombie(Scenes.Zombie(), 0f, 10f);
+            WeaponController gun = Arm(eWeaponType.FlameThrower, 1f, new[] { Run.Zombie(0f, 0f) }, new ObstaclePositionDef[0], "Damage");
+            ZombieController zombie = Run.Zombies().Single();
             FlamethrowerController flames = gun.GetComponentInChildren<FlamethrowerController>();
-            Fire(true);
-            Engine.Step(30);
+            Fire(29);
             Assert.Equal(5, flames.particleSystem.particleCount);   // a flame a shot, 5 a second
             Assert.True(flames.flameLight.enabled);
 
             // The flames reach it: it burns 3 s, losing 12 every 0.2 s, and dies of it.
             flames.SendMessage("OnParticleCollision", zombie.gameObject);
-            Fire(false);
-            Engine.Step(13);
+            Release();
+            Engine.Step(12);
             Assert.False(flames.flameLight.enabled);
             Assert.True(zombie.OnFire);
             Assert.Equal(76f, Run.Health(zombie));
@@ -121,44 +140,39 @@ public class WeaponTests
     {
         using (new GameWorld())
         {
-            WeaponController gun = Arm(eWeaponType.PlasmaCannon, "Damage");
-            ZombieController zombie = Run.Zombie(Scenes.Zombie(), 0f, 20f);
+            // A zombie of a quarter of the health 20 m ahead, an obstacle behind it.
+            WeaponController gun = Arm(eWeaponType.PlasmaCannon, 0.24f, new[] { Run.Zombie(0f, 10f) }, new[] { Run.Obstacle(0f, 20f) }, "Damage");
+            ZombieController zombie = Run.Zombies().Single();
             LineRenderer beam = gun.GetComponentInChildren<LineRenderer>();
 
             // Let go before a tenth of its 1.5 s charge: nothing. Charged fully: 12 damage.
-            Fire(true);
-            Engine.Step(4);
-            Fire(false);
-            Engine.Step();
-            Assert.Equal(100f, Run.Health(zombie));
+            Fire(3);
+            Release();
+            Assert.Equal(24f, Run.Health(zombie));
             Assert.False(beam.enabled);
-            Fire(true);
-            Engine.Step(60);   // held past its full charge
-            Fire(false);
-            Engine.Step();
-            Assert.Equal(88f, Run.Health(zombie));
+            Fire(59);   // held past its full charge
+            Release();
+            Assert.Equal(12f, Run.Health(zombie));
             Assert.True(beam.enabled);
             Assert.Equal(zombie.collider.bounds.min.z, beam.GetPosition(1).z, 1);
             Assert.Equal(0.5f, beam.startWidth);
 
             // A third of the charge: a third of the damage and width; the beam fades in 0.3 s.
-            Fire(true);
-            Engine.Step(15);
-            Fire(false);
-            Engine.Step();
-            Assert.Equal(84f, Run.Health(zombie), 3);
+            Fire(14);
+            Release();
+            Assert.Equal(8f, Run.Health(zombie), 3);
             Assert.Equal(0.5f / 3f, beam.startWidth, 3);
             Engine.Step(10);
             Assert.False(beam.enabled);
 
-            // An obstacle in the way takes the beam; the cannon uses no rounds.
-            GameObject barrier = Run.Ahead(10f);
-            Fire(true);
-            Engine.Step(60);
-            Fire(false);
-            Engine.Step();
-            Assert.Equal(84f, Run.Health(zombie), 3);
-            Assert.Equal(barrier.GetComponent<Collider>().bounds.min.z, beam.GetPosition(1).z, 1);
+            // With the zombie shot dead the obstacle behind it takes the beam; the cannon uses no
+            // rounds.
+            Fire(59);
+            Release();
+            Assert.True(zombie.isDead());
+            Fire(59);
+            Release();
+            Assert.Equal(UnityEngine.Object.FindObjectOfType<ObstacleController>().GetComponent<Collider>().bounds.min.z, beam.GetPosition(1).z, 1);
             Assert.Equal(30, gun.CurrentAmmo);
         }
     }
@@ -170,31 +184,30 @@ public class WeaponTests
     {
         using (new GameWorld())
         {
-            WeaponController gun = Arm(type);
-            GameObject prefab = Scenes.Zombie();
-            prefab.GetComponent<ZombieController>().MaxHealth = 5f;
-            ZombieController hit = Run.Zombie(prefab, 0f, 20f), near = Run.Zombie(prefab, 4.5f, 20f), away = Run.Zombie(prefab, -6f, 20f);
-            Fire(true);
-            Engine.Step();
-            Fire(false);
-            RocketController rocket = Object.FindObjectOfType<RocketController>();
+            // Zombies of 5 health 20 m ahead: one in the middle, one 4.5 m right, one 6 m left;
+            // the player aims straight ahead.
+            PlayerPrefs.SetInt("AutoAimMode", 2);
+            WeaponController gun = Arm(type, 0.05f, new[] { Run.Zombie(0f, 10f), Run.Zombie(4.5f, 10f), Run.Zombie(-6f, 10f) }, new ObstaclePositionDef[0]);
+            ZombieController[] zombies = Run.Zombies();
+            ZombieController hit = zombies.Single(z => z.transform.position.x == 0f), near = zombies.Single(z => z.transform.position.x > 0f), away = zombies.Single(z => z.transform.position.x < 0f);
+            Fire(0);
+            Release();
+            RocketController rocket = UnityEngine.Object.FindObjectOfType<RocketController>();
 
-            // It covers its range of 60 in a second (2 m a frame), and blasts 5 m around: 10 at
-            // the centre, falling off to nothing at the edge; the ice blast by 0.5 to 1 of that.
+            // It covers its range of 60 in a second (2 m a frame) till it meets the zombie, and
+            // blasts 5 m around: 10 at the centre, falling off to nothing at the edge; the ice
+            // blast by 0.5 to 1 of that.
             int frames = 0;
-            for (; frames < 30 && rocket.transform.position.z < hit.collider.bounds.min.z; frames++) Engine.Step();
-            Assert.Equal(10, frames);
-            Vector3 point = hit.collider.ClosestPointOnBounds(rocket.transform.position);
-            rocket.SendMessage("OnCollisionEnter", new Collision { collider = hit.collider, contacts = new[] { new ContactPoint { point = point } } });
+            for (; frames < 30 && rocket.GetComponent<Collider>().enabled; frames++) Engine.Step();
+            Assert.Equal(9, frames);
 
             Assert.True(hit.isDead());
-            Assert.InRange(Run.Health(near), 3f, 4f);
+            Assert.InRange(Run.Health(near), 2f, 4.5f);
             Assert.Equal(5f, Run.Health(away));
             Assert.Equal(1, Count(kills));
             Assert.Equal(1, Run.Game.kills);
-            Assert.Single(Object.FindObjectsOfType<RagdollController>());
+            Assert.Single(UnityEngine.Object.FindObjectsOfType<RagdollController>());
             Assert.Equal(rocket.transform.position + Vector3.up * rise, VFXController.instance.transform.Find("Active Particles/" + blast).position);
-            Assert.False(rocket.GetComponent<Collider>().enabled);
             Engine.Step(61);   // its blast sound plays out
             Assert.True(rocket == null);
         }
@@ -207,15 +220,12 @@ public class WeaponTests
         {
             MainMenu.Start();
             ZombieStore.instance.Give("pulse", 1);
+            Run.Lay(1, new[] { Run.Zombie(-4f, 100f, hunts: true), Run.Zombie(4f, 200f, hunts: true) }, new ObstaclePositionDef[0]);
             Run.Endless();
-            GameObject prefab = Scenes.Zombie();
-            Run.Jumper(prefab, -1f);
-            Run.Jumper(prefab, 1f);
-            Assert.Equal(2, Run.Car.AttachedEnemies.Count);
+            Assert.True(Engine.RunUntil(() => Run.Car.AttachedEnemies.Count == 2, 300));
 
-            MainMenu.Screen(GUIType.HUD).SendMessage("btn_pulseOnPointerDown");
+            MainMenu.Hold(MainMenu.Screen(GUIType.HUD).transform.Find("btn_pulse").gameObject, 0);
             TeslaLighting tesla = Run.Car.GetComponentInChildren<TeslaLighting>();
-            Engine.Step(2);
             Assert.True(tesla.GetComponent<ParticleRenderer>().enabled);
             Assert.Equal(100, tesla.GetComponent<ParticleEmitter>().particleCount);
 

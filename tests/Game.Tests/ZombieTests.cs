@@ -21,32 +21,30 @@ public class ZombieTests
         using (new GameWorld())
         {
             MainMenu.Start();
-            Run.Endless();
+            // A hunting zombie of a tenth of the health by the road, an obstacle further on, and
+            // far on another zombie of the same kind.
             GameObject prefab = Scenes.Zombie();
-            prefab.GetComponent<ZombieController>().MaxHealth = 10f;
-            ZombieController zombie = Run.Zombie(prefab, -5f, 4f, hunts: true);
+            Run.Lay(1, new[] { Run.Zombie(-4f, 100f, hunts: true, prefab: prefab), Run.Zombie(4f, 700f, prefab: prefab) }, new[] { Run.Obstacle(0f, 300f) })
+                .zombieLifeMultiplier = 0.1f;
+            Run.Endless();
+            ZombieController zombie = Run.Zombies().Single();
             Assert.Equal(eEnemy.Passive, zombie.state);
 
-            // The car comes level with it within 10 m: it turns on the car and runs after it.
-            Run.Drive(6f);
-            Engine.Step();
-            Assert.Equal(eEnemy.Chasing, zombie.state);
-            Run.Land(zombie);
-            Assert.Equal(eEnemy.Attached, zombie.state);
+            // The car comes level with it within 10 m: it turns on the car, runs after it, jumps
+            // on and clings to its left side, riding along.
+            Assert.True(Engine.RunUntil(() => zombie.state == eEnemy.Chasing, 120));
+            Assert.True(Engine.RunUntil(() => zombie.state == eEnemy.Attached, 60));
             Assert.Equal(new[] { zombie }, Run.Car.AttachedEnemies);
             Assert.Equal(1, Count(AchievementType.ZombieNormalAttached));
             Assert.Equal(1, Count(AchievementType.ZombiesAttached));
-            Run.Drive(20f);
-            Assert.InRange(zombie.transform.position.z - Run.Car.transform.position.z, -1f, 1f);
+            Engine.Step(30);
+            Assert.InRange(zombie.transform.position.z - Run.Car.transform.position.z, -2.25f, 2.25f);
             Assert.InRange(Run.Car.transform.position.x - zombie.transform.position.x, 1f, 2f);
 
-            // The car hits an obstacle, which shakes 10 to 100 off the zombie's 10; the obstacle
-            // then meets the dead zombie too.
-            GameObject obstacle = Run.Ahead(2f);
-            Run.Hit(obstacle);
-            Run.Touch(zombie, obstacle);
-
-            Assert.Equal(eEnemy.Dead, zombie.state);
+            // The car hits the obstacle, which shakes 10 to 100 off the zombie's 10; the dead
+            // zombie no longer meets the obstacle.
+            Assert.True(Engine.RunUntil(() => zombie.state == eEnemy.Dead, 300));
+            Assert.Equal(1, Count(AchievementType.CarCrashes));
             Assert.Empty(Run.Car.AttachedEnemies);
             Assert.Equal(1, Run.Game.kills);
             Assert.Equal(100f, Run.Game.killScore);
@@ -56,12 +54,13 @@ public class ZombieTests
             Assert.Contains(ComboTexts(), t => t.EndsWith(" />10"));
 
             // The fall plays for 2 s, then it goes back to the pool, and the next zombie the level
-            // asks for is this one, whole again.
-            Engine.Step(61);
-            Assert.False(zombie.GetComponent<PoolObject>().IsActive);
-            Assert.Same(zombie, Run.Zombie(prefab, 0f, 30f));
+            // lays is this one, whole again.
+            Assert.True(Engine.RunUntil(() => !zombie.GetComponent<PoolObject>().IsActive, 61));
+            Assert.True(Engine.RunUntil(() => zombie.GetComponent<PoolObject>().IsActive, 600));
+            Assert.Equal(new Vector3(4f, 0f, 760f), zombie.transform.position);
             Assert.Equal(eEnemy.Passive, zombie.state);
             Assert.Equal(10f, Run.Health(zombie));
+            Assert.Equal(1, Run.Game.kills);
         }
     }
 
@@ -71,24 +70,28 @@ public class ZombieTests
         using (new GameWorld())
         {
             MainMenu.Start();
-            Run.Endless();
             GameObject prefab = Scenes.Zombie(eZombieType.ZombieFat);
-            for (int i = 0; i < 5; i++) Run.Hit(Run.Zombie(prefab, 0f, 3f).gameObject);
+            Run.Lay(1, Enumerable.Range(0, 5).Select(i => Run.Zombie(0f, 100f + 10f * i, prefab: prefab)), new ObstaclePositionDef[0]);
+            Run.Endless();
+            Assert.True(Engine.RunUntil(() => Run.Game.kills == 5, 120));
 
-            Assert.Equal(5, Run.Game.kills);
             Assert.Equal(500f, Run.Game.killScore);
             Assert.Equal(5, Count(AchievementType.ZombieFatRunOver));
             Assert.Equal(5, Count(AchievementType.RunOverKills));
+            Assert.Equal(0, Count(AchievementType.ZombieKills));
             Assert.Equal(5, Run.Game.comboValue);
             Assert.Contains(ComboTexts(), t => t.EndsWith(" />x5"));
             Assert.Equal(5, Object.FindObjectsOfType<RagdollController>().Length);
             Assert.All(Object.FindObjectsOfType<ZombieController>(), z => Assert.False(z.GetComponent<PoolObject>().IsActive));
 
-            // The chain's window closes 2.75 s after its last kill: 50 points a kill.
-            float score = Run.Game.score;
-            Engine.Step(83);
+            // The chain's window closes 2.75 s after its last kill: 50 points a kill on top of
+            // the points of the distance.
+            Assert.Equal(Run.Game.distance, Run.Game.score, 0);
+            Engine.Step(82);
+            Assert.Equal(5, Run.Game.comboValue);
+            Engine.Step();
             Assert.Equal(0, Run.Game.comboValue);
-            Assert.Equal(score + 250f, Run.Game.score);
+            Assert.Equal(Run.Game.distance + 250f, Run.Game.score, 0);
         }
     }
 
@@ -98,21 +101,19 @@ public class ZombieTests
         using (new GameWorld())
         {
             MainMenu.Start();
+            Run.Lay(1, new[] { Run.Zombie(-4f, 100f, hunts: true), Run.Zombie(-7f, 120f) }, new ObstaclePositionDef[0]);
             Run.Endless();
-            GameObject prefab = Scenes.Zombie();
-            ZombieController jumper = Run.Zombie(prefab, -3f, 4f, hunts: true);
-            ZombieController idler = Run.Zombie(prefab, 6f, 0f);
-            Run.Drive(6f);
-            Engine.RunUntil(() => jumper.state == eEnemy.OnAir, 60);
-            jumper.transform.position = new Vector3(jumper.transform.position.x, 0f, jumper.transform.position.z);   // it comes down on the road
-            Engine.Step(70);
-            Run.Drive(30f);
-            Engine.Step(90);
+            ZombieController jumper = Run.Zombies()[0], idler = Run.Zombies()[1];
 
-            Assert.Equal(eEnemy.Dead, jumper.state);
+            // The car swerves right as the jumper runs after it and leaps: it comes down on the
+            // road; the other one stands by the road and is left behind.
+            Assert.True(Engine.RunUntil(() => jumper.state == eEnemy.Chasing, 120));
+            MainMenu.Hold(MainMenu.Screen(GUIType.HUD).transform.Find("btn_right").gameObject, 20);
+            Assert.True(Engine.RunUntil(() => jumper.state == eEnemy.Dead, 60));
+            Assert.Equal(0, Count(AchievementType.ZombiesAttached));
+            Assert.True(Engine.RunUntil(() => !idler.GetComponent<PoolObject>().IsActive && !jumper.GetComponent<PoolObject>().IsActive, 200));
+
             Assert.Equal(eEnemy.Dead, idler.state);
-            Assert.False(jumper.GetComponent<PoolObject>().IsActive);
-            Assert.False(idler.GetComponent<PoolObject>().IsActive);
             Assert.Equal(0, Run.Game.kills);
             Assert.Equal(0f, Run.Game.killScore);
         }
