@@ -54,7 +54,7 @@ public static partial class Scenes
             "_guiNotEnough", popup, "_currencySprites", Blanks<Sprite>(2),
             "priceIcons", new[] { o("CarPriceIcon").AddComponent<SpriteRenderer>(), o("WeaponPriceIcon").AddComponent<SpriteRenderer>() },
             "priceTexts", new[] { Text("CarPrice", root, ""), Text("WeaponPrice", root, "") }, "_arrowObjects", new[] { o("Arrows") },
-            "_mainCameraDrag", camera.AddComponent<DragMouseOrbit>(), "_carBase", o("Base").transform,
+            "_mainCameraDrag", camera.AddComponent<DragMouseOrbit>(), "_carBase", Base(root),
             "doneButton", Object("Done", mainUI), "nextButton", find("Next"), "BackButton", find("Back"), "CarsButton", Object("Cars", mainUI), "WeaponsButton", Object("Weapons", mainUI),
             "CarUpgradePivot", carPivot, "WeaponUpgradePivot", weaponPivot,
             "imageSeparation", 2f, "CarouselParent", o("CarCarousel").transform, "CarSprites", Blanks<Sprite>(16),
@@ -64,6 +64,16 @@ public static partial class Scenes
             "carNames", Enum.GetValues(typeof(ePlayerCarType)).Cast<ePlayerCarType>().Select(c => new CarName { id = c, name = c.ToString().Substring(3) }).ToArray(),
             "weaponNames", Enum.GetValues(typeof(eWeaponType)).Cast<eWeaponType>().Select(w => new WeaponName { id = w, name = w == eWeaponType.Cal50 ? "Cal .50" : w == eWeaponType.PlasmaCannon ? "Plasma" : w.ToString() }).ToArray());
         foreach (GameObject hidden in new[] { confirm, notEnough, rewarded, rewardFailed }) hidden.SetActive(false);
+    }
+
+    /// <summary>The base the car stands on.</summary>
+    static Transform Base(GameObject root)
+    {
+        GameObject go = Object("Base", root);
+        BoxCollider floor = go.AddComponent<BoxCollider>();
+        floor.center = Vector3.down * 0.5f;
+        floor.size = new Vector3(6f, 1f, 6f);
+        return go.transform;
     }
 
     /// <summary>An upgrade's bar: a level icon for each level and the plus arrow.</summary>

@@ -65,8 +65,9 @@ public class GooglePlayTests
             MainMenu.Tap(GUIType.MainMenu, "btn_leaderboard");
             Assert.Contains("PlayGamesPlatform.ShowLeaderboardUI YOUR_LEADERBOARD_ID", Engine.log);
 
+            Run.Lay(1, new ZombiePositionDef[0], new ObstaclePositionDef[0]);
             Run.Endless();
-            Run.Drive(1100f);
+            Run.To(1150f);   // 1100 m from the start
             MainMenu.Tap(GUIType.HUD, "btn_pause");
             MainMenu.Tap(GUIType.Options, "Menu");
             MainMenu.AcceptPopups();   // the first daily gift
