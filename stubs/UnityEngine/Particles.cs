@@ -1,4 +1,5 @@
-// Stand-in for Unity's particle systems, new and legacy: plain holders; Play, Stop and Emit set their state, nothing is simulated.
+// Stand-in for Unity's particle systems, new and legacy: plain holders; Play, Stop and Emit set their state. Only particles
+// emitted with a position and velocity move, when the game calls Simulate, and tell of the colliders they enter.
 using System;
 using System.Collections.Generic;
 
@@ -14,12 +15,50 @@ namespace UnityEngine
         public float startSize { get; set; } = 1f;
         public float startSpeed { get; set; } = 5f;
 
+        readonly List<Particle> m_moving = new List<Particle>();
+
         public void Play() { isPlaying = true; }
         public void Stop() { isPlaying = false; }
-        public void Clear() { particleCount = 0; }
-        public void Simulate(float t, bool withChildren, bool restart) { }
+        public void Clear() { particleCount = 0; m_moving.Clear(); }
         public void Emit(int count) { particleCount += count; }
-        public void Emit(Vector3 position, Vector3 velocity, float size, float lifetime, Color32 color) { particleCount++; }
+
+        public void Emit(Vector3 position, Vector3 velocity, float size, float lifetime, Color32 color)
+        {
+            particleCount++;
+            m_moving.Add(new Particle { position = position, velocity = velocity, energy = lifetime });
+        }
+
+        /// <summary>
+        /// Moves the particles emitted with a velocity by t and ends those whose lifetime is over. A
+        /// particle entering an active collider's bounds sends OnParticleCollision to this system's
+        /// object and to the collider's, as the collision module does with its messages on.
+        /// </summary>
+        public void Simulate(float t, bool withChildren, bool restart)
+        {
+            List<Collider> colliders = Physics.Colliders(~0);
+            for (int i = m_moving.Count - 1; i >= 0; i--)
+            {
+                Particle p = m_moving[i];
+                Vector3 from = p.position;
+                p.position += p.velocity * t;
+                p.energy -= t;
+                if (p.energy <= 0f)
+                {
+                    m_moving.RemoveAt(i);
+                    continue;
+                }
+                m_moving[i] = p;
+                foreach (Collider c in colliders)
+                {
+                    Bounds b = c.bounds;
+                    if (b.Contains(p.position) && !b.Contains(from))
+                    {
+                        gameObject.SendMessage("OnParticleCollision", c.gameObject, SendMessageOptions.DontRequireReceiver);
+                        c.gameObject.SendMessage("OnParticleCollision", gameObject, SendMessageOptions.DontRequireReceiver);
+                    }
+                }
+            }
+        }
 
         /// <summary>Collision events come only from a test; none here.</summary>
         public int GetSafeCollisionEventSize() { return 0; }
@@ -34,6 +73,7 @@ namespace UnityEngine
     public struct Particle
     {
         public Vector3 position { get; set; }
+        public Vector3 velocity { get; set; }
         public Color color { get; set; }
         public float energy { get; set; }
     }

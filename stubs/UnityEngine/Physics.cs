@@ -230,7 +230,7 @@ namespace UnityEngine
         }
 
         /// <summary>The enabled colliders of the active scene objects on the mask's layers.</summary>
-        static List<Collider> Colliders(int mask)
+        internal static List<Collider> Colliders(int mask)
         {
             return Parts<Collider>(mask);
         }

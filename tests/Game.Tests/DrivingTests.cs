@@ -32,6 +32,10 @@ public class DrivingTests
             Engine.Step(2);
             Assert.Equal(0f, Run.Car.rigidbody.velocity.x);
             Assert.Equal(x, Run.Car.transform.position.x);
+            MainMenu.Hold(Button("btn_left"), 5);
+            Assert.Equal(mode == eInputMode.turnTouchButton, Run.Car.transform.position.x < x - 0.5f);
+            Engine.Step(2);
+            x = Run.Car.transform.position.x;
 
             Input.acceleration = new Vector3(-0.5f, 0f, 0f);
             Engine.Step(10);

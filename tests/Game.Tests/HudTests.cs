@@ -43,6 +43,29 @@ public class HudTests
     }
 
     [Fact]
+    public void KillAllKillsTheZombieOnTheCarAndReloadRefillsTheClip()
+    {
+        using (new GameWorld())
+        {
+            MainMenu.Start();
+            Run.Lay(1, new[] { Run.Zombie(-4f, 100f, hunts: true) }, new ObstaclePositionDef[0]);
+            Run.Endless();
+            ZombieController zombie = Run.Zombies().Single();
+            Assert.True(Engine.RunUntil(() => zombie.state == eEnemy.Attached, 300));
+            MainMenu.Tap(GUIType.HUD, "btn_killAll");
+            Assert.True(zombie.isDead());
+            Assert.Empty(Run.Car.AttachedEnemies);
+
+            MainMenu.Hold(Button("btn_fire"), 10);
+            Assert.True(Run.Car.weapon.CurrentAmmo < 30);
+            MainMenu.Hold(Button("btn_reload"), 0);
+            Assert.True(Run.Car.weapon.IsReloading);
+            Assert.True(Engine.RunUntil(() => !Run.Car.weapon.IsReloading, 120));
+            Assert.Equal(30, Run.Car.weapon.CurrentAmmo);
+        }
+    }
+
+    [Fact]
     public void PauseGoesToTheOptionsAndResumeBackToTheRun()
     {
         using (new GameWorld())

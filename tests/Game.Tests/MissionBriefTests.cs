@@ -15,9 +15,10 @@ public class MissionBriefTests
 
     static readonly string[] Buttons = { "Next", "Restart", "Menu" };
 
+    /// <summary>Frames until the car reaches the goal, then the debrief (and the first daily gift, taken).</summary>
     static void Win()
     {
-        Game.instance.SetGameState(eGameState.Win);
+        Engine.RunUntil(() => Game.instance.gameState == eGameState.Win, 1500);
         Engine.Step(60);
         MainMenu.AcceptPopups();
     }
@@ -28,6 +29,9 @@ public class MissionBriefTests
         using (new GameWorld())
         {
             MainMenu.Start();
+            // Missions 1 and 2 lay nothing on the road.
+            Run.Lay(2, new ZombiePositionDef[0], new ObstaclePositionDef[0]);
+            Run.Lay(3, new ZombiePositionDef[0], new ObstaclePositionDef[0]);
             Run.Mission(1, false);
             Assert.Equal(new[] { "Kill 10 zombies in total", "Drive 500 m", "Crash into 1 obstacles" }, Rows(GUIType.MissionBrief));
 
@@ -36,10 +40,9 @@ public class MissionBriefTests
             Assert.True(MainMenu.Shown(GUIType.HUD));
             Assert.Empty(Rows(GUIType.MissionBrief));
 
-            Game.instance.achievements[(int)AchievementType.ZombieKills].quantity = 12;
             Win();
             Assert.True(MainMenu.Shown(GUIType.MissionDebrief));
-            Assert.Equal(new[] { "Kill 10 zombies in total +", "Drive 500 m", "Crash into 1 obstacles" }, Rows(GUIType.MissionDebrief));
+            Assert.Equal(new[] { "Kill 10 zombies in total", "Drive 500 m +", "Crash into 1 obstacles" }, Rows(GUIType.MissionDebrief));
             Assert.True(Buttons.All(b => MainMenu.Screen(GUIType.MissionDebrief).transform.Find(b).gameObject.activeSelf));
 
             // A player who has rated is not asked again: next goes to the next mission's brief.
@@ -49,11 +52,20 @@ public class MissionBriefTests
             Assert.Equal(2, Game.instance.currentLevel);
             Assert.Equal("Kill 20 zombies in total", Rows(GUIType.MissionBrief)[0]);
 
+            MainMenu.Tap(GUIType.MissionBrief, "Play");
             Win();
             MainMenu.Tap(GUIType.MissionDebrief, "Restart");
             Assert.True(MainMenu.Shown(GUIType.MissionBrief));
             Assert.Equal(2, Game.instance.currentLevel);
 
+            MainMenu.Tap(GUIType.MissionBrief, "Play");
+            Win();
+            MainMenu.Tap(GUIType.MissionDebrief, "Back");
+            Assert.True(MainMenu.Shown(GUIType.LevelSelection));
+            MainMenu.Tap(GUIType.LevelSelection, "Menu");
+            Assert.True(MainMenu.Shown(GUIType.ModeSelection));
+
+            Run.Mission(2);
             Win();
             MainMenu.Tap(GUIType.MissionDebrief, "Menu");
             Assert.True(MainMenu.Shown(GUIType.MainMenu));
@@ -67,8 +79,8 @@ public class MissionBriefTests
         {
             MainMenu.Start();
             Configuration.Instance.SetMissionUnlocked(8);
-            Run.Mission(8, false);
-            MainMenu.Tap(GUIType.MissionBrief, "Play");
+            Run.Lay(9, new ZombiePositionDef[0], new ObstaclePositionDef[0]);
+            Run.Mission(8);
             Win();
             Assert.False(MainMenu.Screen(GUIType.MissionDebrief).transform.Find("Next").gameObject.activeSelf);
             Assert.True(MainMenu.Screen(GUIType.MissionDebrief).transform.Find("Menu").gameObject.activeSelf);

@@ -25,9 +25,8 @@ public class RateTests
         using (new GameWorld())
         {
             MainMenu.Start();
-            Run.Mission(1, false);
-            MainMenu.Tap(GUIType.MissionBrief, "Play");
-            Game.instance.SetGameState(eGameState.Win);
+            Run.Mission(1);
+            Engine.RunUntil(() => Game.instance.gameState == eGameState.Win, 1500);
             Engine.Step(60);
             MainMenu.AcceptPopups();
             MainMenu.Tap(GUIType.MissionDebrief, "Next");

@@ -121,13 +121,13 @@ public class WeaponTests
             Assert.Equal(5, flames.particleSystem.particleCount);   // a flame a shot, 5 a second
             Assert.True(flames.flameLight.enabled);
 
-            // The flames reach it: it burns 3 s, losing 12 every 0.2 s, and dies of it.
-            flames.SendMessage("OnParticleCollision", zombie.gameObject);
+            // The flames have reached it: it burns 3 s, losing 12 every 0.2 s, and dies of it.
             Release();
-            Engine.Step(12);
+            Engine.Step(6);
             Assert.False(flames.flameLight.enabled);
             Assert.True(zombie.OnFire);
-            Assert.Equal(76f, Run.Health(zombie));
+            float health = Run.Health(zombie);
+            Assert.True(health < 100f && (100f - health) % 12f == 0f);
             Assert.NotNull(zombie.GetComponentInChildren<FlameController>());
             Engine.RunUntil(() => zombie.isDead(), 60);
             Assert.Equal(1, Count(AchievementType.FireKills));
