@@ -79,6 +79,10 @@ public class BoosterTests
             MainMenu.Tap(GUIType.ModeSelection, "Endless");
             Assert.True(Tappable("DoubleHealt") && Tappable("DoubleAmmo"));
             Assert.False(MainMenu.Screen(GUIType.PowerUpSelection).transform.Find("healthDisabledhButton").gameObject.activeSelf);
+
+            // Play starts the run before the countdown ends.
+            Tap("Play");
+            Assert.Equal(eGameState.Play, Game.instance.gameState);
         }
     }
 }

@@ -103,6 +103,9 @@ public class GooglePlayTests
             Assert.True(OnOptions("SaveOnCloud") && OnOptions("LoadFromCloud") && OnOptions("EditCloud") && !OnOptions("Connect"));
 
             MainMenu.Tap(GUIType.Options, "SaveOnCloud");
+            MainMenu.Tap(GUIType.Options, "CancelCloudTransaction");
+            Assert.True(OnOptions("MainPanel") && !OnOptions("ConfirmPopUp"));
+            MainMenu.Tap(GUIType.Options, "SaveOnCloud");
             Assert.True(OnOptions("_overwriteSaveString"));
             MainMenu.Tap(GUIType.Options, "AcceptCloudTransaction");
             Assert.True(OnOptions("_savedString"));

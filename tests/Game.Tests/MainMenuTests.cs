@@ -27,6 +27,12 @@ public class MainMenuTests
             MainMenu.Tap(GUIType.MainMenu, "btn_store");
             Assert.True(MainMenu.Shown(GUIType.InAppStore));
             Assert.False(MainMenu.Shown(GUIType.MainMenu));
+            MainMenu.Tap(GUIType.InAppStore, "btn_back");
+
+            // The starter pack button opens the store on its offers.
+            MainMenu.Tap(GUIType.MainMenu, "btn_starter1");
+            Assert.True(MainMenu.Shown(GUIType.InAppStore));
+            Assert.True(MainMenu.Screen(GUIType.InAppStore).transform.Find("Items/Offers").gameObject.activeSelf);
 
             MainMenu.Tap(GUIType.InAppStore, "btn_back");
             MainMenu.Tap(GUIType.MainMenu, "btn_options");

@@ -34,6 +34,9 @@ public class MissionBriefTests
             Run.Lay(3, new ZombiePositionDef[0], new ObstaclePositionDef[0]);
             Run.Mission(1, false);
             Assert.Equal(new[] { "Kill 10 zombies in total", "Drive 500 m", "Crash into 1 obstacles" }, Rows(GUIType.MissionBrief));
+            MainMenu.Tap(GUIType.MissionBrief, "Back");
+            Assert.True(MainMenu.Shown(GUIType.LevelSelection));
+            MainMenu.Tap(Object.FindObjectsOfType<LevelButtonController>().First(b => b.level == 1).gameObject);
 
             MainMenu.Tap(GUIType.MissionBrief, "Play");
             Assert.Equal(eGameState.Play, Game.instance.gameState);

@@ -148,6 +148,9 @@ public class OptionsTests
             MainMenu.Tap(GUIType.HUD, "btn_pause");
             Tap("ShowOptions");
             Assert.True(Shown("optionsGUI") && !Shown("missionsGUI"));
+            Tap("ShowMissions");
+            Assert.True(!Shown("optionsGUI") && Shown("missionsGUI"));
+            Tap("ShowOptions");
             Tap("btCamera");
             Assert.Equal(2, PlayerPrefs.GetInt("IngameCamera"));
             Tap("Movement1_On");

@@ -37,6 +37,9 @@ public class StoreTests
             // The sixth pack lies past the screen's edge until the arrow scrolls it in.
             Assert.True(MainMenu.Point(store.Find("btn_buy_pack6")).x > Screen.width);
             store.Tap("btn_right");
+            store.Tap("btn_left");
+            Assert.True(MainMenu.Point(store.Find("btn_buy_pack6")).x > Screen.width);
+            store.Tap("btn_right");
             store.Tap("btn_buy_pack6");
             Assert.Equal(120000 + 4750000, ZombieStore.instance.FindCurrency("Cash").Stock);
             store.Tap("AcceptConfirm");
