@@ -20,7 +20,7 @@ public static partial class Scenes
         // The garage's buttons lie behind the GuiManager's screens, so the store covers them.
         GameObject root = Object("CarSelectionController");
         root.transform.position = new Vector3(0f, 0f, 2f);
-        Add<GuiController>(root, "_camera", GameObject.Find("GUI Camera").GetComponent<Camera>(), "UIMask", (LayerMask)(1 << UILayer));
+        TouchReader(root, GameObject.Find("GUI Camera").GetComponent<Camera>());
         Func<string, GameObject> o = name => Object(name, root);
         GameObject mainUI = o("MainUI"), carUI = o("SelectCar"), weaponUI = o("SelectWeapon"), confirm = o("Confirm"), notEnough = o("NotEnough");
         GameObject rewarded = o("Rewarded"), rewardFailed = o("RewardFailed"), carPivot = Object("CarUpgradePivot", carUI), weaponPivot = Object("WeaponUpgradePivot", weaponUI);
@@ -39,14 +39,11 @@ public static partial class Scenes
         Buttons(rewardFailed, "AcceptRewardFailed");
         Buttons(notEnough, "Go_Store", "AcceptVideoReward", "AcceptYourMediocrity");
         // A drag anywhere else turns the car.
-        GameObject area = Button(root, "AreaRotation");
-        area.transform.localPosition = new Vector3(0f, 0f, 1f);
-        area.GetComponent<BoxCollider>().size = new Vector3(17.8f, 10f, 0.1f);
-        Func<string, GameObject> find = name => root.GetComponentsInChildren<Transform>(true).First(t => t.name == name).gameObject;
+        Backdrop(Object("AreaRotation", root), 1f);
+        Func<string, GameObject> find = name => Descendant(root, name);
         GUINotEnoughController popup = Add<GUINotEnoughController>(notEnough, "labelText", Label("Text", notEnough),
             "_buttonStore", find("Go_Store"), "_buttonVideo", find("AcceptVideoReward"),
-            "_noVideoPos", Object("NoVideoPos", notEnough), "_videoPos", Place(Object("VideoPos", notEnough)));
-        popup.transform.Find("NoVideoPos").position = find("Go_Store").transform.position;
+            "_noVideoPos", Anchor("NoVideoPos", notEnough, find("Go_Store").transform.position).gameObject, "_videoPos", Place(Object("VideoPos", notEnough)));
         Add<CarSelectionController>(root, "_onlyXmasItems", false,
             "_mainUI", mainUI, "_selectCarUI", carUI, "_selectWeaponUI", weaponUI,
             "_buyCarButton", find("CarBuy"), "_buyWeaponButton", find("WeaponBuy"), "_selectCarButton", find("MainCarSelect"), "_selectWeaponButton", find("MainWeaponSelect"),

@@ -98,7 +98,7 @@ public static partial class Scenes
     static GuiBehaviour Screen(GUIType type, GameObject manager, Camera guiCamera)
     {
         GameObject go = Object(type.ToString(), manager);
-        Add<GuiController>(go, "_camera", guiCamera, "UIMask", (LayerMask)(1 << UILayer));
+        TouchReader(go, guiCamera);
         switch (type)
         {
             case GUIType.MainMenu:
@@ -218,8 +218,7 @@ public static partial class Scenes
         GameObject confirm = Object("ConfirmPopUp", go), revoke = Object("RevokeConsentPopup", go);
         Buttons(confirm, "AcceptCloudTransaction", "CancelCloudTransaction");
         Buttons(revoke, "btnRevoke", "btnDontRevoke");
-        Func<string, GameObject> find = name => go.transform.Find(name) != null ? go.transform.Find(name).gameObject
-            : go.GetComponentsInChildren<Transform>(true).First(t => t.name == name).gameObject;
+        Func<string, GameObject> find = name => Descendant(go, name);
         GameObject[] texts = new[] { "_overwriteSaveString", "_savingString", "_savedString", "_saveFailedString", "_overwriteLoadString",
             "_savedDateTime", "_loadingString", "_loadedString", "_waitString", "_LoadfailedString" }.Select(n => Text(n, confirm, "").gameObject).ToArray();
         // Without consent the privacy button moves to the middle, where the consent button was.
@@ -227,21 +226,18 @@ public static partial class Scenes
             "_MainPanel", panel, "optionsGUI", options, "missionsGUI", missions, "Tutorial", find("Tutorial"),
             "_menuButton", find("Menu"), "_restartButton", find("Restart"), "ShowMissions", find("ShowMissions"),
             "_inputRoot", inputRoot, "_input2", movement, "_aimRoot", aimRoot, "_aiming1", aim1, "_aiming2", aim2,
-            "ButtonsPosition", Object("ButtonsPosition", go).transform, "ButtonsPositionPause", Object("ButtonsPositionPause", go).transform,
-            "AimPosition", Object("AimPosition", go).transform, "AimPositionPause", Object("AimPositionPause", go).transform,
+            "ButtonsPosition", Anchor("ButtonsPosition", go, inputRoot.transform.position), "ButtonsPositionPause", Anchor("ButtonsPositionPause", go, inputRoot.transform.position),
+            "AimPosition", Anchor("AimPosition", go, aimRoot.transform.position), "AimPositionPause", Anchor("AimPositionPause", go, aimRoot.transform.position),
             "_soundOn", find("SoundOn"), "_soundOff", find("SoundOff"), "_musicOn", find("MusicOn"), "_musicOff", find("MusicOff"),
             "_ConnectToCloud", find("Connect"), "_SaveOnCloud", find("SaveOnCloud"), "_LoadFromCloud", find("LoadFromCloud"), "_EditCloud", find("EditCloud"),
             "_PrivacyPolicies", find("btnPrivacy"), "_ConsentButton", find("btnConsent"), "_RevokeConsentPopup", revoke,
             "_ConfirmPopUp", confirm, "_btnYes", find("AcceptCloudTransaction"), "_btnNo", find("CancelCloudTransaction"),
-            "_acceptPosition", Object("AcceptPosition", confirm).transform, "_acceptOnlyPosition", Place(Object("AcceptOnlyPosition", confirm)).transform);
+            "_acceptPosition", Anchor("AcceptPosition", confirm, find("AcceptCloudTransaction").transform.position), "_acceptOnlyPosition", Place(Object("AcceptOnlyPosition", confirm)).transform);
         for (int i = 0; i < texts.Length; i++)
         {
             Set(screen, texts[i].name, texts[i]);
             texts[i].SetActive(false);
         }
-        screen.transform.Find("ButtonsPosition").position = screen.transform.Find("ButtonsPositionPause").position = inputRoot.transform.position;
-        screen.transform.Find("AimPosition").position = screen.transform.Find("AimPositionPause").position = aimRoot.transform.position;
-        confirm.transform.Find("AcceptPosition").position = find("AcceptCloudTransaction").transform.position;
         confirm.SetActive(false);
         revoke.SetActive(false);
         return Fill(screen);
@@ -269,9 +265,7 @@ public static partial class Scenes
         Func<string, GameObject> o = name => Object(name, root);
         Func<string, TextMesh> t = name => Text(name, root, "");
         Buttons(root, "btn_powerups", "btn_store", "btn_Offers", "btn_back", "btn_left", "btn_right", "btn_remove_ads");
-        GameObject scroll = Button(root, "ScrollArea");
-        scroll.transform.localPosition = new Vector3(0f, 0f, 0.6f);
-        scroll.GetComponent<BoxCollider>().size = new Vector3(17.8f, 10f, 0.1f);
+        Backdrop(Object("ScrollArea", root), 0.6f);
         GameObject items = o("Items"), powerUps = Object("PowerUps", items), store = Object("Store", items), offers = Object("Offers", items);
         GameObject powerUpsAnchor = Object("Anchor", powerUps), storeAnchor = Object("Anchor", store), offersAnchor = Object("Anchor", offers);
         Buttons(powerUpsAnchor, "btn_repair1", "btn_repair5", "btn_repair15", "btn_tesla1", "btn_tesla10", "btn_tesla20");
@@ -343,13 +337,14 @@ public static partial class Scenes
         background.AddComponent<SpriteRenderer>();
         Overlay(go, guiCamera, background);
         Buttons(go, "AcceptPopupButton", "CancelPopupButton");
+        Vector3 centre = go.transform.position;
         GameObject[] gifts = Children(go, "Gift", 5);
         foreach (GameObject gift in gifts) gift.AddComponent<SpriteRenderer>();
         return Fill(Add<GUIPopup>(go,
             "acceptButton", go.transform.Find("AcceptPopupButton").gameObject,
             "cancelButton", go.transform.Find("CancelPopupButton").gameObject,
-            "singleButtonPos", Anchor("SingleButtonPos", go, 0f, -1.5f), "leftButtonPos", Anchor("LeftButtonPos", go, -1.8f, -1.5f),
-            "rightButtonPos", Anchor("RightButtonPos", go, 1.8f, -1.5f), "giftsButtonPos", Anchor("GiftsButtonPos", go, 0f, -3f),
+            "singleButtonPos", Anchor("SingleButtonPos", go, centre + new Vector3(0f, -1.5f)), "leftButtonPos", Anchor("LeftButtonPos", go, centre + new Vector3(-1.8f, -1.5f)),
+            "rightButtonPos", Anchor("RightButtonPos", go, centre + new Vector3(1.8f, -1.5f)), "giftsButtonPos", Anchor("GiftsButtonPos", go, centre + new Vector3(0f, -3f)),
             "backgroundTransform", background.transform,
             "Gifts", gifts,
             "GiftStatus", Blanks<Sprite>(3),
@@ -380,12 +375,32 @@ public static partial class Scenes
         return button;
     }
 
-    /// <summary>A point on its parent where the code puts a button.</summary>
-    static Transform Anchor(string name, GameObject parent, float x, float y)
+    /// <summary>A point where the code puts a button.</summary>
+    static Transform Anchor(string name, GameObject parent, Vector3 position)
     {
         Transform anchor = Object(name, parent).transform;
-        anchor.localPosition = new Vector3(x, y, 0f);
+        anchor.position = position;
         return anchor;
+    }
+
+    /// <summary>The object of that name under root, shown or hidden.</summary>
+    public static GameObject Descendant(GameObject root, string name)
+    {
+        return root.GetComponentsInChildren<Transform>(true).First(t => t.name == name).gameObject;
+    }
+
+    /// <summary>The touch reader of a screen: the GUI camera's touches on the UI layer go to the screen's handlers.</summary>
+    public static GuiController TouchReader(GameObject go, Camera guiCamera)
+    {
+        return Add<GuiController>(go, "_camera", guiCamera, "UIMask", (LayerMask)(1 << UILayer));
+    }
+
+    /// <summary>A collider on the UI layer across the whole screen, this far behind its parent's buttons.</summary>
+    static void Backdrop(GameObject go, float behind)
+    {
+        go.layer = UILayer;
+        go.transform.localPosition = new Vector3(0f, 0f, behind);
+        go.AddComponent<BoxCollider>().size = new Vector3(17.8f, 10f, 0.1f);
     }
 
     static readonly ConditionalWeakTable<Transform, int[]> s_places = new ConditionalWeakTable<Transform, int[]>();
@@ -411,11 +426,8 @@ public static partial class Scenes
     /// </summary>
     static void Overlay(GameObject go, Camera guiCamera, GameObject background = null)
     {
-        Add<GuiController>(go, "_camera", guiCamera, "UIMask", (LayerMask)(1 << UILayer));
-        background = background ?? Object("Background", go);
-        background.layer = UILayer;
-        background.transform.localPosition = new Vector3(0f, 0f, 1f);
-        background.AddComponent<BoxCollider>().size = new Vector3(20f, 12f, 0.1f);
+        TouchReader(go, guiCamera);
+        Backdrop(background ?? Object("Background", go), 1f);
     }
 
     public static GameObject[] Children(GameObject parent, string name, int count)

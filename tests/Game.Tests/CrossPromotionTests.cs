@@ -31,8 +31,8 @@ public class CrossPromotionTests
 
     static void Back()
     {
-        Input.SetKey(KeyCode.Escape, true, true);
-        Engine.Step(6);
+        MainMenu.Back();
+        Engine.Step(5);
     }
 
     [Fact]

@@ -108,7 +108,7 @@ public class GarageTests
             Assert.False(garage.notEnough.activeSelf);
 
             // The back key leaves the garage in one press.
-            Input.SetKey(KeyCode.Escape, false, true);
+            MainMenu.Back();
             Assert.True(Engine.RunUntil(() => Application.loadedLevelName == Scenes.MainMenu, 100));
         }
     }
@@ -207,7 +207,7 @@ public class GarageTests
             Engine.RunUntil(() => Application.loadedLevelName == Scenes.CarSelection);
             Engine.Step();
             Transform root = GameObject.Find("CarSelectionController").transform;
-            Func<string, GameObject> o = name => root.GetComponentsInChildren<Transform>(true).First(t => t.name == name).gameObject;
+            Func<string, GameObject> o = name => Scenes.Descendant(root.gameObject, name);
             return new Garage
             {
                 screen = root.GetComponent<CarSelectionController>(), confirm = o("Confirm"), notEnough = o("NotEnough"), nextButton = o("Next"),

@@ -11,7 +11,7 @@ public class GooglePlayTests
 {
     static bool OnOptions(string name)
     {
-        return MainMenu.Screen(GUIType.Options).GetComponentsInChildren<Transform>(true).First(t => t.name == name).gameObject.activeInHierarchy;
+        return Scenes.Descendant(MainMenu.Screen(GUIType.Options).gameObject, name).activeInHierarchy;
     }
 
     static string SavedGamesFile(GameWorld world)

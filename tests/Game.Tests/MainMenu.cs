@@ -61,6 +61,13 @@ public static class MainMenu
         return camera.WorldToScreenPoint(button.GetComponent<Collider>().bounds.center);
     }
 
+    /// <summary>The back key pressed, then a frame.</summary>
+    public static void Back()
+    {
+        Input.SetKey(KeyCode.Escape, false, true);
+        Engine.Step();
+    }
+
     /// <summary>The popup's accept button tapped while the popup shows (a daily gift takes two taps).</summary>
     public static void AcceptPopups()
     {

@@ -73,8 +73,7 @@ public class MainMenuTests
             for (int i = 0; i < 4; i++) MainMenu.Tap(GUIType.MainMenu, "btn_usr");
             Assert.Equal("uncategorized", category.text);
 
-            Input.SetKey(KeyCode.Escape, false, true);
-            Engine.Step();
+            MainMenu.Back();
             Assert.True(Popup.activeInHierarchy);
             Assert.Equal("Do you really want to quit?", PopupText);
             MainMenu.Tap(MainMenu.Button(Popup, "AcceptPopupButton"));
@@ -135,8 +134,7 @@ public class MainMenuTests
 
             Assert.Equal("You have 3 unused gift boxes.\nThey will be exchanged for 750 cash.", PopupText);
             Assert.False(Popup.transform.Find("CancelPopupButton").gameObject.activeSelf);
-            Input.SetKey(KeyCode.Escape, false, true);
-            Engine.Step();
+            MainMenu.Back();
             Assert.False(Popup.activeInHierarchy);
             Assert.Equal(750f, Store.Current.FindCurrency("Cash").Stock);
             Assert.Equal(0f, Store.Current.FindCurrency("GiftBox").Stock);

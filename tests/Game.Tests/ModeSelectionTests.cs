@@ -48,7 +48,7 @@ public class ModeSelectionTests
                 // In front of the menu's screens, with its own touch reader.
                 world = Scenes.Object("WorldSelection");
                 world.transform.position = new Vector3(0f, 0f, -1f);
-                Scenes.Add<GuiController>(world, "_camera", GameObject.Find("GUI Camera").GetComponent<Camera>(), "UIMask", (LayerMask)(1 << Scenes.UILayer));
+                Scenes.TouchReader(world, GameObject.Find("GUI Camera").GetComponent<Camera>());
                 Scenes.Buttons(world, "World1", "World2", "Menu");
                 Scenes.Add<GuiWorldSelectionController>(world, "world2Enabled", world.transform.Find("World2").gameObject, "locked", Scenes.Object("Locked", world));
             });

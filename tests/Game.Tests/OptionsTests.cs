@@ -6,17 +6,11 @@ public class OptionsTests
 {
     static Transform Options { get { return MainMenu.Screen(GUIType.Options).transform; } }
 
-    static Transform Find(string name) { return Options.GetComponentsInChildren<Transform>(true).First(t => t.name == name); }
+    static Transform Find(string name) { return Scenes.Descendant(Options.gameObject, name).transform; }
 
     static bool Shown(string name) { return Find(name).gameObject.activeInHierarchy; }
 
     static string Label(string name) { return Find(name).GetComponent<TextMesh>().text; }
-
-    static void Escape()
-    {
-        Input.SetKey(KeyCode.Escape, false, true);
-        Engine.Step(30);
-    }
 
     static void Tap(string button) { MainMenu.Tap(GUIType.Options, button); }
 
@@ -111,7 +105,8 @@ public class OptionsTests
 
             // The back key leaves the options in one press.
             MainMenu.Tap(GUIType.MainMenu, "btn_options");
-            Escape();
+            MainMenu.Back();
+            Engine.Step(30);
             Assert.True(MainMenu.Shown(GUIType.MainMenu));
         }
     }
@@ -143,7 +138,8 @@ public class OptionsTests
 
             // Back on the pause menu, the back key resumes in one press.
             MainMenu.Tap(GUIType.HUD, "btn_pause");
-            Escape();
+            MainMenu.Back();
+            Engine.Step(30);
             Assert.True(MainMenu.Shown(GUIType.HUD));
             MainMenu.Tap(GUIType.HUD, "btn_pause");
             Tap("ShowOptions");

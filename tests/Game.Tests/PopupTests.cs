@@ -5,19 +5,13 @@ public class PopupTests
 {
     static GameObject Popup { get { return GameObject.Find("GuiManager").transform.Find("Overlays/Popup").gameObject; } }
 
-    static void Escape()
-    {
-        Input.SetKey(KeyCode.Escape, false, true);
-        Engine.Step();
-    }
-
     [Fact]
     public void ThePopupTakesTheTouchesOverTheScreenAndRunsTheCallbackOfTheButtonPressed()
     {
         using (new GameWorld())
         {
             MainMenu.Start();
-            Escape();
+            MainMenu.Back();
             Assert.True(Popup.activeInHierarchy);
             Assert.Equal("Do you really want to quit?", Popup.transform.Find("textMesh").GetComponent<TextMesh>().text);
             Assert.False(MainMenu.Screen(GUIType.MainMenu).inputActive);
@@ -32,8 +26,8 @@ public class PopupTests
             Assert.True(MainMenu.Screen(GUIType.MainMenu).inputActive);
 
             // With the cancel button shown, escape cancels.
-            Escape();
-            Escape();
+            MainMenu.Back();
+            MainMenu.Back();
             Assert.False(Popup.activeInHierarchy);
             Assert.DoesNotContain("Application.Quit", Engine.log);
         }

@@ -78,7 +78,7 @@ public class QuestTests
                 // In front of the menu's screens, with its own touch reader.
                 GameObject root = s.root = Scenes.Object("Quests");
                 root.transform.position = new Vector3(0f, 0f, -1f);
-                Scenes.Add<GuiController>(root, "_camera", GameObject.Find("GUI Camera").GetComponent<Camera>(), "UIMask", (LayerMask)(1 << Scenes.UILayer));
+                Scenes.TouchReader(root, GameObject.Find("GUI Camera").GetComponent<Camera>());
                 Func<string, GameObject, TextMesh> t = (name, parent) => Scenes.Text(name, parent, "");
                 s.loading = Scenes.Object("Loading", root);
                 s.list = Scenes.Object("List", root);

@@ -133,7 +133,7 @@ public class StoreTests
 
         public GameObject Find(string name)
         {
-            return root.GetComponentsInChildren<Transform>(true).First(t => t.name == name).gameObject;
+            return Scenes.Descendant(root, name);
         }
 
         public string Text(string name)

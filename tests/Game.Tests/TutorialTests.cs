@@ -33,8 +33,8 @@ public class TutorialTests
             // Opened again it starts from the first page; Escape also goes back.
             MainMenu.Tap(GUIType.Options, "Tutorial");
             Assert.Equal(new[] { true, false, false }, Pages().Select(p => p.activeSelf));
-            Input.SetKey(KeyCode.Escape, true, pressed: true);
-            Engine.Step(30);
+            MainMenu.Back();
+            Engine.Step(29);
             Assert.True(MainMenu.Shown(GUIType.Options));
         }
     }
