@@ -112,6 +112,8 @@ public class Flamethrower : Weapon
 		{
 
         Vector3 velocity;
+        if (!carRigidBody)
+            carRigidBody = _transform.GetComponentInParent<Rigidbody>();
         if (carRigidBody)
         {
             // Inheriting the car's speed keeps flames from being left behind while driving.

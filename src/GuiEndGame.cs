@@ -90,9 +90,8 @@ public class GuiEndGame : GuiBehaviour, IBXListener
 	void btn_restartOnClick ()
 	{
 		AudioController.instance.PlayButtonSound();
-		
-		Game.instance.SavePlayerGameInfo();
 
+		// The run was paid and counted when it ended, before this screen showed.
 		// The run is ended before the mode-specific state changes.
 		Game.instance.SetGameState(eGameState.End, false);
 		

@@ -51,7 +51,8 @@ public class TutorialImageSpawner : MonoBehaviour {
 	}
 
 	void OnDestroy(){
-		if(setTurnMode){
+		// Only a step the car reached changed the mode and saved the one to restore.
+		if(setTurnMode && !collider.enabled){
 			Configuration.Instance.setTurnMode(previousInput);
 			HUDController hud = GameObject.FindObjectOfType<HUDController>();
 			if(hud){

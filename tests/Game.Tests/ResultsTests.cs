@@ -36,6 +36,8 @@ public class ResultsTests
             Assert.Contains("Not Connected to Google Play", Engine.log);
             Assert.True(MainMenu.Shown(GUIType.EndGame));
 
+            // Paid and counted once, whether or not the player restarts from here.
+            MainMenu.Tap(GUIType.EndGame, "btn_restart");
             world.Restart();
             MainMenu.Start();
             Assert.Equal(score, Configuration.Instance.GetHighScore(), 0);

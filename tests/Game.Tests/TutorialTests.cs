@@ -80,4 +80,29 @@ public class TutorialTests
             Assert.Equal(eInputMode.turnAccelerometer, Configuration.Instance.GetTurnMode());
         }
     }
+
+    [Fact]
+    public void LeavingTheTutorialRunBeforeItsSteeringStepKeepsThePlayersTiltChoice()
+    {
+        using (new GameWorld())
+        {
+            MainMenu.Start();
+            MainMenu.Tap(GUIType.MainMenu, "btn_options");
+            MainMenu.Tap(GUIType.Options, "Movement1_On");
+            MainMenu.Tap(GUIType.Options, "Resume");
+
+            // The first play, through the garage, is the tutorial run; left before 160 m.
+            MainMenu.Tap(GUIType.MainMenu, "btn_play");
+            Engine.RunUntil(() => Application.loadedLevelName == Scenes.CarSelection);
+            Engine.Step();
+            for (int i = 0; i < 2; i++) MainMenu.Tap(MainMenu.Button(GameObject.Find("CarSelectionController"), "Next"));
+            Engine.RunUntil(() => Application.loadedLevelName == Scenes.MainMenu && Run.Game.gameState == eGameState.Play, 300);
+            Assert.Equal(1, PlayerPrefs.GetInt("TutorialShown"));
+            Run.To(120f);
+            MainMenu.Tap(GUIType.HUD, "btn_pause");
+            MainMenu.Tap(GUIType.Options, "Menu");
+            Assert.Equal(eGameState.MainMenu, Run.Game.gameState);
+            Assert.Equal(eInputMode.turnAccelerometer, Configuration.Instance.GetTurnMode());
+        }
+    }
 }

@@ -136,6 +136,24 @@ public class WeaponTests
     }
 
     [Fact]
+    public void TheFlamesOfTheRespawnedCarCarryItsSpeedAndSetAZombieAheadOnFire()
+    {
+        using (new GameWorld())
+        {
+            // The run's car replaces the menu's; it drives at 35 m/s, the flames fly 15 m/s faster.
+            MainMenu.Start();
+            ZombieStore.instance.Give("FlameThrower", 1);
+            Configuration.Instance.SetWeaponIndex((int)eWeaponType.FlameThrower);
+            Run.Lay(1, new[] { Run.Zombie(0f, 150f) }, new ObstaclePositionDef[0]);
+            Run.Endless();
+            ZombieController zombie = Run.Zombies().Single();
+            Fire(300, () => zombie.OnFire || zombie.isDead());
+            Assert.True(zombie.OnFire);
+            Assert.True(zombie.transform.position.z > Run.Car.transform.position.z + 10f);
+        }
+    }
+
+    [Fact]
     public void ThePlasmaCannonFiresOneBeamOnReleaseAsStrongAsItsCharge()
     {
         using (new GameWorld())
