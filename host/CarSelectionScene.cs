@@ -13,12 +13,14 @@ public static partial class Scenes
     {
         Add<AudioController>(Object("AudioController"), "_musicClips", Blanks<AudioClip>(3), "_audioClips", Blanks<AudioClip>(3));
         Add<PushesManager>(Object("PushesManager"));
+        // Made before GuiManager and its store, so the garage reads the back key in a frame before
+        // the store's screen closes on it, and the key is the garage's only when no screen is open.
+        GameObject root = Object("CarSelectionController");
         Gui((type, manager, gui) => type == GUIType.InAppStore ? Screen(type, manager, gui) : Add<GuiBehaviour>(Object(type.ToString(), manager)));
 
         GameObject camera = Object("Main Camera");
         camera.AddComponent<Camera>();
         // The garage's buttons lie behind the GuiManager's screens, so the store covers them.
-        GameObject root = Object("CarSelectionController");
         root.transform.position = new Vector3(0f, 0f, 2f);
         TouchReader(root, GameObject.Find("GUI Camera").GetComponent<Camera>());
         Func<string, GameObject> o = name => Object(name, root);

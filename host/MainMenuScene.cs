@@ -183,14 +183,18 @@ public static partial class Scenes
     /// </summary>
     static HUDController Hud(GameObject go)
     {
-        Buttons(go, "btn_pause", "btn_left", "btn_right", "btn_fire", "btn_reload", "btn_pulse", "btn_repair", "aim_hud", "btn_killAll");
+        // The steering buttons show with the touch steering they belong to.
+        GameObject steering = Object("MoveInput1", go);
+        Buttons(go, "btn_pause");
+        Buttons(steering, "btn_left", "btn_right");
+        Buttons(go, "btn_fire", "btn_reload", "btn_pulse", "btn_repair", "aim_hud", "btn_killAll");
         GameObject labels = Object("Labels", go);
         MultilanguageTextMesh achievement = Label("LabelAchievement", labels, "");
         achievement.gameObject.AddComponent<Animation>().AddClip(new AnimationClip { name = "achievementAnim", length = 1f }, "achievementAnim");
         GameObject reloading = Object("Reloading", labels);
         reloading.AddComponent<Animation>();
         Text("Text", reloading, "");
-        HUDController hud = Add<HUDController>(go, "_labels", labels.transform);
+        HUDController hud = Add<HUDController>(go, "_labels", labels.transform, "MoveInput1", steering);
         Set(hud, "_labelController", Fill(Add<LabelsHud>(labels, "_hud", hud, "LabelAchievement", achievement, "reloadingIndicator", reloading,
             "scaleBar", Engine.Prefab("ScaleBar"), "scaleBarMid", Engine.Prefab("ScaleBarMid"))));
         return Fill(hud);

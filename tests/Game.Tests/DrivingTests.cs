@@ -6,7 +6,7 @@ public class DrivingTests
 {
     static GameObject Button(string name)
     {
-        return MainMenu.Screen(GUIType.HUD).transform.Find(name).gameObject;
+        return Scenes.Descendant(MainMenu.Screen(GUIType.HUD).gameObject, name);
     }
 
     [Theory]
@@ -21,7 +21,7 @@ public class DrivingTests
             Run.Lay(1, new ZombiePositionDef[0], new ObstaclePositionDef[0]);
             Run.Endless();
             GuiBehaviour hud = MainMenu.Screen(GUIType.HUD);
-            Assert.Equal(mode == eInputMode.turnTouchButton, hud.transform.Find("MoveInput1").gameObject.activeSelf);
+            Assert.Equal(mode == eInputMode.turnTouchButton, Button("btn_left").activeInHierarchy && Button("btn_right").activeInHierarchy);
             Assert.Equal(mode == eInputMode.turnAccelerometer, hud.transform.Find("MoveInput2").gameObject.activeSelf);
 
             // A finger held on the right button steers only in the touch mode, a tilt to the left

@@ -107,7 +107,13 @@ public class GarageTests
             Assert.False(MainMenu.Shown(GUIType.InAppStore));
             Assert.False(garage.notEnough.activeSelf);
 
-            // The back key leaves the garage in one press.
+            // Opened again, the back key closes it and stays in the garage; a second press leaves.
+            foreach (string button in new[] { "CarBuy", "AcceptProductTransaction", "Go_Store" }) garage.Tap(button);
+            Assert.True(MainMenu.Shown(GUIType.InAppStore));
+            MainMenu.Back();
+            Engine.Step(100);
+            Assert.False(MainMenu.Shown(GUIType.InAppStore));
+            Assert.Equal(Scenes.CarSelection, Application.loadedLevelName);
             MainMenu.Back();
             Assert.True(Engine.RunUntil(() => Application.loadedLevelName == Scenes.MainMenu, 100));
         }

@@ -108,7 +108,7 @@ public class ZombieTests
             // The car swerves right as the jumper runs after it and leaps: it comes down on the
             // road; the other one stands by the road and is left behind.
             Assert.True(Engine.RunUntil(() => jumper.state == eEnemy.Chasing, 120));
-            MainMenu.Hold(MainMenu.Screen(GUIType.HUD).transform.Find("btn_right").gameObject, 20);
+            MainMenu.Hold(MainMenu.Button(MainMenu.Screen(GUIType.HUD).gameObject, "btn_right"), 20);
             Assert.True(Engine.RunUntil(() => jumper.state == eEnemy.Dead, 60));
             Assert.Equal(0, Count(AchievementType.ZombiesAttached));
             Assert.True(Engine.RunUntil(() => !idler.GetComponent<PoolObject>().IsActive && !jumper.GetComponent<PoolObject>().IsActive, 200));
