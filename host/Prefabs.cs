@@ -33,7 +33,8 @@ public static partial class Scenes
             box.size = new Vector3(18f, 10f, 1f);
             g.AddComponent<GoalController>();
         });
-        GameObject zombie = Zombie(), obstacle = Obstacle("Barrier");
+        GameObject zombie = Zombie();
+        GameObject[] obstacle = { Obstacle("Barrier"), Obstacle("Barrel", explodable: true) };
         var levels = new List<GameObject> { Level("Menu", road), Level("Endless", road, l => Lay(l, 24, 6, zombie, obstacle)) };
         for (int mission = 1; mission <= 8; mission++)
         {
@@ -59,9 +60,10 @@ public static partial class Scenes
     /// <summary>
     /// What a level lays along its road: the zombies in three lanes (the middle, 4 m left, 4 m
     /// right), evenly from 100 m to 100 m short of its end, each wandering within a block, every
-    /// fourth hunting the car; the obstacles likewise, 30 m past.
+    /// fourth hunting the car; the obstacles likewise, 30 m past, each place holding each of the
+    /// obstacles given, of which the level picks one.
     /// </summary>
-    static void Lay(GameObject level, int zombies, int obstacles, GameObject zombie, GameObject obstacle)
+    static void Lay(GameObject level, int zombies, int obstacles, GameObject zombie, GameObject[] obstacle)
     {
         var module = level.GetComponent<LevelModuleController>();
         float[] lanes = { 0f, -4f, 4f };
@@ -72,7 +74,7 @@ public static partial class Scenes
         }).ToList();
         module.obstacleList = Enumerable.Range(0, obstacles).Select(i => new ObstaclePositionDef
         {
-            position = at(i, obstacles) + Vector3.forward * 30f, obstacles = new List<GameObject> { obstacle }
+            position = at(i, obstacles) + Vector3.forward * 30f, obstacles = obstacle.ToList()
         }).ToList();
     }
 

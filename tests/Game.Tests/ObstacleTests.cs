@@ -10,9 +10,10 @@ public class ObstacleTests
         using (new GameWorld())
         {
             MainMenu.Start();
-            // A hunting zombie by the road on the right, an exploding barrel further on just right
-            // of the middle, and far on another of the same kind.
-            GameObject prefab = Scenes.Obstacle("Barrel", explodable: true);
+            // A hunting zombie by the road on the right, an exploding barrel (the one each place of
+            // the levels holds beside the barrier) further on just right of the middle, and far on
+            // another of the same kind.
+            GameObject prefab = Run.Level(1).obstacleList[0].obstacles.Single(o => o.GetComponentInChildren<Explodable>() != null);
             Run.Lay(1, new[] { Run.Zombie(4f, 100f, hunts: true) }, new[] { Run.Obstacle(1.5f, 300f, prefab), Run.Obstacle(-4f, 800f, prefab) });
             Run.Endless();
             ZombieController rider = Run.Zombies().Single();
