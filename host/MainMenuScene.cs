@@ -48,16 +48,40 @@ public static partial class Scenes
         Set(screens[(int)GUIType.MainMenu], "store", screens[(int)GUIType.InAppStore]);
     }
 
-    /// <summary>The cross-promotion views, the bubble and the interstitial, each with the image of its ad.</summary>
+    /// <summary>
+    /// The cross-promotion views, each with its touch reader and the image of its ad as a button:
+    /// the bubble's in the screen's bottom right corner, clear of the menu's buttons; the
+    /// interstitial's across the screen, with its close button in front at the top right.
+    /// </summary>
     static List<ACPView> CrossPromotionViews()
     {
-        return new List<ACPView> { CrossPromotionView<BubbleCPView>("BubbleCPView"), CrossPromotionView<InterstitialCPView>("InterstitialCPView") };
+        return new List<ACPView>
+        {
+            CrossPromotionView<BubbleCPView>("BubbleCPView", root =>
+            {
+                GameObject image = Button(root, "Image");
+                image.transform.localPosition = new Vector3(7.2f, -4.5f, 0f);
+                return image;
+            }),
+            CrossPromotionView<InterstitialCPView>("InterstitialCPView", root =>
+            {
+                Button(root, "Close").transform.localPosition = new Vector3(7.2f, 4.5f, -0.5f);
+                GameObject image = Object("Image", root);
+                Backdrop(image, 0f);
+                return image;
+            }),
+        };
     }
 
-    static ACPView CrossPromotionView<T>(string name) where T : ACPView
+    /// <summary>A view's prefab; its touch reader takes the scene's GUI camera when it starts.</summary>
+    static ACPView CrossPromotionView<T>(string name, Func<GameObject, GameObject> image) where T : ACPView
     {
         ACPView view = null;
-        Engine.Prefab(name, root => view = Add<T>(root, "m_Image", Object("Image", root).AddComponent<SpriteRenderer>()));
+        Engine.Prefab(name, root =>
+        {
+            TouchReader(root, null);
+            view = Add<T>(root, "m_Image", image(root).AddComponent<SpriteRenderer>());
+        });
         return view;
     }
 

@@ -52,6 +52,9 @@ public class CrossPromotionTests
             Assert.Equal(AdType.Bubble, View.adType);
             Assert.Equal("game2.png", Image.texture.name);
             Assert.True(Banner);
+            // A tap on a view's image opens its ad's link.
+            MainMenu.Tap(MainMenu.Button(View.gameObject, "Image"));
+            Assert.Equal("https://example.com/game2", Application.lastOpenedURL);
 
             MainMenu.Tap(GUIType.MainMenu, "btn_options");
             Assert.Null(View);
@@ -59,8 +62,11 @@ public class CrossPromotionTests
             Assert.Equal(AdType.Interstitial, View.adType);
             Assert.Equal("game1.png", Image.texture.name);
             Assert.False(Banner);
+            MainMenu.Tap(MainMenu.Button(View.gameObject, "Image"));
+            Assert.Contains("OpenURL: https://example.com/game1", Engine.log);
+            Assert.Equal(AdType.Interstitial, View.adType);
 
-            Back();
+            MainMenu.Tap(MainMenu.Button(View.gameObject, "Close"));
             Assert.Equal(AdType.Bubble, View.adType);
             Assert.Null(Image);
             Assert.True(Banner);
@@ -72,6 +78,16 @@ public class CrossPromotionTests
             Assert.Null(Popup);
             Assert.Equal(AdType.Bubble, View.adType);
             Assert.True(MainMenu.Shown(GUIType.MainMenu));
+
+            // Started again, the back key closes the interstitial as its close button does.
+            world.Restart();
+            MainMenu.Start();
+            MainMenu.Tap(GUIType.MainMenu, "btn_options");
+            MainMenu.Tap(GUIType.Options, "Resume");
+            Assert.Equal(AdType.Interstitial, View.adType);
+            Back();
+            Assert.Equal(AdType.Bubble, View.adType);
+            Assert.True(Banner);
 
             File.Delete(ads);
             world.Restart();

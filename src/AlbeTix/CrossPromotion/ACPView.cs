@@ -36,6 +36,18 @@ namespace AlbeTix.CrossPromotion
         }
 
         /// <summary>
+        /// A tap on the image opens the link of the ad it shows.
+        /// </summary>
+        private void ImageOnClick()
+        {
+            CrossPromotionAd ad = CrossPromotionManager.Instance.GetAdsList(adType).Find(x => x.isShowed && x.sprite == m_Image.sprite);
+            if (ad != null)
+            {
+                CrossPromotionManager.Instance.AdOnClick(ad);
+            }
+        }
+
+        /// <summary>
         /// Tells the listeners the view is closed, then removes it.
         /// </summary>
         protected void Close()

@@ -14,5 +14,10 @@ namespace AlbeTix.CrossPromotion
         {
             Close();
         }
+
+        private void CloseOnClick()
+        {
+            OnCloseClicked();
+        }
     }
 }
