@@ -139,7 +139,7 @@ public class Flamethrower : Weapon
             flamethrowerController.fireDamageRate = 1 / _rateOfFire;
 
             // Each particle lives a random 2.25 to 3.25 seconds.
-            _particleSystems[0].Emit(_muzzle.transform.position, velocity, UnityEngine.Random.Range(2.25f, 3.25f), 1.0f, Color.white);
+            _particleSystems[0].Emit(_muzzle.transform.position, velocity, 1.0f, UnityEngine.Random.Range(2.25f, 3.25f), Color.white);
 
             if (flameLight)
             {

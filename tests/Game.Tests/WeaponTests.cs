@@ -140,7 +140,8 @@ public class WeaponTests
     {
         using (new GameWorld())
         {
-            // The run's car replaces the menu's; it drives at 35 m/s, the flames fly 15 m/s faster.
+            // The run's car replaces the menu's; the flames fly 22.5 m/s faster than it and live
+            // 2.25 to 3.25 s, so they reach farther than a flame of 1 s could (23 m).
             MainMenu.Start();
             ZombieStore.instance.Give("FlameThrower", 1);
             Configuration.Instance.SetWeaponIndex((int)eWeaponType.FlameThrower);
@@ -149,7 +150,7 @@ public class WeaponTests
             ZombieController zombie = Run.Zombies().Single();
             Fire(300, () => zombie.OnFire || zombie.isDead());
             Assert.True(zombie.OnFire);
-            Assert.True(zombie.transform.position.z > Run.Car.transform.position.z + 10f);
+            Assert.True(zombie.transform.position.z > Run.Car.transform.position.z + 30f);
         }
     }
 
