@@ -44,9 +44,9 @@ public class FirstScene : MonoBehaviour
             }
         }
         
-        // This check runs before the first yield. WaitSetAdsText repeats it once IxviRo and
-        // BxNativeLanguage exist.
-        if (!IxviRo.GetInstance().IsAdsEnabled()) adStartText.SetActive(false);
+        // This check runs before the first yield, if IxviRo exists yet. WaitSetAdsText repeats it
+        // once IxviRo and BxNativeLanguage exist.
+        if (IxviRo.GetInstance() != null && !IxviRo.GetInstance().IsAdsEnabled()) adStartText.SetActive(false);
 
         AsyncOperation loadLevel = Application.LoadLevelAsync("SceneLoading");
         float thisProgress = 0f;

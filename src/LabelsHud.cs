@@ -262,6 +262,9 @@ public class LabelsHud : MonoBehaviour
 			_currentLevel = Game.instance.levelController;
 			if(_currentLevel == null)
 				return;
+			// Initialize skips the copy for this level now, so it is made here if none exists.
+			if(_pendantAchievements == null)
+				_pendantAchievements = new ArrayList(_currentLevel.achievements);
 		}
 		//Update the text of the labels in the HUD
 		_elapsedTime += Time.deltaTime;
