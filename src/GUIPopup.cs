@@ -310,6 +310,7 @@ public class GUIPopup : GuiBehaviour
         textMesh.gameObject.SetActive(false);
 
         acceptButton.gameObject.SetActive(true);
+        cancelButton.SetActive(false);
         closeButton.SetActive(false);
 
         acceptButton.transform.localPosition = giftsButtonPos.localPosition;

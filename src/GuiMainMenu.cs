@@ -271,7 +271,7 @@ public class GuiMainMenu : GuiBehaviour, IBXListener {
             {
                 if (success)
                 {
-                    ZombieGooglePlayGames.Instance.ShowLeaderboard("YOUR_LEADERBOARD_ID");
+                    ZombieGooglePlayGames.Instance.ShowLeaderboard();
                 }
                 else
                 {

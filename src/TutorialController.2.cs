@@ -52,7 +52,7 @@ public class Tutorialcontroller : MonoBehaviour
                     LevelController levelController = GetComponentInParent<LevelController>();
                     levelController.achievements = _tutorialLevels[currentTutorial].achievements;
                     levelController.difficultySettings = _tutorialLevels[currentTutorial].difficultySettings;
-
+                    objectives = levelController.achievements;
                 }
                 else 
                 {

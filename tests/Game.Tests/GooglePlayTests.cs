@@ -63,7 +63,7 @@ public class GooglePlayTests
             PlayGamesPlatform.SignInSucceeds = true;
             MainMenu.Start();
             MainMenu.Tap(GUIType.MainMenu, "btn_leaderboard");
-            Assert.Contains("PlayGamesPlatform.ShowLeaderboardUI YOUR_LEADERBOARD_ID", Engine.log);
+            Assert.Contains("PlayGamesPlatform.ShowLeaderboardUI", Engine.log);
 
             Run.Lay(1, new ZombiePositionDef[0], new ObstaclePositionDef[0]);
             Run.Endless();
