@@ -128,7 +128,9 @@ public static partial class Scenes
             }
             go.AddComponent<Animation>().AddClip(new AnimationClip { name = "CoinUpAnim", length = 1f }, "CoinUpAnim");
             GameObject text = Label("Text", go, "").gameObject;
-            text.AddComponent<TextFadeOut>();
+            // The coin icon the text's quad tag shows is the renderer's second material.
+            text.GetComponent<MeshRenderer>().materials = new[] { new Material(), new Material { name = "CoinIcon" } };
+            Add<TextFadeOut>(text, "hasIcon", true);
         });
     }
 

@@ -141,7 +141,7 @@ public class GuiAnimationSides : GUIAnimationController
                     break;
 
                 case Direction.up:
-                    distance = Vector3.up * (resolution.y + Mathf.Abs(Mathf.Abs(goArray[i].transform.localPosition.y) - Mathf.Abs(bounds.max.y)));
+                    distance = Vector3.up * (resolution.y + Mathf.Abs(Mathf.Abs(goArray[i].transform.localPosition.y) - Mathf.Abs(bounds.min.y)));
                     vectorArray[i, 1] = new Vector3(goArray[i].transform.localPosition.x, distance.y, goArray[i].transform.localPosition.z);
                     break;
 

@@ -66,7 +66,7 @@ public class GuiMainMenu : GuiBehaviour, IBXListener {
             ACPView newAd = CrossPromotionManager.Instance.InstantiateAd(type);
             if (newAd != null)
             {
-                newAd.transform.position = new Vector3(this.transform.position.x, this.transform.position.x, this.transform.position.x - 5);
+                newAd.transform.position = new Vector3(this.transform.position.x, this.transform.position.y, this.transform.position.z - 5);
             }
 
             // While an interstitial is up, the banner is hidden. Closing it restores the banner
@@ -82,7 +82,7 @@ public class GuiMainMenu : GuiBehaviour, IBXListener {
                     ACPView newAdNext = CrossPromotionManager.Instance.InstantiateAd(CrossPromotionManager.Instance.GetAdTypeToShow());
                     if (newAdNext != null)
                     {
-                        newAdNext.transform.position = new Vector3(this.transform.position.x, this.transform.position.x, this.transform.position.x - 5);
+                        newAdNext.transform.position = new Vector3(this.transform.position.x, this.transform.position.y, this.transform.position.z - 5);
                     }
                 };
                 newAd.adClosed += closeAd;

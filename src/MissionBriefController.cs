@@ -21,7 +21,7 @@ public class MissionBriefController : MonoBehaviour {
         foreach (Achievement achievement in Game.instance.levelController.achievements)
         {
             string textcell = achievement.type.ToString(Configuration.Instance.currentCulture);
-            textcell.Replace("#", achievement.quantity.ToString("n0", Configuration.Instance.currentCulture));
+            textcell = textcell.Replace("#", achievement.quantity.ToString("n0", Configuration.Instance.currentCulture));
             textElement.text = textElement.text + textcell + "\n";
 
             // Icons step 0.5 world units down per goal and are spawned without a parent.
@@ -46,7 +46,7 @@ public class MissionBriefController : MonoBehaviour {
         foreach (Achievement achievement in currentLevel.achievements)
         {
             string textcell = achievement.type.ToString(Configuration.Instance.currentCulture);
-            textcell.Replace("#", achievement.quantity.ToString("n0", Configuration.Instance.currentCulture));
+            textcell = textcell.Replace("#", achievement.quantity.ToString("n0", Configuration.Instance.currentCulture));
             textElement.text = textElement.text + textcell + "\n";
 
             Vector3 rank = this.transform.position + Vector3.down * i * 0.5f;

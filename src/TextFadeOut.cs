@@ -45,6 +45,7 @@ public class TextFadeOut : UnityEngine.MonoBehaviour
 				iconMaterial = component.materials[1];
 				if ((bool)iconMaterial)
 				{
+					newIconColor = iconMaterial.color;
 					updateIconMaterial = true;
 				}
 			}

@@ -49,10 +49,13 @@ public class EffectTests
             Assert.Same(zombie.GetComponentInChildren<SkinnedMeshRenderer>().sharedMaterial, ragdoll.GetComponentInChildren<SkinnedMeshRenderer>().sharedMaterial);
             Assert.True(ragdoll.GetComponent<Rigidbody>().velocity.z > 0f);
 
-            // The money it is worth rises over it from the pool, and goes back 2 s later.
+            // The money it is worth rises over it from the pool, its coin icon in its own colour, and goes
+            // back 2 s later.
             TextFadeOut text = Object.FindObjectsOfType<TextFadeOut>().Single(t => t.gameObject.activeInHierarchy);
             Assert.EndsWith(" />10", text.textMesh.text);
             Assert.Equal(Common.greenColor, text.textMesh.color);
+            Color icon = text.GetComponent<MeshRenderer>().materials[1].color;
+            Assert.Equal(Color.white, new Color(icon.r, icon.g, icon.b));
             PoolObject label = text.GetComponentInParent<PoolObject>();
             Engine.Step(59);
             Assert.True(label.IsActive);
