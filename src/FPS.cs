@@ -55,8 +55,7 @@ public class FPS : MonoBehaviour {
 		if (pId == 4 && state3) {
 			state3 = false;
 			state4 = true;
-			// Throws if text is unassigned, unlike Update which checks for null.
-			text.text = "000";
+			if(text!=null) text.text = "000";
 		}
 	}
 }

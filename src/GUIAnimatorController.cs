@@ -13,17 +13,17 @@ public class GUIAnimatorController : MonoBehaviour
 
     void Start()
     {
+        GuiGame.isCountdoownEnded = false;
+        GuiGame.eventList.Clear();
         StartCoroutine(IniciarAnimaciones());
     }
 
     IEnumerator IniciarAnimaciones()
     {
-        GuiGame.isCountdoownEnded = false;
-        GuiGame.eventList.Clear();
         FinalPos();
 
         yield return new WaitForSeconds(tiempoEspera);
-        if(gameObject.name != "scr_uiHudLeftSpeed" && gameObject.name != "scr_uiHudRightSpeed")GuiGame.eventList.Add(this);
+        if(gameObject.name != "scr_uiHudLeftSpeed" && gameObject.name != "scr_uiHudRightSpeed" && !GuiGame.eventList.Contains(this))GuiGame.eventList.Add(this);
         GuiGame.eventList.Sort(ConToF);
 
         while (!GuiGame.isCountdoownEnded)
@@ -119,8 +119,8 @@ public class GUIAnimatorController : MonoBehaviour
 
     int ConToF(GUIAnimatorController o1, GUIAnimatorController o2)
     {
-        if (o1.lockMenu - o2.lockMenu > 1) return -1;
-        if (o1.lockMenu - o2.lockMenu < -1) return 1;
+        if (o1.lockMenu - o2.lockMenu > 0) return -1;
+        if (o1.lockMenu - o2.lockMenu < 0) return 1;
         return 0;
     }
     #endregion

@@ -33,6 +33,9 @@ public class GUIController : MonoBehaviour
       Destroy(_guiEndGame);
       Destroy(_guiInGame);
       Destroy(_guiInGameOptions);
+			if(Configuration.Instance.getSound() == true){
+				AudioListener.volume = 1;
+			}
       break;
     case eGameState.End:
       _guiEndGame = (GameObject)Instantiate(GuiEndGameType, Vector3.zero, new Quaternion(0, 0, 0, 0));

@@ -170,8 +170,9 @@ public class GuiQuestItem : GuiBehaviour
 		else
         {
             TimeSpan ts = _quest.ExpirationTime - DateTime.Now;
-            // Under one hour left, a per-second countdown runs instead of the static "d hs" text.
-            if (ts.Days == 0 && ts.Hours == 0)
+            // Under one hour left, or once expired, a per-second countdown (0:00:00 when expired)
+            // runs instead of the static "d hs" text.
+            if (ts.Days <= 0 && ts.Hours <= 0)
                 StartCoroutine(iTimer(_quest.ExpirationTime));
             else
             _endTime.text = ts.Days.ToString() + "d " + ts.Hours.ToString() + "hs";

@@ -345,6 +345,7 @@ public class HUDController : GuiBehaviour {
 				pulseTimerRenderer.material.SetFloat ("_Cutoff", 1.0f);
 				_pulseTimer = _pulseRegenTime;
 				_playerCar.pulsePowerUp (_pulseMinDamage, _pulseMaxDamage);
+				Game.instance.pulsesUsed ++;
 			}
 			// Runs even when Take fails, so the colour is refreshed from the stock count either
 			// way.
@@ -352,8 +353,6 @@ public class HUDController : GuiBehaviour {
 			if (_availablePulses == 0) {
 				pulseRenderer.material.color = Color.gray;
 			}
-			// Counted on every press that passes the checks, even when Take fails.
-			Game.instance.pulsesUsed ++;
 		}
 	}
 	void btn_repairOnPointerDown() {
