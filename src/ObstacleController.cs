@@ -143,8 +143,8 @@ public class ObstacleController : MonoBehaviour {
 			return;
 		}
 		// Checked every 3 seconds; obstacles more than 7 units behind the player on z are
-		// recycled.
-		if(transform.position.z < playerTransform.position.z - 7){
+		// recycled, once: a disabled one is kinematic until Init.
+		if(!GetComponent<Rigidbody>().isKinematic && transform.position.z < playerTransform.position.z - 7){
 			Disable();
 		}
 	}

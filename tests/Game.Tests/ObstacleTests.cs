@@ -49,4 +49,35 @@ public class ObstacleTests
             Assert.Equal(100f, barrel.GetComponent<ObstacleController>().damage);
         }
     }
+
+    [Fact]
+    public void AnObstacleOfAGroupStaysOnTheRoadTillTheCarIsPastIt()
+    {
+        using (new GameWorld())
+        {
+            MainMenu.Start();
+            // A group of two barriers by the road: one on the left, one on the right 250 m further
+            // on, more than two of the 3 s checks of a car at 35 m/s.
+            GameObject pair = Engine.Prefab("Pair", group =>
+            {
+                group.AddComponent<PoolObject>();
+                group.AddComponent<ObstaclePoolManager>();
+                foreach (Vector3 at in new[] { new Vector3(-6f, 0f, 0f), new Vector3(6f, 0f, 250f) })
+                {
+                    Transform wreck = Scenes.Obstacle("Barrier").transform.Find("Wreck");
+                    wreck.parent = group.transform;
+                    wreck.localPosition = at;
+                }
+            });
+            Run.Lay(1, new ZombiePositionDef[0], new[] { Run.Obstacle(0f, 100f, pair) });
+            Run.Endless();
+            Renderer far = Object.FindObjectsOfType<ObstacleController>().Single(o => o.transform.position.x > 0f).GetComponent<Renderer>();
+
+            // The near one is put away once the car is past it; the far one only once the car is
+            // past it too, and then the group with it.
+            Assert.True(Engine.RunUntil(() => !far.enabled, 900));
+            Assert.True(Run.Car.transform.position.z > far.transform.position.z + 7f);
+            Assert.False(Object.FindObjectsOfType<PoolObject>().Single(p => p.GetComponent<ObstaclePoolManager>()).IsActive);
+        }
+    }
 }
