@@ -44,7 +44,7 @@ public class EndlessLevelModuleController : ScriptableObject
             // Clamped, so the last prefab repeats forever once reached.
             int nextLevelIndex = Mathf.Clamp(currentLevelIndex + 1, 0, levelsToSpawn.Length - 1);
 
-            currentLevelGO = Instantiate(levelsToSpawn[nextLevelIndex], startPosition + Vector3.forward * (lastLevelController.transform.position.z + lastLevelController.goalDistance), Quaternion.identity);
+            currentLevelGO = Instantiate(levelsToSpawn[nextLevelIndex], lastLevelController.transform.position + Vector3.forward * lastLevelController.goalDistance, Quaternion.identity);
             currentLevelController = currentLevelGO.GetComponent<LevelModuleController>();
             Game.instance.playerCar.maxSpeed = currentLevelController.maxSpeed;
             // Repeats get their prefab's zombie multiplier plus one, set before Start spawns

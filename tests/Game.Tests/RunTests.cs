@@ -95,6 +95,21 @@ public class RunTests
     }
 
     [Fact]
+    public void TheEndlessLevelIsLaidAgainRightAtItsEnd()
+    {
+        using (new GameWorld())
+        {
+            MainMenu.Start();
+            // The endless level (1000 m from z 60) holds one obstacle by the road 100 m in; its
+            // next copy starts where it ends, so the obstacle comes again 1000 m on.
+            Run.Lay(1, new ZombiePositionDef[0], new[] { Run.Obstacle(6f, 100f) });
+            Run.Endless();
+            Assert.True(Engine.RunUntil(() => Object.FindObjectsOfType<ObstacleController>().Any(o => o.transform.position.z > 1000f), 1500));
+            Assert.Equal(1160f, Object.FindObjectsOfType<ObstacleController>().Max(o => o.transform.position.z));
+        }
+    }
+
+    [Fact]
     public void BoostersDoubleArmorAndAmmoForTheirRunOnly()
     {
         using (new GameWorld())
