@@ -33,14 +33,14 @@ public class DestroyByCollision : MonoBehaviour
 		yield return new WaitForSeconds(pTime);
 		if (timeToReactive > 0) 
 		{
-			StartCoroutine (reactiveGameObject (timeToReactive));
+			// An Invoke, unlike a coroutine, still runs once the object is inactive.
+			Invoke ("reactiveGameObject", timeToReactive);
 		}
-		transform.rotation = new Quaternion (0f, 0f, 0f, 0f);
+		transform.rotation = Quaternion.identity;
 		gameObject.SetActive(false);
 	}
-	private IEnumerator reactiveGameObject(float pTime)
+	private void reactiveGameObject()
 	{
-		yield return new WaitForSeconds(pTime);
 		gameObject.SetActive(true);
 
 	}
