@@ -201,10 +201,10 @@ public class CameraController : MonoBehaviour
         // each call turns 0.9 degrees.
         Quaternion rotationAmount = Quaternion.AngleAxis(_rotationSpeed * Time.fixedDeltaTime, Vector3.up);
        
-        Vector3 sourceVector = -_actualCamera.Position;
+        Vector3 sourceVector = _actualCamera.Position;
         sourceVector = rotationAmount * sourceVector;
 
-        _actualCamera.Position = _target.position + sourceVector;
+        _actualCamera.Position = sourceVector;
 
         Quaternion ActualRotation = Quaternion.Euler(_actualCamera.Rotation);
 
