@@ -274,7 +274,8 @@ public class LevelController : MonoBehaviour {
 
     void OnDrawGizmos() {
         // The gizmo box covers the next stretch ahead of the trigger. It reads Game.instance
-        // through _game, which is only set in Start, so in edit mode before play it has no value.
+        // through _game, which is only set in Start, so in edit mode before play none is drawn.
+        if (_game == null) return;
         Vector3 boundsPosition = this.transform.position + Vector3.forward * (difficultySettings.lenght + difficultySettings.offset) / 2;
         Vector3 boundsSize = new Vector3((_game.roadWidth * 2) - 2, 0, (difficultySettings.lenght + difficultySettings.offset));
 

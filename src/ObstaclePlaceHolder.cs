@@ -56,8 +56,8 @@ public class ObstaclePlaceHolder : MonoBehaviour {
 	void CreateObstacles(){
 
 		//Clean up
-		foreach(Transform child in transform){
-			DestroyImmediate(child.gameObject);
+		for(int i = transform.childCount - 1; i >= 0; i--){
+			DestroyImmediate(transform.GetChild(i).gameObject);
 		}
 
         //Get a new object
@@ -102,7 +102,7 @@ public class ObstaclePlaceHolder : MonoBehaviour {
 
             }
 
-            Vector3 drawSize = new Vector3(obstacleSize.x * moduleController.moduleBlockSize.x, 2f, obstacleSize.y * moduleController.moduleBlockSize.x);
+            Vector3 drawSize = new Vector3(obstacleSize.x * moduleController.moduleBlockSize.x, 2f, obstacleSize.y * moduleController.moduleBlockSize.y);
 
             //only draw gizmo if it has no obstacle
             if (transform.childCount == 0){
