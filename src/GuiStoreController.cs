@@ -155,6 +155,7 @@ public class GuiStoreController : GuiBehaviour, IBXListener  {
 	#region Private Var
 	//Touch
 	private bool touchEnabled = true;
+	private Coroutine moveCoroutine;
 	private bool _videoCash = false;
 
 	private int _availablePulses = 0;
@@ -1132,7 +1133,7 @@ public class GuiStoreController : GuiBehaviour, IBXListener  {
 			// step counts as a full step. With step 2, x = -3.4 leaves 1.4, which becomes 2;
 			// Ceil(-1.7)*2 = -2, then minus 2 gives -4. With x = -2.6 the remainder 0.6 becomes 0,
 			// so the anchor snaps to -2.
-			while (limit>2) {
+			while (limit>=2) {
 				limit-=2;
 			}
 			if (limit>=1) 
@@ -1158,7 +1159,7 @@ public class GuiStoreController : GuiBehaviour, IBXListener  {
 		}else if (Store.activeSelf) {
 			lim = StoreLimit;
 			mod = Mathf.Abs(StoreLimitMultiplier);
-			while (limit>mod) {
+			while (limit>=mod) {
 				limit-=mod;
 			}
 			if (limit>=mod/2) 
@@ -1182,7 +1183,7 @@ public class GuiStoreController : GuiBehaviour, IBXListener  {
 		}else {
 			lim = OffersLimit;
 			mod = Mathf.Abs(OffersLimitMultiplier);
-			while (limit>mod) {
+			while (limit>=mod) {
 				limit-=mod;
 			}
 			if (limit>=mod/2) 
@@ -1205,8 +1206,9 @@ public class GuiStoreController : GuiBehaviour, IBXListener  {
 			}
 		}	
 		
-		StopCoroutine(MoveToFixedPosition(temp, xPosition, 1));
-		StartCoroutine(MoveToFixedPosition(temp, xPosition, 1));
+		if (moveCoroutine != null)
+			StopCoroutine(moveCoroutine);
+		moveCoroutine = StartCoroutine(MoveToFixedPosition(temp, xPosition, 1));
 	}
 	
 	/// <summary>
@@ -1251,8 +1253,9 @@ public class GuiStoreController : GuiBehaviour, IBXListener  {
 			if (newPosition == 0) {
 				_btnLeft.SetActive(false);
 			}
-			StopCoroutine(MoveToFixedPosition(temp, newPosition, 2));
-			StartCoroutine(MoveToFixedPosition(temp, newPosition, 2));
+			if (moveCoroutine != null)
+				StopCoroutine(moveCoroutine);
+			moveCoroutine = StartCoroutine(MoveToFixedPosition(temp, newPosition, 2));
 		}
 		// Set even when the press was ignored. Only the end of a move or a drag turns it back on.
 		touchEnabled = false;
@@ -1281,8 +1284,9 @@ public class GuiStoreController : GuiBehaviour, IBXListener  {
 			if (newPosition == lim) {
 				_btnRight.SetActive(false);
 			}
-			StopCoroutine(MoveToFixedPosition(temp, newPosition, 2));
-			StartCoroutine(MoveToFixedPosition(temp, newPosition, 2));
+			if (moveCoroutine != null)
+				StopCoroutine(moveCoroutine);
+			moveCoroutine = StartCoroutine(MoveToFixedPosition(temp, newPosition, 2));
 		}
 		touchEnabled = false;
 	}

@@ -119,6 +119,38 @@ public class StoreTests
         }
     }
 
+    [Theory]
+    [InlineData("btn_store", "btn_buy_pack6")]
+    [InlineData("btn_Offers", "btn_buy_bundle")]
+    public void ATapOnTheScrollAreaLeavesThePageTheRightArrowShowed(string tab, string item)
+    {
+        using (new GameWorld())
+        {
+            Store store = Store.Open();
+            store.Tap(tab);
+            store.Tap("btn_right");
+            Vector2 shown = MainMenu.Point(store.Find(item));
+            store.Swipe(0f);
+            Assert.Equal(shown, MainMenu.Point(store.Find(item)));
+        }
+    }
+
+    [Fact]
+    public void APowerUpsSwipeSnapsToThePageItReachedAndATapThereLeavesIt()
+    {
+        using (new GameWorld())
+        {
+            Store store = Store.Open();
+            store.Tap("btn_powerups");
+            Vector2 first = MainMenu.Point(store.Find("btn_repair1"));
+            store.Swipe(-160f);
+            Vector2 shown = MainMenu.Point(store.Find("btn_repair1"));
+            Assert.True(shown.x < first.x);
+            store.Swipe(0f);
+            Assert.Equal(shown, MainMenu.Point(store.Find("btn_repair1")));
+        }
+    }
+
     /// <summary>The InAppStore screen of SceneMainMenu, opened by the main menu's store button.</summary>
     class Store
     {
@@ -145,6 +177,17 @@ public class StoreTests
         public void Tap(string button)
         {
             MainMenu.Tap(MainMenu.Button(root, button));
+        }
+
+        /// <summary>A finger on the scroll area between the first two tabs, moved dx pixels and lifted, then the store settles.</summary>
+        public void Swipe(float dx)
+        {
+            Vector2 at = (MainMenu.Point(Find("btn_powerups")) + MainMenu.Point(Find("btn_store"))) / 2f;
+            MainMenu.Finger(at, TouchPhase.Began);
+            Input.SetTouches(new Touch { position = at, deltaPosition = new Vector2(dx, 0f), phase = TouchPhase.Moved, deltaTime = Engine.frameTime });
+            Engine.Step();
+            MainMenu.Finger(at, TouchPhase.Ended);
+            Engine.Step(30);
         }
     }
 }
