@@ -350,8 +350,9 @@ public class CarSelectionController : MonoBehaviour, IBXListener
             extraPosHalloween++;
         }
 
-        // Selecting CarKFZ adds one more slot of shift on top of that.
-        if (_selectedCarType == ePlayerCarType.CarKFZ)
+        // Without the Halloween sprite (index 14), selecting CarKFZ adds one more slot of shift on
+        // top of that.
+        if (_selectedCarType == ePlayerCarType.CarKFZ && !_carHalloweenEnabled)
         {
             extraPosHalloween++;
         }
@@ -528,9 +529,9 @@ public class CarSelectionController : MonoBehaviour, IBXListener
                 }
             }
 
-            if (_weaponSprites[i].transform.localPosition.x < -((_spritesNumberW - value) / 2 * imageSeparation) - 0.5f)
+            if (_weaponSprites[i].transform.localPosition.x < -((_spritesNumberW - value) / 2 * imageSeparationW) - 0.5f)
             {
-                _weaponSprites[i].transform.localPosition = new Vector3(_spritesNumberW / 2 * imageSeparation, _weaponSprites[i].transform.localPosition.y, _weaponSprites[i].transform.localPosition.z);
+                _weaponSprites[i].transform.localPosition = new Vector3(_spritesNumberW / 2 * imageSeparationW, _weaponSprites[i].transform.localPosition.y, _weaponSprites[i].transform.localPosition.z);
             }
         }
         
@@ -1632,11 +1633,11 @@ public class CarSelectionController : MonoBehaviour, IBXListener
             initialPosition[i] = _weaponSprites[i].transform.localPosition.x;
             if (next)
             {
-                targetPosition[i] = initialPosition[i] - imageSeparation;
+                targetPosition[i] = initialPosition[i] - imageSeparationW;
             }
             else
             {
-                targetPosition[i] = initialPosition[i] + imageSeparation;
+                targetPosition[i] = initialPosition[i] + imageSeparationW;
             }
         }
 
@@ -1665,16 +1666,16 @@ public class CarSelectionController : MonoBehaviour, IBXListener
             if (next)
             {
 
-                if (_weaponSprites[i].transform.localPosition.x < -((_spritesNumberW - value) / 2 * imageSeparation) - 0.5f)
+                if (_weaponSprites[i].transform.localPosition.x < -((_spritesNumberW - value) / 2 * imageSeparationW) - 0.5f)
                 {
-                    _weaponSprites[i].transform.localPosition = new Vector3(_spritesNumberW / 2 * (imageSeparation), _weaponSprites[i].transform.localPosition.y, _weaponSprites[i].transform.localPosition.z);
+                    _weaponSprites[i].transform.localPosition = new Vector3(_spritesNumberW / 2 * (imageSeparationW), _weaponSprites[i].transform.localPosition.y, _weaponSprites[i].transform.localPosition.z);
                 }
             }
             else
             {
-                if (_weaponSprites[i].transform.localPosition.x > _spritesNumberW / 2 * imageSeparation + 0.5f)
+                if (_weaponSprites[i].transform.localPosition.x > _spritesNumberW / 2 * imageSeparationW + 0.5f)
                 {
-                    _weaponSprites[i].transform.localPosition = new Vector3(-(_spritesNumberW - value) / 2 * (imageSeparation), _weaponSprites[i].transform.localPosition.y, _weaponSprites[i].transform.localPosition.z);
+                    _weaponSprites[i].transform.localPosition = new Vector3(-(_spritesNumberW - value) / 2 * (imageSeparationW), _weaponSprites[i].transform.localPosition.y, _weaponSprites[i].transform.localPosition.z);
                 }
             }
         }

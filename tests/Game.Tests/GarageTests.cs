@@ -194,6 +194,21 @@ public class GarageTests
         }
     }
 
+    [Fact]
+    public void TheWeaponBarLaysAndSlidesItsSpritesAtItsOwnSpacing()
+    {
+        using (new GameWorld())
+        {
+            Garage garage = Garage.Open();
+            Scenes.Set(garage.screen, "imageSeparationW", 3f);
+            var slots = new[] { -9f, -6f, -3f, 0f, 3f, 6f, 9f };
+            garage.Tap("Next");
+            Assert.Equal(slots, garage.WeaponBar());
+            garage.Tap("WeaponNext");
+            Assert.Equal(slots, garage.WeaponBar());
+        }
+    }
+
     /// <summary>SceneCarSelection: CarSelectionController with its panels, carousels, popups and preview car.</summary>
     class Garage
     {
@@ -228,6 +243,13 @@ public class GarageTests
         {
             MainMenu.Hold(MainMenu.Button(screen.gameObject, button), 0);
             Engine.Step(10);
+        }
+
+        /// <summary>Where the weapon bar's sprites stand, left to right.</summary>
+        public float[] WeaponBar()
+        {
+            return Scenes.Descendant(screen.gameObject, "WeaponCarousel").GetComponentsInChildren<SpriteRenderer>()
+                .Select(r => r.transform.localPosition.x).OrderBy(x => x).ToArray();
         }
 
         /// <summary>The level icons of an upgrade panel.</summary>
