@@ -7,11 +7,11 @@ public class CarProduct : ZombieProduct {
 
 	/// <summary>
 	/// The id is the enum name, so renaming an ePlayerCarType value changes the saved product id.
-	/// _type is not assigned here.
 	/// </summary>
 	public CarProduct(ePlayerCarType carType, string inapId, string name, string description, float quantity, int price)
     : base(carType.ToString(), inapId, name, description, quantity, price)
     {
+		_type = carType;
 	}
 	
 	public ePlayerCarType Type{ get{ return _type;}}
