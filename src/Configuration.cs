@@ -219,10 +219,10 @@ public class Configuration {
         else AchievementTotalMetersCurrent = 0;
         
         if (_totalKills >= 10000) AchievementTotalKillsCurrent = 5;
-        else if (_totalKills >= 10000) AchievementTotalKillsCurrent = 4;
-        else if (_totalKills >= 10000) AchievementTotalKillsCurrent = 3;
-        else if (_totalKills >= 10000) AchievementTotalKillsCurrent = 2;
-        else if (_totalKills >= 10000) AchievementTotalKillsCurrent = 1;
+        else if (_totalKills >= 5000) AchievementTotalKillsCurrent = 4;
+        else if (_totalKills >= 2500) AchievementTotalKillsCurrent = 3;
+        else if (_totalKills >= 1000) AchievementTotalKillsCurrent = 2;
+        else if (_totalKills >= 500) AchievementTotalKillsCurrent = 1;
         else AchievementTotalKillsCurrent = 0;
         
     }
@@ -635,12 +635,13 @@ public class Configuration {
 
     public void refreshTotalPlayedTime()
     {
-        // _sessionStartTime is set only in loadData. Each call adds the whole span since then to
-        // the stored total.
+        // _sessionStartTime is set in loadData and moved on here, so each call adds only the span
+        // since the previous one to the stored total.
         System.TimeSpan _tsTotalSessionTime = System.DateTime.Now - _sessionStartTime;
         System.TimeSpan _tsRecoveredTime = getTotalPlayedTime();
 
         _tsTotalSessionTime = _tsTotalSessionTime.Add(_tsRecoveredTime);
+        _sessionStartTime = System.DateTime.Now;
 
         PlayerPrefs.SetString("playTime", _tsTotalSessionTime.ToString());
     }

@@ -37,4 +37,22 @@ public class AchievementTests
             Assert.Equal(501, PlayerPrefs.GetInt("TotalKills"));
         }
     }
+
+    [Fact]
+    public void KillsPastAMilestoneReachItsLevelAndTheNextKillsWaitForTheNextMilestone()
+    {
+        using (new GameWorld())
+        {
+            PlayerPrefs.SetInt("TotalKills", 2600);
+            MainMenu.Start();
+            Run.Lay(2, new[] { 100f, 200f }.Select(z => Run.Zombie(0f, z)), new ObstaclePositionDef[0]);
+            Run.Mission(1);
+            Run.To(300f);
+
+            // 2,600 kills stand at level 3, so the run's kills wait for 5,000 or the run's end.
+            Assert.Equal(2, Run.Game.kills);
+            Assert.Equal(3, Configuration.Instance.AchievementTotalKillsCurrent);
+            Assert.Equal(2600, PlayerPrefs.GetInt("TotalKills"));
+        }
+    }
 }
