@@ -72,7 +72,10 @@ public class GooglePlayServicesCloud : MonoBehaviour
             ConflictResolutionStrategy.UseLongestPlaytime,
             (status, game) =>
             {
-			 	savedGameClient.ReadBinaryData(game, OnSavedGameDataRead);
+				if (status == SavedGameRequestStatus.Success)
+					savedGameClient.ReadBinaryData(game, OnSavedGameDataRead);
+				else
+					OnSavedGameDataRead(status, null);
 			});
 	}
 	
@@ -84,6 +87,10 @@ public class GooglePlayServicesCloud : MonoBehaviour
 			_data = data;
 			_getArraySavedDelegate(_data);
         }
+        else
+		{
+			_getArraySavedDelegate(null);
+		}
     }
 
 	public void SaveGame(byte[] savedData, TimeSpan totalPlaytime, string description, getSaveGameDelegate pGetSaveGameDelegate)
@@ -96,6 +103,11 @@ public class GooglePlayServicesCloud : MonoBehaviour
 			ConflictResolutionStrategy.UseLongestPlaytime,
 			(status, game) =>
 			{
+				if (status != SavedGameRequestStatus.Success)
+				{
+					OnSavedGameWritten(status, null);
+					return;
+				}
 				// Play time and description are written as metadata alongside the bytes. The
 				// description is the text OpenSavedGame hands back later.
 				SavedGameMetadataUpdate.Builder builder = new SavedGameMetadataUpdate.Builder();

@@ -50,6 +50,7 @@ public class GooglePlayServicesSavedGames : MonoBehaviour
 		
 		_timer = 0f;
 		_waiting = true;
+		StopAllCoroutines();
 		StartCoroutine( CheckTimeuot ());
 		
 		
