@@ -18,10 +18,6 @@ namespace Market
             m_Product = Product;
             m_Quantity = Quantity;
             m_buyOnce = buyOnce;
-            
-            OpenIABEventManager.purchaseSucceededEvent += PurchaseSucceded;
-            OpenIABEventManager.purchaseFailedEvent += PurchaseFailed;
-            OpenIABEventManager.billingNotSupportedEvent += BillingNotSupported;
         }
 
         public float Price
@@ -67,7 +63,12 @@ namespace Market
             else
             {
                 if (Product.IsIAP())
+                {
+                    OpenIABEventManager.purchaseSucceededEvent += PurchaseSucceded;
+                    OpenIABEventManager.purchaseFailedEvent += PurchaseFailed;
+                    OpenIABEventManager.billingNotSupportedEvent += BillingNotSupported;
                     OnePF.OpenIAB.purchaseProduct(Product.IdIAP, string.Empty);
+                }
             }
         }
 
@@ -81,6 +82,8 @@ namespace Market
                 if (Success != null)
                     Success(this);
             }
+            else if (Fail != null)
+                Fail(this);
 
             OpenIABEventManager.purchaseSucceededEvent -= PurchaseSucceded;
             OpenIABEventManager.purchaseFailedEvent -= PurchaseFailed;

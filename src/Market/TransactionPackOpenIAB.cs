@@ -28,10 +28,6 @@ namespace Market
             {
                 m_items[i++] = item;
             }
-
-            OpenIABEventManager.purchaseSucceededEvent += PurchaseSucceded;
-            OpenIABEventManager.purchaseFailedEvent += PurchaseFailed;
-            OpenIABEventManager.billingNotSupportedEvent += BillingNotSupported;
         }
 
         public float Price
@@ -82,7 +78,12 @@ namespace Market
             else
             {
                 if (Product.IsIAP())
+                {
+                    OpenIABEventManager.purchaseSucceededEvent += PurchaseSucceded;
+                    OpenIABEventManager.purchaseFailedEvent += PurchaseFailed;
+                    OpenIABEventManager.billingNotSupportedEvent += BillingNotSupported;
                     OnePF.OpenIAB.purchaseProduct(Product.IdIAP, string.Empty);
+                }
             }
         }
 
@@ -101,6 +102,8 @@ namespace Market
                 if (Success != null)
                     Success(this);
             }
+            else if (Fail != null)
+                Fail(this);
 
             OpenIABEventManager.purchaseSucceededEvent -= PurchaseSucceded;
             OpenIABEventManager.purchaseFailedEvent -= PurchaseFailed;
