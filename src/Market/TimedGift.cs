@@ -83,10 +83,9 @@ namespace Market
         {
             var elapsedTime = TimeElapsed();
 
-            // Compares each TimeSpan component separately, not the total: Minutes and Seconds only
-            // range 0 to 59, so with 0 days, 0 minutes and 30 seconds a gift is due only while the
-            // seconds part is 30 or more.
-            if (elapsedTime.Days >= DaysToWait && elapsedTime.Minutes >= MinutesToWait && elapsedTime.Seconds >= SecondsToWait)
+            // Compares the whole time elapsed with the whole wait, so 90 seconds or half a day
+            // are due once that much time has passed.
+            if (elapsedTime >= TimeSpan.FromDays(DaysToWait) + TimeSpan.FromMinutes(MinutesToWait) + TimeSpan.FromSeconds(SecondsToWait))
             {
                 var currency = Currency;
 

@@ -83,6 +83,24 @@ public class TransactionTests
     }
 
     [Fact]
+    public void ATimedGiftOfNinetySecondsComesOnceNinetySecondsHavePassed()
+    {
+        using (new GameWorld())
+        {
+            ZombieStore store = OpenStore(0);
+            TimedGift gift = null;
+            Engine.Build(() => gift = Scenes.Add<TimedGift>(Scenes.Object("Gift"), "m_currencyId", "Cash", "m_gift", 50f, "m_secondsToWait", 90f, "m_storage", new StorageSJSON()));
+
+            gift.RewardDate = DateTime.Now.AddSeconds(-80);
+            Engine.Step();
+            Assert.Equal(0, store.FindCurrency("Cash").Stock);
+            gift.RewardDate = DateTime.Now.AddSeconds(-91);
+            Engine.Step();
+            Assert.Equal(50, store.FindCurrency("Cash").Stock);
+        }
+    }
+
+    [Fact]
     public void TheInventorySerializerReadsBackItsProductAndCurrencyTables()
     {
         using (new GameWorld())
