@@ -8,9 +8,22 @@ public class CrossPromotionTests
     /// <summary>A line of the remote settings' ads file, its image a file in the data folder.</summary>
     static string Ad(GameWorld world, string type, string game)
     {
-        string image = Path.Combine(world.DataPath, game + ".png");
-        File.WriteAllText(image, "png");
-        return type + "\thttps://example.com/" + game + "\tfile://" + image;
+        File.WriteAllText(Path.Combine(world.DataPath, game + ".png"), "png");
+        return AdLine(world, type, game);
+    }
+
+    /// <summary>The line of an ad whose image is the file game.png in the data folder, there or not.</summary>
+    static string AdLine(GameWorld world, string type, string game)
+    {
+        return type + "\thttps://example.com/" + game + "\tfile://" + Path.Combine(world.DataPath, game + ".png");
+    }
+
+    /// <summary>The menu, with two ads of that type: game1's image is there, game3's is missing.</summary>
+    static void StartWithAMissingImage(GameWorld world, string type)
+    {
+        Directory.CreateDirectory(world.DataPath);
+        File.WriteAllLines(Path.Combine(world.DataPath, "CrossPromotionAds.txt"), new[] { Ad(world, type, "game1"), AdLine(world, type, "game3") });
+        MainMenu.Start();
     }
 
     /// <summary>The ad view on screen, if any.</summary>
@@ -43,8 +56,7 @@ public class CrossPromotionTests
             Directory.CreateDirectory(world.DataPath);
             string ads = Path.Combine(world.DataPath, "CrossPromotionAds.txt");
             // A third ad's image is missing: it never becomes available.
-            File.WriteAllLines(ads, new[] { Ad(world, "Interstitial", "game1"), Ad(world, "Bubble", "game2"),
-                "Bubble\thttps://example.com/game3\tfile://" + Path.Combine(world.DataPath, "game3.png") });
+            File.WriteAllLines(ads, new[] { Ad(world, "Interstitial", "game1"), Ad(world, "Bubble", "game2"), AdLine(world, "Bubble", "game3") });
             MainMenu.Start();
             Assert.Equal(2, CrossPromotionManager.Instance.adsDownloaded);
             Assert.Contains("IxviRo image download error", Engine.log);
@@ -97,6 +109,30 @@ public class CrossPromotionTests
             Assert.True(Banner);
             Back();
             Assert.Equal("Do you really want to quit?", Popup);
+        }
+    }
+
+    [Fact]
+    public void AnInterstitialShowsADownloadedAdWhileAnotherAdsImageIsMissing()
+    {
+        using (var world = new GameWorld())
+        {
+            StartWithAMissingImage(world, "Interstitial");
+            MainMenu.Tap(GUIType.MainMenu, "btn_options");
+            MainMenu.Tap(GUIType.Options, "Resume");
+            Assert.Equal(AdType.Interstitial, View.adType);
+            Assert.Equal("game1.png", Image.texture.name);
+        }
+    }
+
+    [Fact]
+    public void AnAdWhoseImageIsMissingIsAskedForOnce()
+    {
+        using (var world = new GameWorld())
+        {
+            StartWithAMissingImage(world, "Bubble");
+            Engine.Step(60);
+            Assert.Single(Engine.log, l => l == "IxviRo image download error");
         }
     }
 }

@@ -120,10 +120,10 @@ namespace AlbeTix.CrossPromotion
                     {
                         StartCoroutine(crossPromotionAd.DownloadImage(DownloadNextAd));
 
-                        // Records the index of the last ad whose download was started, and the
-                        // next scan begins there. With five ads where only index 3 needed a
-                        // download, the next scan begins at 3.
-                        m_LastAdTryDownload = i;
+                        // Records the index after the last ad whose download was started, and the
+                        // next scan begins there, so each ad is asked for once. With five ads where
+                        // only index 3 needed a download, the next scan begins at 4.
+                        m_LastAdTryDownload = i + 1;
                     }
                 }
             }
@@ -149,8 +149,8 @@ namespace AlbeTix.CrossPromotion
 
         public void GetNextAd(AdType adType, OnGetNextAd onGetNextAd)
         {
-            // Interstitials are picked at random from every ad of that type, whether downloaded or
-            // already shown. Other types take the first ad that is available and not yet shown.
+            // Interstitials are picked at random from every downloaded ad of that type, shown or
+            // not. Other types take the first ad that is available and not yet shown.
             var ad = GetAdAvailableToShow(adType, adType == AdType.Interstitial );
             if (ad != null)
             {
@@ -194,7 +194,7 @@ namespace AlbeTix.CrossPromotion
         {
             if (random)
             {
-                var list = GetAdsList(adType);
+                var list = GetAdsListAvailable(adType);
                 // Range with int bounds excludes the upper bound, so the index is always inside
                 // the list. On an empty list ElementAtOrDefault returns null.
                 return list.ElementAtOrDefault(UnityEngine.Random.Range(0, list.Count));
