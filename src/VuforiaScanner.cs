@@ -39,7 +39,7 @@ public class VuforiaScanner : AbstractScanner
     {
         if (!doScan) return;
         
-        if (!dataset.Exists(databasePath))
+        if (dataset.Exists(databasePath))
         {
             if (!dataset.Load(databasePath))
             {
