@@ -48,7 +48,8 @@ public class Flamethrower : Weapon
     }
 	
     /// <summary>
-    /// This constructor sets up no audio sources, yet the overrides below use them.
+    /// Given no audio clips, this constructor starts with the clip the weapon's audio source holds
+    /// and loops no sound after it.
     /// </summary>
     public Flamethrower(Transform Transform, int MaxAmmo, float Damage, float Range, float FireRadius, float MissRatio, Transform Muzzle, Transform PivotX, Transform PivotY, Transform ParticleTransform, ParticleSystem ParticleSystem, LayerMask HitLayers, float RateOfFire, float ReloadTime) : base(Transform, MaxAmmo, Damage, Range, FireRadius, MissRatio, Muzzle, PivotX, PivotY, ParticleTransform, ParticleSystem, HitLayers, RateOfFire, ReloadTime, null)
     {
@@ -68,6 +69,10 @@ public class Flamethrower : Weapon
         {
             flameLight.enabled = false;
         }
+
+        startAudio = audioSource;
+        loopAudio = transform.gameObject.AddComponent<AudioSource>();
+        loopAudio.loop = true;
     }
 
     protected override void OnFire(float deltaTime)

@@ -77,11 +77,16 @@ public class PlasmaCannon : Weapon
 	protected override void OnNotFiring(float deltaTime)
 	{
 		// Releasing fire shoots only if the minimum charge was reached; an early release keeps the
-		// charge without firing.
+		// charge without firing and stops the looping charge sound, which the next press starts again.
 		if (_isReady)
 		{
 			Shoot();
 			AfterFireActions();
+		}
+		else if (audioSource.loop)
+		{
+			audioSource.loop = false;
+			audioSource.Stop();
 		}
 
 		// Particles return to the idle rate of 4 whether or not a shot went off.

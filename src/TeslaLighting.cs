@@ -111,7 +111,7 @@ public class TeslaLighting : MonoBehaviour
 
                 if (AttachedEnemies.Count > 0 && AttachedEnemies != null && _active == true)
                 {
-                    nextTarget = Random.Range(0, AttachedEnemies.Count - 1);
+                    nextTarget = Random.Range(0, AttachedEnemies.Count);
                     target = AttachedEnemies[nextTarget].transform;
                     ZombieController zc = AttachedEnemies[nextTarget];
                     // Each hop deals a random amount between MinDamage and MaxDamage to one

@@ -67,8 +67,9 @@ public class Weapon {
     }
 
     /// <summary>
-    /// Same setup as the properties constructor, but audio clips and kill achievement stay unset,
-    /// so the reload sound path would index a null array.
+    /// Same setup as the properties constructor, but it is given no audio clips: the three a
+    /// weapon plays from (the last is the reload's) are left blank, and the kill achievement stays
+    /// unset.
     /// </summary>
     public Weapon(Transform Transform, int MaxAmmo, float Damage, float Range, float FireRadius, float MissRatio, Transform Muzzle, Transform PivotX, Transform PivotY, Transform ParticleTransform, ParticleSystem ParticleSystem, LayerMask HitLayers, float RateOfFire, float ReloadTime, GameObject[] ExtraGameObjects) {
         _transform = Transform;
@@ -89,6 +90,7 @@ public class Weapon {
         _extraGameObjects = ExtraGameObjects;
         _autoAimLevel = 0;
         _currentTarget = null;
+        _audioClips = new AudioClip[3];
         _currentAmmo = _maxAmmo;
     }
 

@@ -196,6 +196,22 @@ public class WeaponTests
         }
     }
 
+    [Fact]
+    public void LettingGoOfThePlasmaCannonBeforeItCanFireStopsItsChargeSound()
+    {
+        using (new GameWorld())
+        {
+            WeaponController gun = Arm(eWeaponType.PlasmaCannon, 1f, new ZombiePositionDef[0], new ObstaclePositionDef[0]);
+            AudioSource sound = gun.GetComponent<AudioSource>();
+            Fire(3);
+            Assert.True(sound.isPlaying);
+            Release();
+            Assert.False(sound.isPlaying);
+            Fire(3);
+            Assert.True(sound.isPlaying);
+        }
+    }
+
     [Theory]
     [InlineData(eWeaponType.RocketLauncher, AchievementType.RocketKills, "LittleExplosion(Clone)", 1.5f)]
     [InlineData(eWeaponType.SnowCannon, AchievementType.IceKills, "IceExplosion(Clone)", 0f)]
@@ -253,6 +269,27 @@ public class WeaponTests
             Assert.Equal(2, Run.Game.kills);
             Engine.Step(300);   // the coil goes quiet 10 s after the pulse
             Assert.False(tesla.GetComponent<ParticleRenderer>().enabled);
+        }
+    }
+
+    [Fact]
+    public void TheTeslaCoilZapsEachOfTheZombiesClingingToTheCar()
+    {
+        using (new GameWorld())
+        {
+            // Two zombies of ten times the health cling to the car; two seconds of bolts leave both alive.
+            MainMenu.Start();
+            ZombieStore.instance.Give("pulse", 1);
+            Run.Lay(1, new[] { Run.Zombie(-4f, 100f, hunts: true), Run.Zombie(4f, 200f, hunts: true) }, new ObstaclePositionDef[0]).zombieLifeMultiplier = 10f;
+            Run.Endless();
+            Assert.True(Engine.RunUntil(() => Run.Car.AttachedEnemies.Count == 2, 300));
+            ZombieController[] clinging = Run.Car.AttachedEnemies.ToArray();
+            float full = Run.Health(clinging[0]);
+
+            MainMenu.Hold(MainMenu.Screen(GUIType.HUD).transform.Find("btn_pulse").gameObject, 0);
+            Engine.Step(60);
+            Assert.Equal(2, Run.Car.AttachedEnemies.Count);
+            Assert.All(clinging, z => Assert.True(Run.Health(z) < full));
         }
     }
 }
