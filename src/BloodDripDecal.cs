@@ -79,9 +79,8 @@ public class BloodDripDecal : MonoBehaviour
                     _elapsedTime = 0f;
 					RaycastHit hit;
 					if (Physics.Raycast (transform.position, Vector3.down, out hit, Mathf.Infinity, decalLayers)) {
-                        // Range(1, n) - 1 gives 0 to n-2, so the last prefab is never picked and a
-                        // single prefab always yields index 0.
-                        int random = Random.Range(1, splatterDecals.Length) - 1;
+                        // Range(0, n) gives 0 to n-1, so any of the prefabs can be picked.
+                        int random = Random.Range(0, splatterDecals.Length);
                         GameObject decal = (GameObject)Instantiate(splatterDecals[random], hit.point + hit.normal * heightOffset, Quaternion.identity);
                         // Requires an object named "Active Decals" in the scene.
                         decal.transform.parent = GameObject.Find("Active Decals").transform;

@@ -406,8 +406,8 @@ public class VFXController : MonoBehaviour
 		if (_bloodSquirtSystem)
 		{
 			_bloodSquirtSystem.transform.position = point;
-			// LookAt takes a world point, so direction is treated as a target position.
-			_bloodSquirtSystem.transform.LookAt(direction);
+			// LookAt takes a world point, so it is given the point one step along direction.
+			_bloodSquirtSystem.transform.LookAt(point + direction);
 			_bloodSquirtSystem.GetComponent<ParticleSystem> ().Emit (2);	
 		}
 	}	

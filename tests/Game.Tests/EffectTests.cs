@@ -9,11 +9,11 @@ public class EffectTests
         return VFXController.instance.transform.Find(path);
     }
 
-    /// <summary>A run on a level where the car stands at its start (speed 0), 20 m short of a zombie of 10 health.</summary>
-    static ZombieController Target()
+    /// <summary>A run on a level where the car stands at its start (speed 0), 20 m short of a zombie of 10 health, x m aside.</summary>
+    static ZombieController Target(float x = 0f)
     {
         MainMenu.Start();
-        LevelModuleController level = Run.Lay(1, new[] { Run.Zombie(0f, 10f) }, new ObstaclePositionDef[0]);
+        LevelModuleController level = Run.Lay(1, new[] { Run.Zombie(x, 10f) }, new ObstaclePositionDef[0]);
         level.maxSpeed = 0f;
         level.zombieLifeMultiplier = 0.1f;
         Run.Endless();
@@ -65,6 +65,26 @@ public class EffectTests
     }
 
     [Fact]
+    public void BloodSquirtsBackAlongTheShot()
+    {
+        using (new GameWorld())
+        {
+            // The player aims 4.6 degrees right (a finger 3 pixels right of the aim's centre, which
+            // fires too) at a zombie 1.6 m aside.
+            PlayerPrefs.SetInt("AutoAimMode", 2);
+            ZombieController zombie = Target(1.6f);
+            Vector2 aim = MainMenu.Point(MainMenu.Screen(GUIType.HUD).transform.Find("aim_hud").gameObject) + new Vector2(3f, 0f);
+            MainMenu.Finger(aim, TouchPhase.Began);
+            for (int i = 0; i < 30 && !zombie.isDead(); i++) MainMenu.Finger(aim, TouchPhase.Stationary);
+            Assert.True(zombie.isDead());
+
+            Vector3 shot = Run.Car.weapon.weaponProperties.Muzzle.forward, blood = Effects("Active Particles/BloodSquirt(Clone)").forward;
+            Assert.Equal(-shot.x, blood.x, 3);
+            Assert.Equal(-shot.z, blood.z, 3);
+        }
+    }
+
+    [Fact]
     public void DecalsAndParticlesRemoveThemselvesAfterTheirTime()
     {
         using (new GameWorld())
@@ -105,6 +125,24 @@ public class EffectTests
             Assert.Null(Object.FindObjectOfType<GoreController>());
             Engine.Step(130);
             Assert.Empty(Object.FindObjectsOfType<DecalDestroy>());
+        }
+    }
+
+    [Fact]
+    public void TheFlungRagdollDripsEachOfTheDecalsItHolds()
+    {
+        using (new GameWorld())
+        {
+            // Its ragdoll holds the blood decal and a splatter.
+            ZombieController zombie = Target();
+            GameObject splatter = Scenes.Effect(eEffectType.BloodDecal);
+            splatter.name = "Splatter";
+            Scenes.Set(zombie.ragdollPrefab.GetComponent<BloodDripDecal>(), "splatterDecals", new[] { PrefabsList.instance.GetEffect(eEffectType.BloodDecal), splatter });
+            Shoot(zombie);
+            Engine.Step(20);
+            string[] decals = Object.FindObjectsOfType<DecalDestroy>().Where(d => d.transform.parent == Effects("Active Decals")).Select(d => d.name).ToArray();
+            Assert.Contains("BloodDecal(Clone)", decals);
+            Assert.Contains("Splatter(Clone)", decals);
         }
     }
 
