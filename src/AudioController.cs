@@ -219,8 +219,7 @@ public class AudioController : MonoBehaviour
     /// </summary>
     public void PlayWrongSound()
     {
-        // volumeScale multiplies the source volume. 100 is far above the usual 0 to 1 range.
-        _sfxSource.PlayOneShot(_audioClips[2], 100);
+        _sfxSource.PlayOneShot(_audioClips[2]);
     }
 
     /// <summary>

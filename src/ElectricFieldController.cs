@@ -79,10 +79,10 @@ public class ElectricFieldController : MonoBehaviour {
 
             for (int i = 1; i <segments-1; i++)
             {
-                // Inner points are spaced evenly along the length: with 6 vertices and a length of
-                // 4.55, each step is about 0.76, plus or minus zDistanceDifference.
+                // Inner points are spaced evenly along the length: with 6 vertices (5 gaps) and a
+                // length of 4.55, each step is 0.91, plus or minus zDistanceDifference.
                 Vector3 pos = new Vector3(Random.Range(-xOffset, xOffset),
-                Random.Range(-yOffset, yOffset), (i * (lenght / segments) + Random.Range(-zDistanceDifference, zDistanceDifference)));
+                Random.Range(-yOffset, yOffset), (i * (lenght / (segments - 1)) + Random.Range(-zDistanceDifference, zDistanceDifference)));
                 lr.SetPosition(i, pos);
             }
  

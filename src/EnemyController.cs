@@ -48,8 +48,8 @@ public class EnemyController : MonoBehaviour {
                 return;
             }
         }
-        // Speed grows by acceleration every call, not per second, and is not capped by maxSpeed.
-        currentMoveSpeed += acceleration;
+        // Speed grows by acceleration per second, up to maxSpeed.
+        currentMoveSpeed = Mathf.Min(currentMoveSpeed + acceleration * deltaTime, maxSpeed);
         transform.LookAt(_currentMovePoint);
         rigidbody.velocity = transform.forward * currentMoveSpeed;
     }

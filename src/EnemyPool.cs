@@ -17,8 +17,9 @@ public class EnemyPool {
 			{
 				if (p < pCant)
 				{
-					pool[p] = (GameObject)GameObject.Instantiate(enemy, new Vector3(0,0,0), new Quaternion(0,0,0,0));
+					pool[p] = (GameObject)GameObject.Instantiate(enemy, new Vector3(0,0,0), Quaternion.identity);
 					pool[p].transform.parent = folder.transform;
+					pool[p].SetActive(false);
 				}
 				p ++;
 			}
@@ -29,7 +30,7 @@ public class EnemyPool {
 	{
 		foreach (GameObject enemy in pool)
 		{
-			return enemy;
+			if (!enemy.activeSelf) return enemy;
 		}
 		return null;
 	}
@@ -39,7 +40,7 @@ public class EnemyPool {
 		foreach (GameObject enemy in pool)
 		{
 			enemy.transform.position = new Vector3(0,0,0);
-			enemy.transform.rotation = new Quaternion(0,0,0,0);
+			enemy.transform.rotation = Quaternion.identity;
 		}
 	}
 	
@@ -48,7 +49,7 @@ public class EnemyPool {
 		int c = 0;
 		foreach (GameObject enemy in pool)
 		{
-			c += 1;
+			if (enemy.activeSelf) c += 1;
 		}
 		return c;
 	}

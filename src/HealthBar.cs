@@ -63,9 +63,9 @@ public class HealthBar : MonoBehaviour {
         if(!mainCamera) {
             return;
         }
-        // Faces along the camera position vector (from the origin), not from the bar. Yaw is then
-        // zeroed.
-        var rotation = Quaternion.LookRotation(mainCamera.transform.position, Vector3.up);
+        // Looks along the line from the camera through the bar, so the bar's face is toward the
+        // camera. Yaw is then zeroed.
+        var rotation = Quaternion.LookRotation(transform.position - mainCamera.transform.position, Vector3.up);
         var eulerAngles = rotation.eulerAngles;
         eulerAngles.y = 0;
         rotation.eulerAngles = eulerAngles;

@@ -73,6 +73,8 @@ public class RocketController : MonoBehaviour
         }
 
         _lifeTime += Time.deltaTime;
+        // A rocket that meets nothing within its life is removed.
+        if (_lifeTime >= _life) Destroy(gameObject);
 
         // Drop grows with elapsed time, giving an arc: at 9.8 and 0.5 s in, a 0.02 s step sinks
         // about 0.1 units.
@@ -100,11 +102,12 @@ public class RocketController : MonoBehaviour
         foreach (var item in cs)
         {
             GameObject go = item.gameObject;
-            // A zombie with several colliders in range is damaged once per collider.
+            // A zombie with several colliders in range is damaged once per collider while it lives,
+            // so its kill is credited and its body thrown once.
             if (go.gameObject.tag == "Enemy")
             {
                 ZombieController zc = go.GetComponentInParent<ZombieController>();
-                if (zc)
+                if (zc && !zc.isDead())
                 {
                     var closestPoint = item.ClosestPointOnBounds(point);
                     var distance = Vector3.Distance(point, closestPoint);

@@ -1160,7 +1160,6 @@ public class ZombieController : MonoBehaviour {
 		}
 
 		transform.rotation = Quaternion.Euler(0f, transform.rotation.eulerAngles.y, 0f);
-		_state = eEnemy.Dead;
 		
 		// Clears pending invokes such as fire damage before scheduling the delayed disable, so
 		// that schedule survives.
@@ -1172,6 +1171,7 @@ public class ZombieController : MonoBehaviour {
 		}else{
 			_currentAnimation = "fallDead";
 		}
+		_state = eEnemy.Dead;
 		
 		_animation.CrossFade(_currentAnimation, 0.3f);
 		playerCar.AttachedEnemies.Remove(this);
