@@ -242,6 +242,8 @@ namespace UnityEngine
             Vector3 dir = direction.normalized;
             foreach (Collider c in Colliders(mask))
             {
+                // Wheel colliders answer no ray or sphere cast, as in Unity.
+                if (c is WheelCollider) continue;
                 Bounds b = c.bounds;
                 Vector3 lo = b.min - Vector3.one * radius, hi = b.max + Vector3.one * radius;
                 float tEnter = float.NegativeInfinity, tExit = float.PositiveInfinity;
