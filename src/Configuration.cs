@@ -141,7 +141,7 @@ public class Configuration {
         _weaponType = (eWeaponType) PlayerPrefs.GetInt("Weapon", 0);
         // The weapon type and the weapon index are both read from the one "Weapon" key, which
         // SetWeaponIndex writes.
-        _weaponIndex = (int) PlayerPrefs.GetInt("Weapon", 0);
+        _weaponIndex = PlayerPrefs.GetInt("Weapon", 0);
         _soundEnabled = (PlayerPrefs.GetInt("Sound", 1) == 1);
         _musicEnabled = (PlayerPrefs.GetInt("Music", 1) == 1);
         _autoAimMode = PlayerPrefs.GetInt("AutoAimMode", 1);
