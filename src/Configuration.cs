@@ -669,8 +669,6 @@ public class Configuration {
 
             _binWriter.Write(id);
             
-            int value = PlayerPrefs.GetInt(id, -1);
-        
             _binWriter.Write(_missionData[index].stars);
         }
         
@@ -704,8 +702,7 @@ public class Configuration {
     
     public void setGPSLastSaveTime(DateTime date)
     {
-        string _keyName = DateTimeUnParse(date);
-        PlayerPrefs.SetString(("LastGPSSave"), _keyName);
+        PlayerPrefs.SetString("LastGPSSave", DateTimeUnParse(date));
     }
     
     public System.DateTime DateTimeParse(string sTime)
