@@ -356,10 +356,9 @@ public class Common
         // "\r\n" counts once.
         int numberOfLines = 1;
         char thechar;
-        string TheString = theString;
-        for (var i = 0; i < TheString.Length; i++)
+        for (var i = 0; i < theString.Length; i++)
         {
-            thechar = TheString[i];
+            thechar = theString[i];
             if (thechar == '\n')
             {
                 numberOfLines++;
