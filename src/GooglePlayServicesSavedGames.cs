@@ -206,8 +206,8 @@ public class GooglePlayServicesSavedGames : MonoBehaviour
 				MemoryStream m = new MemoryStream(pArray);
 				BinaryReader reader = new BinaryReader(m);
 				
-				string temp_Version = reader.ReadString();
-				DateTime datestring = Configuration.Instance.DateTimeParse(temp_Version);
+				string dateText = reader.ReadString();
+				DateTime date = Configuration.Instance.DateTimeParse(dateText);
 				int storeLength = reader.ReadInt32();
 					_savedGameData.StoreData = reader.ReadBytes(storeLength);
 					
