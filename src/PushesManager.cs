@@ -159,8 +159,8 @@ public class PushesManager : MonoBehaviour
 		
 		normalIAPPriority = new List<string>();
 		string normalIAPPriorityString = IxviRo.GetInstance().GetStringProperty("normal_iap_priority_" + pushPropertiesType, "cashPack5,cashPack4,cashPack6,cashPack1,cashPack2,cashPack3");
-		string lastNormalIAPintity = PlayerPrefs.GetString("lastNormalIAPPriority", string.Empty);
-		if(lastNormalIAPintity != normalIAPPriorityString)
+		string lastNormalIAPPriority = PlayerPrefs.GetString("lastNormalIAPPriority", string.Empty);
+		if(lastNormalIAPPriority != normalIAPPriorityString)
 		{
 			normalIAPIndex = 0;
 			PlayerPrefs.SetInt("NormalIAPIndex", 0);
