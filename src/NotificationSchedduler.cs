@@ -62,7 +62,7 @@ public class NotificationSchedduler : MonoBehaviour {
 				BxNativeLanguage.Instance.GetLanguageValue("lblDailyGiftNotification"),
 				string.Empty,
 				true,
-				(long)1000 * 3600 * 24,
+				HOUR * 24,
 				2,
 				dailyGiftRepeats,
 				60 * 1000 * dailyGiftRepeatMinutes,
