@@ -29,7 +29,7 @@ public class GUIController : MonoBehaviour
     case eGameState.MainMenu:
       // Each call to the same state creates another instance and overwrites the field, so earlier
       // copies are no longer tracked.
-      _guiMainMenu = (GameObject) Instantiate(GuiMainMenuType, Vector3.zero, new Quaternion(0, 0, 0, 0));
+      _guiMainMenu = Instantiate(GuiMainMenuType, Vector3.zero, new Quaternion(0, 0, 0, 0));
       Destroy(_guiEndGame);
       Destroy(_guiInGame);
       Destroy(_guiInGameOptions);
@@ -38,11 +38,11 @@ public class GUIController : MonoBehaviour
 			}
       break;
     case eGameState.End:
-      _guiEndGame = (GameObject)Instantiate(GuiEndGameType, Vector3.zero, new Quaternion(0, 0, 0, 0));
+      _guiEndGame = Instantiate(GuiEndGameType, Vector3.zero, new Quaternion(0, 0, 0, 0));
       Destroy(_guiInGame);
       break;
     case eGameState.Begin:
-      _guiInGame = (GameObject)Instantiate(GuiInGameType, Vector3.zero, new Quaternion(0, 0, 0, 0));
+      _guiInGame = Instantiate(GuiInGameType, Vector3.zero, new Quaternion(0, 0, 0, 0));
       Destroy(_guiMainMenu);
       Destroy(_guiEndGame);
       Destroy(_guiInGameOptions);
@@ -53,7 +53,7 @@ public class GUIController : MonoBehaviour
       break;
     case eGameState.Pause:
       // Pause keeps the main menu and end screens untouched; only the in-game screen is removed.
-      _guiInGameOptions = (GameObject)Instantiate(GuiInGameOptionsType, Vector3.zero, new Quaternion(0, 0, 0, 0));
+      _guiInGameOptions = Instantiate(GuiInGameOptionsType, Vector3.zero, new Quaternion(0, 0, 0, 0));
       AudioListener.volume = 0; // don't hear anything (= no background music)
       Destroy(_guiInGame);
       break;

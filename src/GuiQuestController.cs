@@ -122,7 +122,7 @@ public class GuiQuestController : GuiBehaviour
         float auxPos = firstItemPos;
         foreach (var temp in lst)
         {
-            GameObject go = (GameObject)Instantiate(_QuestPrefab);
+            GameObject go = Instantiate(_QuestPrefab);
             go.SetActive(true);
             go.transform.parent = _QuestParent.transform;
             go.transform.localScale = _QuestParent.transform.localScale;

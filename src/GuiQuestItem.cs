@@ -411,9 +411,9 @@ public class GuiQuestItem : GuiBehaviour
 		if (milestone.State == MilestoneState.Claimed)
 		{
             _btnClaim.SetActive(false);
-			ZombieStore.instance.Give(ZombieStore.instance.FindCurrency("Cash"), (float)_rewardCount);
-			ZombieStore.instance.Give("pulse", (float)_rewardPulses);
-			ZombieStore.instance.Give("repairKit", (float)_rewardMedkits);
+			ZombieStore.instance.Give(ZombieStore.instance.FindCurrency("Cash"), _rewardCount);
+			ZombieStore.instance.Give("pulse", _rewardPulses);
+			ZombieStore.instance.Give("repairKit", _rewardMedkits);
 		}
 	}
 

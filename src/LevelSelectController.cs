@@ -29,7 +29,7 @@ public class LevelSelectController : GuiBehaviour
 		Vector3 transformPos = _levelButtons.transform.localPosition;
 		// Scrolls the last unlocked tile into view. Tile y is row * -2.3, so its negation is never
 		// negative. The cap uses whole rows: 20 tiles give (5 - 2) * 2.2 = 6.6.
-		transformPos.y = Mathf.Clamp(-_lastUnlockedLevel.transform.localPosition.y,0f,( (int)(_levelButtons.transform.childCount / 4) - 2 ) * 2.2f );
+		transformPos.y = Mathf.Clamp(-_lastUnlockedLevel.transform.localPosition.y,0f,( _levelButtons.transform.childCount / 4 - 2 ) * 2.2f );
      	_levelButtons.transform.localPosition = transformPos;
 
 		screenHeight = Screen.height;
@@ -52,7 +52,7 @@ public class LevelSelectController : GuiBehaviour
 		if( value && _levelButtons != null )
 		{
 			Vector3 transformPos = _levelButtons.transform.localPosition;
-			transformPos.y = Mathf.Clamp(-_lastUnlockedLevel.transform.localPosition.y,0f,( (int)(_levelButtons.transform.childCount / 4) - 2 ) * 2.2f );
+			transformPos.y = Mathf.Clamp(-_lastUnlockedLevel.transform.localPosition.y,0f,( _levelButtons.transform.childCount / 4 - 2 ) * 2.2f );
         	_levelButtons.transform.localPosition = transformPos;
 		}
 
@@ -76,7 +76,7 @@ public class LevelSelectController : GuiBehaviour
 			
 			Vector3 pos = new Vector3(col * 2.2f, row * -2.3f, -0.1f);
 			
-			GameObject LevelTile = (GameObject)Instantiate(levelButton);
+			GameObject LevelTile = Instantiate(levelButton);
 			LevelTile.transform.parent = _levelButtons.transform;
 			LevelTile.transform.localPosition = pos;
 			LevelTile.transform.localScale = Vector3.one;
@@ -109,7 +109,7 @@ public class LevelSelectController : GuiBehaviour
 		if(_levelButtons)
 		{
 			Vector3 transformPos = _levelButtons.transform.localPosition;
-			transformPos.y = Mathf.Clamp(-_lastUnlockedLevel.transform.localPosition.y,0f,( (int)(_levelButtons.transform.childCount / 4) - 2 ) * 2.2f );
+			transformPos.y = Mathf.Clamp(-_lastUnlockedLevel.transform.localPosition.y,0f,( _levelButtons.transform.childCount / 4 - 2 ) * 2.2f );
      		_levelButtons.transform.localPosition = transformPos;
 		}
     }
@@ -143,7 +143,7 @@ public class LevelSelectController : GuiBehaviour
 			speed *= 0.05f * ( screenHeight / 720f);
 
 			Vector3 newPos = _levelButtons.transform.localPosition + Vector3.up * speed;
-			newPos.y = Mathf.Clamp(newPos.y,0f, ( (int)(_levelButtons.transform.childCount / 4) - 2 ) * 2.6f );
+			newPos.y = Mathf.Clamp(newPos.y,0f, ( _levelButtons.transform.childCount / 4 - 2 ) * 2.6f );
 
 			_levelButtons.transform.localPosition = newPos;
 			
