@@ -114,11 +114,11 @@ public class GuiEndGame : GuiBehaviour, IBXListener
 				GuiManager.instance.ChangeGUI(GUIType.PowerUpSelection, null);
 				Game.instance.SetGameState(eGameState.MainMenu, false);
 			} else if(simpleRate == 1) {
-				GuiManager.instance.ChangeGUI(GUIType.RateSimple, new System.Action(Game.instance.UpdateTimeScale));
+				GuiManager.instance.ChangeGUI(GUIType.RateSimple, Game.instance.UpdateTimeScale);
 			} else if(rateType == 1) {
-				GuiManager.instance.ChangeGUI(GUIType.Rate, new System.Action(Game.instance.UpdateTimeScale));
+				GuiManager.instance.ChangeGUI(GUIType.Rate, Game.instance.UpdateTimeScale);
 			} else {
-				GuiManager.instance.ChangeGUI(GUIType.RateSimple, new System.Action(Game.instance.UpdateTimeScale));
+				GuiManager.instance.ChangeGUI(GUIType.RateSimple, Game.instance.UpdateTimeScale);
 			}
 			
 
