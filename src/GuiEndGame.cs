@@ -32,8 +32,6 @@ public class GuiEndGame : GuiBehaviour, IBXListener
 				button.SetActive(false);
 			}
 
-			GuiAnimationSides _Animation = GetComponent<GuiAnimationSides>();
-			
 			IxviRo.GetInstance ().AddListener (this);
 			labelController.UpdateLabels ();
 

@@ -296,11 +296,10 @@ public class GuiQuestController : GuiBehaviour
 
     }
 
-    IEnumerator MoveToFixedPosition(GameObject _objectToMove, float _targetPosition, float _time = 1)
+    IEnumerator MoveToFixedPosition(GameObject _objectToMove, float targetPosition, float _time = 1)
     {
         float time = _time;
         float initialPosition = _objectToMove.transform.localPosition.y;
-        float targetPosition = _targetPosition;
         while (time > 0)
         {
             // Counting down five times per unscaled second gives a move of about 0.2 s that still

@@ -61,8 +61,7 @@ public class MultilanguageTextMesh : UnityEngine.MonoBehaviour
 			// reloaded. Setting the same ID does nothing else.
 			if (value != _stringID)
 			{
-				LanguageSetting[] languageSettings = _languageSettings;
-				foreach (LanguageSetting languageSetting in languageSettings)
+				foreach (LanguageSetting languageSetting in _languageSettings)
 				{
 					languageSetting.initialized = false;
 				}
@@ -110,8 +109,7 @@ public class MultilanguageTextMesh : UnityEngine.MonoBehaviour
 		{
 			_meshRenderer = GetComponent<UnityEngine.MeshRenderer>();
 		}
-		LanguageSetting[] languageSettings = _languageSettings;
-		foreach (LanguageSetting languageSetting in languageSettings)
+		foreach (LanguageSetting languageSetting in _languageSettings)
 		{
 			languageSetting.initialized = false;
 		}

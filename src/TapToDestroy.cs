@@ -34,8 +34,7 @@ public class TapToDestroy : UnityEngine.MonoBehaviour
 	private void Awake()
 	{
 		colliders = gameObject.GetComponentsInChildren<UnityEngine.Collider>();
-		UnityEngine.Collider[] array = colliders;
-		foreach (UnityEngine.Collider collider in array)
+		foreach (UnityEngine.Collider collider in colliders)
 		{
 			if (collider.gameObject.name != "Wall")
 			{
@@ -85,8 +84,7 @@ public class TapToDestroy : UnityEngine.MonoBehaviour
 
 	private void EnableColliders()
 	{
-		UnityEngine.Collider[] array = colliders;
-		foreach (UnityEngine.Collider collider in array)
+		foreach (UnityEngine.Collider collider in colliders)
 		{
 			collider.enabled = true;
 		}
