@@ -120,7 +120,7 @@ public class BoosterSelectionController : GuiBehaviour
 		AnalyticsController.instance.StartEndlessPlay();
 
 		// In game mode 2 the race always starts from level 0.
-		if (GuiManager.instance.GetGameMode() == 2)
+		if (GuiManager.instance.GetGameMode() == (int)eGameMode.Endless)
 		{
 			Game.instance.currentLevel = 0;
 		}

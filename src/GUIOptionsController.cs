@@ -386,7 +386,7 @@ public class GUIOptionsController : GuiBehaviour, IBXListener
 		{
 			Game.instance.SetGameState(eGameState.Resume);
 			AnalyticsController.instance.ResumeFPSMeter();
-			if (GuiManager.instance.GetGameMode() == 1)
+			if (GuiManager.instance.GetGameMode() == (int)eGameMode.Mission)
 				AnalyticsController.instance.StartMissionPlay();
 			else
 				AnalyticsController.instance.StartEndlessPlay();
@@ -421,7 +421,7 @@ public class GUIOptionsController : GuiBehaviour, IBXListener
 		Game.instance.SavePlayerGameInfo();
 		Game.instance.SetGameState(eGameState.End, false);
 
-		if (GuiManager.instance.GetGameMode() == 1)
+		if (GuiManager.instance.GetGameMode() == (int)eGameMode.Mission)
 		{
 			Game.instance.SetGameState(eGameState.MainMenu, false);
 			Debug.Log("Current Level" + Game.instance.currentLevel);
@@ -432,7 +432,7 @@ public class GUIOptionsController : GuiBehaviour, IBXListener
 			// Each restart or leave from the options state adds one to SPGameOverCount.
 			PlayerPrefs.SetInt("SPGameOverCount", GameOverPlayCount);
 		}
-		else if (GuiManager.instance.GetGameMode() == 2)
+		else if (GuiManager.instance.GetGameMode() == (int)eGameMode.Endless)
 		{
 			GuiManager.instance.ChangeGUI(GUIType.PowerUpSelection, null);
 			Game.instance.SetGameState(eGameState.MainMenu, false);
@@ -451,7 +451,7 @@ public class GUIOptionsController : GuiBehaviour, IBXListener
 	void MenuOnClick()
 	{
 		//analytics
-		if(GuiManager.instance.GetGameMode() == 1)
+		if(GuiManager.instance.GetGameMode() == (int)eGameMode.Mission)
 			AnalyticsController.instance.SaveEvent("Levels", "Left", "W1 - L" + Game.instance.currentLevel, 1L);
 		AnalyticsController.instance.StopFPSMeter();
 		//analytics

@@ -93,7 +93,7 @@ public class GuiEndGame : GuiBehaviour, IBXListener
 		// The run is ended before the mode-specific state changes.
 		Game.instance.SetGameState(eGameState.End, false);
 		
-		if(GuiManager.instance.GetGameMode() == 1) {
+		if(GuiManager.instance.GetGameMode() == (int)eGameMode.Mission) {
 			Game.instance.SetGameState(eGameState.MainMenu, false);
 			GuiManager.instance.ChangeGUI(GUIType.MissionBrief, null);
 			Game.instance.SetGameState(eGameState.Begin, false);
@@ -101,7 +101,7 @@ public class GuiEndGame : GuiBehaviour, IBXListener
 		}
 		
 		
-		if(GuiManager.instance.GetGameMode() == 2) {
+		if(GuiManager.instance.GetGameMode() == (int)eGameMode.Endless) {
 			
 			int simpleRate = IxviRo.GetInstance().GetIntProperty("simpleRate", 0);
 			int rateType = IxviRo.GetInstance().IsRateAvailable();
@@ -174,13 +174,13 @@ public class GuiEndGame : GuiBehaviour, IBXListener
 		if(Game.instance.medkitsUsed > 0)
 			AnalyticsController.instance.SaveEvent("Power-Ups", "Used", "Repair Kit", Game.instance.medkitsUsed);
 		
-		if(GuiManager.instance.GetGameMode() == 1)
+		if(GuiManager.instance.GetGameMode() == (int)eGameMode.Mission)
 		{
 			AnalyticsController.instance.SaveEvent("Levels", "Lost", "W1 - L" + Game.instance.currentLevel, 1);
 			AnalyticsController.instance.StopMissionPlay();
 		}
 		
-		if(GuiManager.instance.GetGameMode() == 2)
+		if(GuiManager.instance.GetGameMode() == (int)eGameMode.Endless)
 		{
 			AnalyticsController.instance.SaveEvent("Endless", "Finalized", "Total Score", (long)Game.instance.TotalScore);		
 			AnalyticsController.instance.SaveEvent("Endless", "Finalized", "Distance", (long)Game.instance.distance);	

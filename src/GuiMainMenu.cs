@@ -234,7 +234,7 @@ public class GuiMainMenu : GuiBehaviour, IBXListener {
     
 	private void btn_tutorial2OnClick()
 	{
-        GuiManager.instance.SetGameMode(0);
+        GuiManager.instance.SetGameMode((int)eGameMode.Menu);
 		AudioController.instance.PlayButtonSound();
 		// The tutorial uses the second-last spawner index. For example, 10 spawners gives level 8.
 		Game.instance.currentLevel = PrefabsList.instance.GetSpawnerCount() - 2;
@@ -251,7 +251,7 @@ public class GuiMainMenu : GuiBehaviour, IBXListener {
 	{
 		AudioController.instance.PlayButtonSound();
 		btn_carsOnClick();
-        GuiManager.instance.SetGameMode(0);
+        GuiManager.instance.SetGameMode((int)eGameMode.Menu);
 	}
 	
 	private void btn_rateOnClick()

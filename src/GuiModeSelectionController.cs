@@ -16,7 +16,7 @@ public class GuiModeSelectionController : GuiBehaviour
 		AudioController.instance.PlayButtonSound();
 		
 		AnalyticsController.instance.SaveEvent("Mode","Selected","Missions", 1);
-        GuiManager.instance.SetGameMode(1);
+        GuiManager.instance.SetGameMode((int)eGameMode.Mission);
 
         AudioController.instance.PlayButtonSound();
 
@@ -31,7 +31,7 @@ public class GuiModeSelectionController : GuiBehaviour
 	{
 		AudioController.instance.PlayButtonSound();
 		AnalyticsController.instance.SaveEvent("Mode","Selected","Endless", 1);
-        GuiManager.instance.SetGameMode(2);
+        GuiManager.instance.SetGameMode((int)eGameMode.Endless);
 		GuiManager.instance.ChangeGUI(GUIType.PowerUpSelection);
 	}
 	

@@ -13,11 +13,11 @@ public class GuiWorldSelectionController : GuiBehaviour {
 
   private void OnEnable() {
     // Any mode other than 1 or 2 leaves both objects as they were last set.
-    if (GuiManager.instance.GetGameMode() == 1) {
+    if (GuiManager.instance.GetGameMode() == (int)eGameMode.Mission) {
       world2Enabled.SetActive(false);
       locked.SetActive(true);
     }
-    if (GuiManager.instance.GetGameMode() == 2) {
+    if (GuiManager.instance.GetGameMode() == (int)eGameMode.Endless) {
       world2Enabled.SetActive(true);
       locked.SetActive(false);
     }
@@ -38,10 +38,10 @@ public class GuiWorldSelectionController : GuiBehaviour {
   /// </summary>
   private void World1OnClick() {
     AudioController.instance.PlayButtonSound();
-    if (GuiManager.instance.GetGameMode() == 1) {
+    if (GuiManager.instance.GetGameMode() == (int)eGameMode.Mission) {
       GuiManager.instance.ChangeGUI(GUIType.LevelSelection, null);
     }
-    if (GuiManager.instance.GetGameMode() == 2) {
+    if (GuiManager.instance.GetGameMode() == (int)eGameMode.Endless) {
       GuiManager.instance.ChangeGUI(GUIType.PowerUpSelection, null);
     }
 
@@ -49,10 +49,10 @@ public class GuiWorldSelectionController : GuiBehaviour {
 
   private void World2OnClick() {
     AudioController.instance.PlayButtonSound();
-    if (GuiManager.instance.GetGameMode() == 1) {
+    if (GuiManager.instance.GetGameMode() == (int)eGameMode.Mission) {
       GuiManager.instance.ChangeGUI(GUIType.LevelSelection, null);
     }
-    if (GuiManager.instance.GetGameMode() == 2) {
+    if (GuiManager.instance.GetGameMode() == (int)eGameMode.Endless) {
       GuiManager.instance.ChangeGUI(GUIType.PowerUpSelection, null);
     }
   }

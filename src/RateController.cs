@@ -155,7 +155,7 @@ public class RateController : GuiBehaviour {
 		AudioController.instance.PlayButtonSound();
 		// Mode 1 moves on to the next level, or to the main menu after the last one. Mode 2 goes
 		// to power-up selection. Any other mode only plays the sound.
-		if( GuiManager.instance.GetGameMode() == 1)
+		if( GuiManager.instance.GetGameMode() == (int)eGameMode.Mission)
 		{
 			// The level counter is incremented even when it passes the last level. With 12
 			// spawners, leaving level 10 starts 11, and leaving 11 returns to the menu.
@@ -168,7 +168,7 @@ public class RateController : GuiBehaviour {
 				Game.instance.SetGameState(eGameState.MainMenu);
 			}
 		}
-		if( GuiManager.instance.GetGameMode() == 2)
+		if( GuiManager.instance.GetGameMode() == (int)eGameMode.Endless)
 		{
 			GuiManager.instance.ChangeGUI(GUIType.PowerUpSelection);
 			Game.instance.SetGameState(eGameState.MainMenu, false);
