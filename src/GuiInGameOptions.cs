@@ -133,10 +133,10 @@ public class GuiInGameOptions : MonoBehaviour
 	void changeSound()
 	{
 		Configuration.Instance.ToggleSound ();
-		bool b = Configuration.Instance.getSound ();
-		_btn_sound.GetComponent<BtnController> ().changeSprite (b);
+		bool soundOn = Configuration.Instance.getSound ();
+		_btn_sound.GetComponent<BtnController> ().changeSprite (soundOn);
 		// Sound is switched through the global listener volume, 1 or 0.
-		if (b)
+		if (soundOn)
 			AudioListener.volume = 1;
 		else
 			AudioListener.volume = 0;
@@ -145,11 +145,11 @@ public class GuiInGameOptions : MonoBehaviour
 	void changeMusic()
 	{
 		Configuration.Instance.ToggleMusic ();
-		bool b = Configuration.Instance.getMusic ();
-		_btn_music.GetComponent<BtnController> ().changeSprite (b);
+		bool musicOn = Configuration.Instance.getMusic ();
+		_btn_music.GetComponent<BtnController> ().changeSprite (musicOn);
 		// Music goes through the "MusicSource" object's AudioSource; that source ignores the
 		// listener volume, so the sound toggle does not silence it.
-		if (b)
+		if (musicOn)
 			GameObject.Find ("MusicSource").audio.volume = 1f;
 		else
 			GameObject.Find ("MusicSource").audio.volume = 0f;

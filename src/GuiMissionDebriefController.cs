@@ -72,7 +72,7 @@ public class GuiMissionDebriefController : GuiBehaviour, IBXListener {
 		AudioController.instance.PlayButtonSound();
 
         // When simpleRate is 1, the simple rate screen is used whenever rating is available.
-        int TimeShow = IxviRo.GetInstance().GetIntProperty("simpleRate", 0);
+        int simpleRate = IxviRo.GetInstance().GetIntProperty("simpleRate", 0);
 
         int rateType = 0;
         
@@ -98,7 +98,7 @@ public class GuiMissionDebriefController : GuiBehaviour, IBXListener {
         }
         else
         {
-            if (TimeShow == 1)
+            if (simpleRate == 1)
             {
                 GuiManager.instance.ChangeGUI(GUIType.RateSimple,Game.instance.UpdateTimeScale);
             }

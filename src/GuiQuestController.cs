@@ -251,9 +251,9 @@ public class GuiQuestController : GuiBehaviour
         }
         float aux = pointerDrag.deltaPosition.y;
         aux *= 0.015f;
-        Vector3 targerPos = QuestAnchor.transform.localPosition + Vector3.up * aux;
-        targerPos.y = Mathf.Clamp(targerPos.y, VerticalOffset, listLimit);
-        QuestAnchor.transform.localPosition = targerPos;
+        Vector3 targetPos = QuestAnchor.transform.localPosition + Vector3.up * aux;
+        targetPos.y = Mathf.Clamp(targetPos.y, VerticalOffset, listLimit);
+        QuestAnchor.transform.localPosition = targetPos;
     }
     void ScrollAreaOnPointerUp()
     {

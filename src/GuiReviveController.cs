@@ -282,7 +282,7 @@ public class GuiReviveController : GuiBehaviour, IBXListener
     {
         if(success)
         {
-            int reawrd = IxviRo.GetInstance().GetAdReward();
+            int reward = IxviRo.GetInstance().GetAdReward();
             Game.instance.Revive( ReviveMethod.RewardedAd );
             StartCoroutine(ShowReviveGui());
         }

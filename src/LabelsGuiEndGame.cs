@@ -33,11 +33,11 @@ public class LabelsGuiEndGame : MonoBehaviour
 
 	public void UpdateLabels()
 	{
-		int num = Game.instance.checkpointCount;
-		this.InfoLabelCheckpoints.text = num.ToString("n0", Configuration.Instance.currentCulture);
+		int checkpoints = Game.instance.checkpointCount;
+		this.InfoLabelCheckpoints.text = checkpoints.ToString("n0", Configuration.Instance.currentCulture);
 		// Checkpoint money is count times points per checkpoint times money per point, so 3
 		// checkpoints at 100 points and 0.5 money per point shows 150.
-		this.MoneyLabelCheckpoints.text = (num * Game.instance.pointsPerCheckpoint * Game.instance.moneyPerPoint).ToString("n0", Configuration.Instance.currentCulture);
+		this.MoneyLabelCheckpoints.text = (checkpoints * Game.instance.pointsPerCheckpoint * Game.instance.moneyPerPoint).ToString("n0", Configuration.Instance.currentCulture);
 		float distance = Game.instance.distance;
 		// Distance is shown in thousands with one decimal, so 2350 reads as 2.4; this line alone
 		// ignores the configured culture.
