@@ -827,9 +827,9 @@ public class CarController : MonoBehaviour
             // streak and crashes the car.
             if (rot.z > 80 && rot.z <= 180)
             {
-                _game.achievements[19].quantity++;
+                _game.achievements[(int)AchievementType.CarFlips].quantity++;
 
-                Achievement ach = _game.achievements[20];
+                Achievement ach = _game.achievements[(int)AchievementType.DeepestRunWithoutDying];
 
                 if (ach.quantity <= distanceWithoutCrash)
                 {
@@ -842,9 +842,9 @@ public class CarController : MonoBehaviour
             }
             else if (rot.z > 180 && rot.z < 280)
             {
-                _game.achievements[19].quantity++;
+                _game.achievements[(int)AchievementType.CarFlips].quantity++;
 
-                Achievement ach = _game.achievements[20];
+                Achievement ach = _game.achievements[(int)AchievementType.DeepestRunWithoutDying];
 
                 if (ach.quantity <= distanceWithoutCrash)
                 {
@@ -970,16 +970,16 @@ public class CarController : MonoBehaviour
             _isCrashed = true;
         }
 
-        if (_game.achievements[20].quantity <= distanceWithoutCrash)
+        if (_game.achievements[(int)AchievementType.DeepestRunWithoutDying].quantity <= distanceWithoutCrash)
         {
-            _game.achievements[20].quantity = (int)distanceWithoutCrash;
+            _game.achievements[(int)AchievementType.DeepestRunWithoutDying].quantity = (int)distanceWithoutCrash;
         }
 
         distanceWithoutCrash = 0;
 
-        if (_game.achievements[21].quantity < distanceWithoutPickUp)
+        if (_game.achievements[(int)AchievementType.BestMultiplierWithoutDying].quantity < distanceWithoutPickUp)
         {
-            _game.achievements[21].quantity = (int)distanceWithoutPickUp;
+            _game.achievements[(int)AchievementType.BestMultiplierWithoutDying].quantity = (int)distanceWithoutPickUp;
         }
 
         distanceWithoutPickUp = 0;
@@ -1180,11 +1180,11 @@ public class CarController : MonoBehaviour
             {
                 obstacle.transform.parent.gameObject.SendMessage("OnChildCollision");
 
-                _game.achievements[18].quantity++;
+                _game.achievements[(int)AchievementType.CarCrashes].quantity++;
 
-                if (_game.achievements[20].quantity <= distanceWithoutCrash)
+                if (_game.achievements[(int)AchievementType.DeepestRunWithoutDying].quantity <= distanceWithoutCrash)
                 {
-                    _game.achievements[20].quantity = (int)distanceWithoutCrash;
+                    _game.achievements[(int)AchievementType.DeepestRunWithoutDying].quantity = (int)distanceWithoutCrash;
                 }
 
                 distanceWithoutCrash = 0;
