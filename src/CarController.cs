@@ -394,7 +394,7 @@ public class CarController : MonoBehaviour
 
         GameObject new_weapon = _weaponList.weapons[currentWeaponIndex];
 
-        GameObject weapon = Instantiate(new_weapon) as GameObject;
+        GameObject weapon = Instantiate(new_weapon);
         weapon.transform.parent = _weaponHolder.transform;
         weapon.transform.localRotation = Quaternion.identity;
         weapon.transform.localPosition = Vector3.zero;

@@ -48,7 +48,7 @@ public class GlobalPool : MonoBehaviour
         PoolObject element = FindInactive(prefab);
         if (element == null)
         {
-            element = Create((GameObject)Instantiate(prefab, pos, rot), prefab, parentToPool);
+            element = Create(Instantiate(prefab, pos, rot), prefab, parentToPool);
         }
         else
         {
@@ -69,7 +69,7 @@ public class GlobalPool : MonoBehaviour
         PoolObject element = FindInactive(prefab);
         if (element == null)
         {
-            element = Create((GameObject)Instantiate(prefab), prefab, parentToPool);
+            element = Create(Instantiate(prefab), prefab, parentToPool);
         }
         else
         {

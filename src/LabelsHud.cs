@@ -429,13 +429,13 @@ public class LabelsHud : MonoBehaviour
 				{
 					newPos += scaleInit.position;
 
-					bar = Instantiate(scaleBar, newPos, Quaternion.identity) as GameObject;
+					bar = Instantiate(scaleBar, newPos, Quaternion.identity);
 				}
 				else
 				{
 					newPos += scaleInitMid.position;
 
-					bar = Instantiate(scaleBarMid, newPos, Quaternion.identity) as GameObject;
+					bar = Instantiate(scaleBarMid, newPos, Quaternion.identity);
 				}
 				// Setting parent keeps the world position, and the local scale is reset afterwards
 				// so the parent's scale does not resize the marker.
@@ -450,7 +450,7 @@ public class LabelsHud : MonoBehaviour
 				var newPos = new Vector3(spaces * (i+1) - spaces / 2, 0.0f, 0.0f);
 				newPos += scaleInitMid.position;
 
-				GameObject bar = Instantiate(scaleBarMid, newPos, Quaternion.identity) as GameObject;
+				GameObject bar = Instantiate(scaleBarMid, newPos, Quaternion.identity);
 				bar.transform.parent = scaleFix.transform;
 				bar.transform.localScale = new Vector3(1.0f, 1.0f, 1.0f);
 				_barsMidList[i] = bar;

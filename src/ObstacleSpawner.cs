@@ -120,7 +120,7 @@ public class ObstacleSpawner : MonoBehaviour
 
         if (_difficultyOptions.checkPoint)
         {
-            currentCheckpoint = Instantiate(_difficultyOptions.checkPoint,new Vector3(0,0,_difficultyOptions.checkPointDistance),Quaternion.identity) as GameObject;
+            currentCheckpoint = Instantiate(_difficultyOptions.checkPoint,new Vector3(0,0,_difficultyOptions.checkPointDistance),Quaternion.identity);
         }
     }
 

@@ -10,14 +10,14 @@ public class cubeTest : MonoBehaviour {
 		for(int i = 0; i < 25; ++i){
 		GameObject itsaCube = Instantiate(theCube
 			, new Vector3(i*2,0,0)
-		    , Quaternion.identity) as GameObject;
+		    , Quaternion.identity);
 		}
 		// Indices 25..249 continue the row, so rigidbody cubes start at x = 50 and the last sits
 		// at x = 498.
 		for(int i = 25; i < 250; ++i){
 		GameObject itsaCube = Instantiate(theRBCube
 			, new Vector3(i*2,0,0)
-			, Quaternion.identity) as GameObject;
+			, Quaternion.identity);
 		}
 		// Drops one cube every half second from 0.5 s onward, over x 0..1000 and z 0..50 at height
 		// 5.
