@@ -170,10 +170,8 @@ public class CameraController : MonoBehaviour
         // Keeps the camera within 9.3 units of the road centre, e.g. a wanted x of 12 becomes 9.3.
         newPos.x = Mathf.Clamp(newPos.x, -9.3f, 9.3f);
 
-        Vector3 offset = _shakeOffset;
-
         // Shake is added after the clamp, so a shake can go past 9.3.
-        transform.position = newPos + offset;
+        transform.position = newPos + _shakeOffset;
     }
 
     /// <summary>
@@ -302,15 +300,13 @@ public class CameraController : MonoBehaviour
     /// <param name="camera"></param>
     public void ChangeCamera(int camera)
     {
-        int nextCamera = camera;
-
-        if (nextCamera < 0 || nextCamera >= _cameraSettings.Length)
+        if (camera < 0 || camera >= _cameraSettings.Length)
         {
             return;
         }
 
         //El 0 es la de Menu
-        if (nextCamera == 0)
+        if (camera == 0)
         {
             _actualCamera = _cameraSettings[0];
             _camera.fieldOfView = _cameraSettings[0].FieldOfView;

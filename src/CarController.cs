@@ -1038,8 +1038,7 @@ public class CarController : MonoBehaviour
                     }
                     
                     force *= 0.02f;
-                    Vector3 vector3 = transform.up;
-                    rigidbody.AddForceAtPosition(vector3 * force, cWheelPosition);
+                    rigidbody.AddForceAtPosition(transform.up * force, cWheelPosition);
                 }
                 else
                 {
@@ -1060,8 +1059,7 @@ public class CarController : MonoBehaviour
                     }
                     
                     force *= 0.02f;
-                    Vector3 vector3 = transform.up;
-                    rigidbody.AddForceAtPosition(vector3 * force, rWheelPosition);
+                    rigidbody.AddForceAtPosition(transform.up * force, rWheelPosition);
                 }
             }
             else

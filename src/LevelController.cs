@@ -167,8 +167,7 @@ public class LevelController : MonoBehaviour {
     /// </summary>
     public void SpawnRoad() {
         if (currentRoads[0]) {
-            GameObject road = currentRoads[0];
-            road.GetComponent<PoolObject>().IsActive = false;
+            currentRoads[0].GetComponent<PoolObject>().IsActive = false;
         }
         currentRoads[0] = currentRoads[1];
         currentRoads[1] = GlobalPool.instance.GetElement(enviromentList[Random.Range(0, enviromentList.Length)], currentRoads[0].transform.position + Vector3.forward * 400, Quaternion.identity, false);
