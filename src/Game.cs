@@ -567,8 +567,8 @@ public class Game : MonoBehaviour, IBXListener
 
     void DestroyObstacles()
     {
-        GameObject[] zombieObjects = GameObject.FindGameObjectsWithTag("Obstacle");
-        foreach (GameObject gO in zombieObjects)
+        GameObject[] obstacleObjects = GameObject.FindGameObjectsWithTag("Obstacle");
+        foreach (GameObject gO in obstacleObjects)
         {
             PoolObject poolObject = gO.GetComponent<PoolObject>();
 
@@ -581,8 +581,8 @@ public class Game : MonoBehaviour, IBXListener
 
     void DestroyCollectables()
     {
-        GameObject[] zombieObjects = GameObject.FindGameObjectsWithTag("Collectable");
-        foreach (GameObject gO in zombieObjects)
+        GameObject[] collectableObjects = GameObject.FindGameObjectsWithTag("Collectable");
+        foreach (GameObject gO in collectableObjects)
         {
             Destroy(gO);
         }
@@ -590,8 +590,8 @@ public class Game : MonoBehaviour, IBXListener
 
     void DestroyRagdolls()
     {
-        GameObject[] zombieObjects = GameObject.FindGameObjectsWithTag("Ragdoll");
-        foreach (GameObject gO in zombieObjects)
+        GameObject[] ragdollObjects = GameObject.FindGameObjectsWithTag("Ragdoll");
+        foreach (GameObject gO in ragdollObjects)
         {
             PoolObject poolObject = gO.GetComponent<PoolObject>();
             if(poolObject != null)
