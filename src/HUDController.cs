@@ -20,7 +20,7 @@ public class HUDController : GuiBehaviour {
 	[SerializeField] Renderer medkitTimerRenderer;
 	[SerializeField] Renderer pulseRenderer;
 	[SerializeField] Renderer pulseTimerRenderer;
-	bool _maxHealth = false;
+	bool _canRepair = false;
 
 	[SerializeField] GameObject KillBar;
 	[SerializeField] GameObject ScoreBar;
@@ -356,9 +356,9 @@ public class HUDController : GuiBehaviour {
 		}
 	}
 	void btn_repairOnPointerDown() {
-		// _maxHealth is set by EnableMedkit and cleared by DisableMedkit, so a repair is only
+		// _canRepair is set by EnableMedkit and cleared by DisableMedkit, so a repair is only
 		// allowed after EnableMedkit has been called.
-		if(_medkitEnabled && _availableMedkit > 0 && _maxHealth == true) {
+		if(_medkitEnabled && _availableMedkit > 0 && _canRepair == true) {
 			if (ZombieStore.instance.Take (ZombieStore.instance.FindProduct ("repairKit"), 1.0f)) {
 				_availableMedkit = (int)Market.Store.Current.FindProduct ("repairKit").Quantity;
 				_medkitEnabled = false;
@@ -470,14 +470,14 @@ public class HUDController : GuiBehaviour {
 	}
 
 	public void EnableMedkit () {
-		_maxHealth = true;
+		_canRepair = true;
 		if(medkitRenderer != null) {
 			medkitRenderer.material.color = Color.white;
 		}
 	}
 
 	public void DisableMedkit () {
-		_maxHealth = false;
+		_canRepair = false;
 		if(medkitRenderer != null) {
 			medkitRenderer.material.color = Color.gray;
 		}
