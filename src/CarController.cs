@@ -737,12 +737,12 @@ public class CarController : MonoBehaviour
         {
             // Pitch is forward speed over 35, rounded to two decimals and capped at 1.2. For
             // example, 28 gives 0.8.
-            float engineIdleVolume = currentSpeed / 35.0f;
+            float enginePitch = currentSpeed / 35.0f;
 
-            engineIdleVolume = Mathf.Round(engineIdleVolume * 100) / 100;
-            engineIdleVolume = Mathf.Clamp(engineIdleVolume, 0, 1.2f);
+            enginePitch = Mathf.Round(enginePitch * 100) / 100;
+            enginePitch = Mathf.Clamp(enginePitch, 0, 1.2f);
 
-            audioSource.pitch = engineIdleVolume;
+            audioSource.pitch = enginePitch;
         }
     }
 
@@ -1012,7 +1012,7 @@ public class CarController : MonoBehaviour
                 // so at least four wheel colliders are required.
                 Vector3 cWheelPosition = new Vector3(_wheelColliders[3].transform.position.x, _wheelColliders[3].transform.position.y - _wheelColliders[3].radius, transform.position.z);
                 Vector3 rWheelPosition = new Vector3(_wheelColliders[2].transform.position.x, _wheelColliders[2].transform.position.y - _wheelColliders[2].radius, transform.position.z);
-                int contFrons = 0;
+                int liftingEnemyCount = 0;
                 // When _pullRight is set, zombies left of the car lift wheel 3. Otherwise zombies
                 // right of the car lift wheel 2.
                 if (_pullRight)
@@ -1023,18 +1023,18 @@ public class CarController : MonoBehaviour
                         ZombieController enemy = AttachedEnemies[i - 1];
                         if (enemy.transform.position.x < transform.position.x)
                         {
-                            contFrons++;
+                            liftingEnemyCount++;
                             force += enemy.basePushForce * enemy.pushMultiplier;
                         }
                     }
-                    if (contFrons > 0)
+                    if (liftingEnemyCount > 0)
                     {
                         // Takes the average push per zombie on the lifting side, scales it by 100,
                         // then adds a quarter for each extra zombie. For example, 3 zombies with
                         // push 2 each: 6*100/3 = 200, plus 200*2/4 = 300, times 0.02 = 6. With no
                         // zombie on that side the force stays 0.
-                        force = (force * 100) / contFrons;
-                        force = force + force * ((contFrons - 1f) / 4f);
+                        force = (force * 100) / liftingEnemyCount;
+                        force = force + force * ((liftingEnemyCount - 1f) / 4f);
                     }
                     
                     force *= 0.02f;
@@ -1048,14 +1048,14 @@ public class CarController : MonoBehaviour
                         ZombieController enemy = AttachedEnemies[i - 1];
                         if (enemy.transform.position.x > transform.position.x)
                         {
-                            contFrons++;
+                            liftingEnemyCount++;
                             force += enemy.basePushForce * enemy.pushMultiplier;
                         }
                     }
-                    if (contFrons > 0)
+                    if (liftingEnemyCount > 0)
                     {
-                        force = force * 100 / contFrons;
-                        force = force + force * ((contFrons - 1f) / 4f);
+                        force = force * 100 / liftingEnemyCount;
+                        force = force + force * ((liftingEnemyCount - 1f) / 4f);
                     }
                     
                     force *= 0.02f;
