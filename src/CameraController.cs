@@ -317,9 +317,9 @@ public class CameraController : MonoBehaviour
             // The in-game view index comes from the "IngameCamera" pref, default 1, and
             // ChangeIngameCamera flips it between 1 and 2. The range check above tests only the
             // camera argument, so three settings are needed.
-            int a = PlayerPrefs.GetInt("IngameCamera",1);
-            _actualCamera = _cameraSettings[a];
-            _camera.fieldOfView = _cameraSettings[a].FieldOfView;
+            int ingameCamera = PlayerPrefs.GetInt("IngameCamera",1);
+            _actualCamera = _cameraSettings[ingameCamera];
+            _camera.fieldOfView = _cameraSettings[ingameCamera].FieldOfView;
 
         }
     }
@@ -359,9 +359,9 @@ public class CameraController : MonoBehaviour
         int length = part.GetCollisionEvents(gameObject,collisionEvents);
 
         // Looked up on every collision batch. Without a HUD no splatter is shown.
-        HUDController vfx = FindObjectOfType<HUDController>();
+        HUDController hud = FindObjectOfType<HUDController>();
 
-        if (vfx == null)
+        if (hud == null)
             return;
 
         for (int i = 0; i < length; i++)
@@ -374,34 +374,34 @@ public class CameraController : MonoBehaviour
             {
                 if (pos.y < collider.bounds.center.y)
                 {
-                    vfx.bloodDownLeft.Rewind();
-                    vfx.bloodDownLeft.enabled = true;
-                    vfx.bloodDownLeft.gameObject.SetActive(true);
-                    vfx.bloodDownLeft.Play();
+                    hud.bloodDownLeft.Rewind();
+                    hud.bloodDownLeft.enabled = true;
+                    hud.bloodDownLeft.gameObject.SetActive(true);
+                    hud.bloodDownLeft.Play();
                 }
                 else
                 {
-                    vfx.bloodUpLeft.Rewind();
-                    vfx.bloodUpLeft.enabled = true;
-                    vfx.bloodUpLeft.gameObject.SetActive(true);
-                    vfx.bloodUpLeft.Play();
+                    hud.bloodUpLeft.Rewind();
+                    hud.bloodUpLeft.enabled = true;
+                    hud.bloodUpLeft.gameObject.SetActive(true);
+                    hud.bloodUpLeft.Play();
                 }
             }
             else
             {
                 if (pos.y < collider.bounds.center.y)
                 {
-                    vfx.bloodDownRight.Rewind();
-                    vfx.bloodDownRight.enabled = true;
-                    vfx.bloodDownRight.gameObject.SetActive(true);
-                    vfx.bloodDownRight.Play();
+                    hud.bloodDownRight.Rewind();
+                    hud.bloodDownRight.enabled = true;
+                    hud.bloodDownRight.gameObject.SetActive(true);
+                    hud.bloodDownRight.Play();
                 }
                 else
                 {
-                    vfx.bloodUpRight.Rewind();
-                    vfx.bloodUpRight.enabled = true;
-                    vfx.bloodUpRight.gameObject.SetActive(true);
-                    vfx.bloodUpRight.Play();
+                    hud.bloodUpRight.Rewind();
+                    hud.bloodUpRight.enabled = true;
+                    hud.bloodUpRight.gameObject.SetActive(true);
+                    hud.bloodUpRight.Play();
                 }
             }
         }

@@ -49,10 +49,10 @@ public class HUD : MonoBehaviour {
 		FireInput2.SetActive (false);
 		MoveInput1.SetActive (false);
 		MoveInput2.SetActive (false);
-		int aa = Configuration.Instance.GetAutoAim ();
-		eInputMode im = Configuration.Instance.GetTurnMode ();
+		int autoAim = Configuration.Instance.GetAutoAim ();
+		eInputMode turnMode = Configuration.Instance.GetTurnMode ();
 		
-		switch (aa) {
+		switch (autoAim) {
 		case 1:
 			FireInput1.SetActive (true);
 			break;
@@ -60,7 +60,7 @@ public class HUD : MonoBehaviour {
 			FireInput2.SetActive (true);
 			break;
 		}
-		switch (im) {
+		switch (turnMode) {
 		case eInputMode.turnTouchButton:
 			MoveInput1.SetActive (true);
 			break;

@@ -35,16 +35,16 @@ public class Tutorialcontroller : MonoBehaviour
         { 
             collider.enabled = false;
             Invoke("SetColliderEnabled",1f);
-            bool isSceneReady = true;
+            bool objectivesComplete = true;
             foreach (var objective in objectives)
             {
                 if (objective.quantity > _game.achievements[(int)objective.type].quantity)
                 {
-                    isSceneReady = false;
+                    objectivesComplete = false;
                 }
             }
 
-            if (isSceneReady)
+            if (objectivesComplete)
             {
                 currentTutorial += 1;
                 if (currentTutorial < _tutorialLevels.Length)
