@@ -28,7 +28,7 @@ public class Destroyable : MonoBehaviour
 	void OnCollisionEnter (Collision col)
 	{
 		// A splashAmmount of zero or less turns the splash off entirely.
-		if (col.gameObject.tag == "PlayerCar" && (col.gameObject.GetComponent<CarController>() as CarController).isCrashed != true && splashAmmount > 0) {
+		if (col.gameObject.tag == "PlayerCar" && col.gameObject.GetComponent<CarController>().isCrashed != true && splashAmmount > 0) {
 			GameObject newSplat = GlobalPool.instance.GetElement (splashPrefab, col.contacts [0].point, Quaternion.identity, false);
 			newSplat.GetComponent<ParticleSystem> ().Emit (splashAmmount);
 			// The pooled splash is returned after one second, so the emitted particles must live

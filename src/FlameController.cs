@@ -19,7 +19,7 @@ public class FlameController : MonoBehaviour {
 	public ParticleSystem particleSystem{
 		get {
 			if(m_particleSystem == null){
-				m_particleSystem = (this.GetComponent<ParticleSystem>() as ParticleSystem);
+				m_particleSystem = this.GetComponent<ParticleSystem>();
 			}
 			return m_particleSystem;
 		}

@@ -90,7 +90,7 @@ public class Minigun : Weapon
         virtualPosition.y = 0;
 
         //hit
-        if (Physics.SphereCast(_muzzle.transform.position, _fireRadius, realDirection, out var hit, _range, (int) _hitLayers))
+        if (Physics.SphereCast(_muzzle.transform.position, _fireRadius, realDirection, out var hit, _range, _hitLayers))
         {
             _particleTransform.LookAt(hit.point);
 

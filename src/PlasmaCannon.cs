@@ -113,7 +113,7 @@ public class PlasmaCannon : Weapon
 			var t = _elapsedRotationTime / _fullyChargedTime;
 			//hit
 			if (Physics.CapsuleCast(_muzzle.position, virtualPosition, _fireRadius, realDirection, out var hit, _range,
-				(int) _hitLayers))
+				_hitLayers))
 			{
 				var hitter = hit.collider.gameObject;
 

@@ -45,7 +45,7 @@ public class Shotgun : Weapon
             var virtualPosition = _muzzle.position;
             virtualPosition.y = 0;
 
-            if (Physics.SphereCast(_muzzle.transform.position, _fireRadius, direction, out hit, _range, (int) _hitLayers))
+            if (Physics.SphereCast(_muzzle.transform.position, _fireRadius, direction, out hit, _range, _hitLayers))
             {
                 GameObject hitter = hit.collider.gameObject;
 

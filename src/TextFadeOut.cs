@@ -40,10 +40,10 @@ public class TextFadeOut : UnityEngine.MonoBehaviour
 			UnityEngine.MeshRenderer component = GetComponent<UnityEngine.MeshRenderer>();
 			// The icon must be the renderer's second material; with only one material just the
 			// text fades.
-			if ((bool)component && component.materials.Length > 1)
+			if (component && component.materials.Length > 1)
 			{
 				iconMaterial = component.materials[1];
-				if ((bool)iconMaterial)
+				if (iconMaterial)
 				{
 					newIconColor = iconMaterial.color;
 					updateIconMaterial = true;

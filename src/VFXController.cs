@@ -31,7 +31,7 @@ public class VFXController : MonoBehaviour
 		{
 			if(_instance == null)
 			{
-				_instance = FindObjectOfType<VFXController>() as VFXController;
+				_instance = FindObjectOfType<VFXController>();
 			}
 			return _instance;
 		}			

@@ -322,7 +322,7 @@ public class Weapon {
 
         Gizmos.color = Color.magenta;
         // Assumes the target has a Collider. GetComponent returning null would throw here.
-        if((bool)_currentTarget) Gizmos.DrawWireSphere(_currentTarget.GetComponent<Collider>().bounds.center, 1);
+        if(_currentTarget) Gizmos.DrawWireSphere(_currentTarget.GetComponent<Collider>().bounds.center, 1);
     }
 
     /// <summary>

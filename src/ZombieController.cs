@@ -975,7 +975,7 @@ public class ZombieController : MonoBehaviour {
 		float maxSwipeDistance = 0.4f;
 		float swipeRate = 0.2f;
 		Vector3 jumpPosition;
-		LayerMask enemyMask = (LayerMask)(1<<22 | 1<<23);
+		LayerMask enemyMask = (1<<22 | 1<<23);
 		while( Physics.SphereCast(checkPosition, sphereCastRadius, swipeDirection, out hit, Mathf.Infinity, enemyMask)
 			&& accumulatedDistance < maxSwipeDistance) {
 			if(hit.collider.gameObject.tag == "PlayerCar") {
