@@ -133,11 +133,11 @@ public class RocketController : MonoBehaviour
                             // The force is applied from the rocket's position, not from the
                             // contact point.
                             zc.ExplodeForceFire(transform.position, 50000.0f, _radius);
-                            Game.instance.achievements[32].quantity++;
+                            Game.instance.achievements[(int)AchievementType.RocketKills].quantity++;
                         } else
                         {
                             zc.ExplodeForce(transform.position, 50000.0f, _radius, 0);
-                            Game.instance.achievements[33].quantity++;
+                            Game.instance.achievements[(int)AchievementType.IceKills].quantity++;
                         }
                         
                     }

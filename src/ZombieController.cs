@@ -447,7 +447,7 @@ public class ZombieController : MonoBehaviour {
 					game.kills++;
 					game.OnZombieKill();
 					game.achievements[(int)runOverAchievementType].quantity++;
-					game.achievements[11].quantity++;
+					game.achievements[(int)AchievementType.RunOverKills].quantity++;
 					game.killScore += _killPoints;
 
 					//Update GooglePlayGames Achievement
@@ -596,12 +596,12 @@ public class ZombieController : MonoBehaviour {
 								transform.position += hit.point - _hip.position;
 								playerCar.AttachedEnemies.Add(this);
 								game.achievements[(int)pickUpAchievementType].quantity++;
-								game.achievements[17].quantity++;
-								// Achievement 21 keeps the longest distance driven without a
+								game.achievements[(int)AchievementType.ZombiesAttached].quantity++;
+								// This achievement keeps the longest distance driven without a
 								// pick-up, so the car's counter is compared and then restarted at
 								// zero.
-								if(game.achievements[21].quantity < playerCar.distanceWithoutPickUp) {
-									game.achievements[21].quantity = (int)playerCar.distanceWithoutPickUp;
+								if(game.achievements[(int)AchievementType.BestMultiplierWithoutDying].quantity < playerCar.distanceWithoutPickUp) {
+									game.achievements[(int)AchievementType.BestMultiplierWithoutDying].quantity = (int)playerCar.distanceWithoutPickUp;
 								}
 								playerCar.distanceWithoutPickUp = 0f;
 								
@@ -1088,7 +1088,7 @@ public class ZombieController : MonoBehaviour {
 				game.kills++;
 				game.OnZombieKill();
 				game.achievements[(int)killAchievementType].quantity++;
-				game.achievements[5].quantity++;
+				game.achievements[(int)AchievementType.ZombieKills].quantity++;
 				game.killScore += _killPoints;
 				float anim = Mathf.Lerp(1f, 0.25f, Mathf.Abs(transform.position.z - _playerCar.transform.position.z)/50f);
 				VFXController.instance.ComboTextFadeEffect("<quad material=1 size=00  x=.65 y=1.4 width=.7 height=.45 />" + Mathf.Floor((_killPoints * Game.instance.moneyPerPoint)).ToString(Configuration.Instance.currentCulture),
@@ -1244,10 +1244,10 @@ public class ZombieController : MonoBehaviour {
 				game.OnZombieKill();
 
 				game.achievements[(int)killAchievementType].quantity++;
-				game.achievements[5].quantity++;
+				game.achievements[(int)AchievementType.ZombieKills].quantity++;
 				game.killScore += _killPoints;
-				// Fire kills also count toward achievement 30, unlike the other kill paths.
-				game.achievements[30].quantity++;
+				// Fire kills also count toward FireKills, unlike the other kill paths.
+				game.achievements[(int)AchievementType.FireKills].quantity++;
 				float anim = Mathf.Lerp(1f, 0.25f, Mathf.Abs(transform.position.z - _playerCar.transform.position.z)/50f);
 				VFXController.instance.ComboTextFadeEffect("<quad material=1 size=00  x=.65 y=1.4 width=.7 height=.45 />" + Mathf.Floor((_killPoints * Game.instance.moneyPerPoint)).ToString(Configuration.Instance.currentCulture),
 																anim * 0.7f,
