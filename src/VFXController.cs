@@ -57,7 +57,7 @@ public class VFXController : MonoBehaviour
 		_activeRagdolls = new GameObject("Active Ragdolls");
 		_activeRagdolls.transform.parent = transform;
 
-		GameObject bloodParticle = (GameObject)Instantiate (_particleList [1]);
+		GameObject bloodParticle = (GameObject)Instantiate (_particleList [(int)eEffectType.BloodSplash]);
 		// The shared systems are kept for the whole session, so their PoolObject is removed to
 		// keep the pool from reclaiming or disabling them.
 		Destroy (bloodParticle.GetComponent<PoolObject> ());
@@ -65,22 +65,22 @@ public class VFXController : MonoBehaviour
 		_bloodSplashSystem = bloodParticle.GetComponent<ParticleSystem>();
 	
 		
-		GameObject littleExplosion = (GameObject)Instantiate (_particleList [4]);
+		GameObject littleExplosion = (GameObject)Instantiate (_particleList [(int)eEffectType.LittleExplosion]);
 		Destroy (littleExplosion.GetComponent<PoolObject> ());
 		littleExplosion.transform.parent = _activeParticles.transform;
 		_littleExplosionSystem = littleExplosion.GetComponent<ParticleSystem>();
 
-		GameObject blood = (GameObject) Instantiate(_particleList[0]);
+		GameObject blood = (GameObject) Instantiate(_particleList[(int)eEffectType.BloodSquirt]);
 		Destroy (blood.GetComponent<PoolObject> ());
 		blood.transform.parent = _activeParticles.transform;
 		_bloodSquirtSystem = blood.GetComponent<ParticleSystem>();
 
-		GameObject explosion = (GameObject) Instantiate(_particleList[5]);
+		GameObject explosion = (GameObject) Instantiate(_particleList[(int)eEffectType.CarExplosion]);
 		explosion.transform.parent = _activeParticles.transform;
 		Destroy (explosion.GetComponent<PoolObject> ());
 		_carExplosionSystem = explosion.GetComponent<ParticleSystem>();
 
-		GameObject sparks = (GameObject) Instantiate(_particleList[2]);
+		GameObject sparks = (GameObject) Instantiate(_particleList[(int)eEffectType.Sparks]);
 		sparks.transform.parent = _activeParticles.transform;	
 		Destroy (sparks.GetComponent<PoolObject> ());
 		_sparksSystem = sparks.GetComponent<ParticleSystem>();
@@ -184,7 +184,7 @@ public class VFXController : MonoBehaviour
 	/// </summary>
 	public GameObject SetOnFire(Transform targetTransform, Vector3 point, Vector3 size, float timeOnFire, float fireIntensity)
 	{
-		GameObject flame = GlobalPool.instance.GetElement(_particleList[3],false);
+		GameObject flame = GlobalPool.instance.GetElement(_particleList[(int)eEffectType.Flame],false);
 		
 		flame.transform.parent = targetTransform;
 		flame.transform.localRotation = Quaternion.identity;
@@ -215,7 +215,7 @@ public class VFXController : MonoBehaviour
 	/// </summary>
 	public void GoreExplosion (Vector3 point)
 	{
-		Object gorePerfab = PrefabsList.instance.GetEffectsList ()[7];
+		Object gorePerfab = PrefabsList.instance.GetEffectsList ()[(int)eEffectType.Gore];
 
 		
 		GameObject oc = (GameObject) Instantiate(gorePerfab, point, Quaternion.Euler(270,0,0));
@@ -265,7 +265,7 @@ public class VFXController : MonoBehaviour
 
 		// The flame stays on the car and burns for 10 seconds; it is handed back through
 		// flameEffect so the caller can control it.
-		GameObject flame = GlobalPool.instance.GetElement(_particleList[3], false);
+		GameObject flame = GlobalPool.instance.GetElement(_particleList[(int)eEffectType.Flame], false);
 		flame.transform.parent = car.transform;
 		flame.transform.localPosition = box.center;
 		flame.transform.localRotation = Quaternion.identity;
@@ -306,7 +306,7 @@ public class VFXController : MonoBehaviour
 		_carExplosionSystem.GetComponent<ParticleSystem> ().Emit (1);
 		_carExplosionSystem.transform.parent = origParent;
 		
-		GameObject flame = GlobalPool.instance.GetElement(_particleList[3], false);
+		GameObject flame = GlobalPool.instance.GetElement(_particleList[(int)eEffectType.Flame], false);
 		flame.transform.parent = car.transform;
 		flame.transform.localPosition = box.center;
 		flame.transform.localRotation = Quaternion.identity;
@@ -328,7 +328,7 @@ public class VFXController : MonoBehaviour
 	{
 		if (_iceExplosionSystem == null)
 		{
-			GameObject iceExplosion = (GameObject) Instantiate(_particleList[10]);
+			GameObject iceExplosion = (GameObject) Instantiate(_particleList[(int)eEffectType.IceExplosion]);
 			Destroy (iceExplosion.GetComponent<PoolObject> ());
 			iceExplosion.transform.parent = _activeParticles.transform;
 			_iceExplosionSystem = iceExplosion.GetComponent<ParticleSystem>();
