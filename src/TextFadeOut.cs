@@ -1,43 +1,45 @@
+using UnityEngine;
+
 /// <summary>
 /// Fades the text, and optionally an icon, by copying the public textAlpha field, which an
 /// animation can drive, onto their colours.
 /// </summary>
-public class TextFadeOut : UnityEngine.MonoBehaviour
+public class TextFadeOut : MonoBehaviour
 {
 	public float rate = 0.1f;
 
 	public float textAlpha;
 
-	public UnityEngine.TextMesh textMesh;
+	public TextMesh textMesh;
 
 	private float timer;
 
 	private float _lastAlpha;
 
-	private UnityEngine.Color newColor;
+	private Color newColor;
 
-	private UnityEngine.Color newIconColor;
+	private Color newIconColor;
 
-	private UnityEngine.Material iconMaterial;
+	private Material iconMaterial;
 
 	private bool updateIconMaterial;
 
-	[UnityEngine.SerializeField]
+	[SerializeField]
 	private bool hasIcon;
 
-	private UnityEngine.Animation _animation;
+	private Animation _animation;
 
 	private void Awake()
 	{
 		if (!textMesh)
 		{
-			textMesh = GetComponent<UnityEngine.TextMesh>();
+			textMesh = GetComponent<TextMesh>();
 		}
 		newColor = textMesh.color;
 		updateIconMaterial = false;
 		if (hasIcon)
 		{
-			UnityEngine.MeshRenderer component = GetComponent<UnityEngine.MeshRenderer>();
+			MeshRenderer component = GetComponent<MeshRenderer>();
 			// The icon must be the renderer's second material; with only one material just the
 			// text fades.
 			if (component && component.materials.Length > 1)
@@ -51,20 +53,20 @@ public class TextFadeOut : UnityEngine.MonoBehaviour
 			}
 		}
 		// Needs a parent object carrying an Animation.
-		_animation = base.transform.parent.GetComponent<UnityEngine.Animation>();
+		_animation = base.transform.parent.GetComponent<Animation>();
 	}
 
 	public void Initialize(string text, float charSize)
 	{
-		Initialize(UnityEngine.Color.white, text, charSize);
+		Initialize(Color.white, text, charSize);
 	}
 
-	public void Initialize(UnityEngine.Color color, string text, float charSize)
+	public void Initialize(Color color, string text, float charSize)
 	{
 		Initialize(color, text, charSize, 1f);
 	}
 
-	public void Initialize(UnityEngine.Color color, string text, float charSize, float fadeTime)
+	public void Initialize(Color color, string text, float charSize, float fadeTime)
 	{
 		_lastAlpha = textAlpha;
 		newColor = color;
