@@ -39,12 +39,12 @@ public class TextFadeOut : MonoBehaviour
 		updateIconMaterial = false;
 		if (hasIcon)
 		{
-			MeshRenderer component = GetComponent<MeshRenderer>();
+			MeshRenderer meshRenderer = GetComponent<MeshRenderer>();
 			// The icon must be the renderer's second material; with only one material just the
 			// text fades.
-			if (component && component.materials.Length > 1)
+			if (meshRenderer && meshRenderer.materials.Length > 1)
 			{
-				iconMaterial = component.materials[1];
+				iconMaterial = meshRenderer.materials[1];
 				if (iconMaterial)
 				{
 					newIconColor = iconMaterial.color;
