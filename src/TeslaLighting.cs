@@ -103,8 +103,8 @@ public class TeslaLighting : MonoBehaviour
 
 
                 // Values 71 to 99 pass, so the sound plays on about 29% of hops.
-                int aux = Random.Range(0, 100);
-                if (aux > 70)
+                int roll = Random.Range(0, 100);
+                if (roll > 70)
                 {
                     audioSource.PlayOneShot(audioSource.clip);
                 }
