@@ -106,7 +106,7 @@ public class CarSelectionController : MonoBehaviour, IBXListener
     private int _boughtCarsCount;
     [SerializeField]
     private int _boughtWeaponsCount;
-	private GameObject _aux;
+	private GameObject _cameraTarget;
 
 
     private TransactionVirtual currentTransaction;
@@ -581,26 +581,26 @@ public class CarSelectionController : MonoBehaviour, IBXListener
     /// </summary>
     void ResetCamera(bool moveViewPort)
 	{
-		if (_aux == null)
+		if (_cameraTarget == null)
 		{
-			_aux = new GameObject();
+			_cameraTarget = new GameObject();
 		}
 		Vector3 holdPos = carBase.transform.position;
 		Vector3 temp = new Vector3(0.0f, 1.5f, 0.0f);
         holdPos = holdPos + temp;
-		_aux.transform.position = holdPos;
+		_cameraTarget.transform.position = holdPos;
 
         if (_selectedCarType == ePlayerCarType.CarHarvester || _selectedCarType == ePlayerCarType.CarGigaHorse)
         {
             temp = new Vector3(0.0f, 0.55f, 0.0f);
             holdPos = holdPos + temp;
-			_aux.transform.position = holdPos;
+			_cameraTarget.transform.position = holdPos;
 
-            _mainCameraDrag.setTarget(_aux.transform, 18.0f);
+            _mainCameraDrag.setTarget(_cameraTarget.transform, 18.0f);
         }
         else
         {
-            _mainCameraDrag.setTarget(_aux.transform, 15.0f);
+            _mainCameraDrag.setTarget(_cameraTarget.transform, 15.0f);
         }
 
         if (moveViewPort)
@@ -612,7 +612,7 @@ public class CarSelectionController : MonoBehaviour, IBXListener
             _mainCameraDrag.gameObject.GetComponent<Camera>().rect = new Rect(0.0f, 0.0f, 1.0f, 1.0f);
         }
 		// The helper object is deactivated; only its transform is needed as the camera target.
-		_aux.SetActive(false);
+		_cameraTarget.SetActive(false);
     }
 
 
