@@ -493,7 +493,7 @@ public class CarSelectionController : MonoBehaviour, IBXListener
             Vector3 temporalPos = temporalObject.transform.position;
 
            
-            int spriteValue = (int)(-_playerCar.currentWeaponIndex + variantNumber + extraPosHalloween);
+            int spriteValue = (-_playerCar.currentWeaponIndex + variantNumber + extraPosHalloween);
 
             if (spriteValue > _spritesNumberW / 2)
             {
@@ -1700,7 +1700,7 @@ public class CarSelectionController : MonoBehaviour, IBXListener
 
         // The car is spawned from the prefab for this type, 1.2 units above the base and turned
         // 135 degrees around Y.
-        GameObject c = Instantiate(PrefabsList.instance.getPlayerCar(carType), carBase.position + Vector3.up * 1.2f, Quaternion.Euler(0, 135, 0)) as GameObject;
+        GameObject c = Instantiate(PrefabsList.instance.getPlayerCar(carType), carBase.position + Vector3.up * 1.2f, Quaternion.Euler(0, 135, 0));
         _playerCar = c.GetComponent<CarController>();
         // Position on X and Z and all rotation are frozen. The rigidbody can only move vertically
         // onto the base and stays centred for the orbit camera.
