@@ -215,8 +215,7 @@ public class CarSelectionController : MonoBehaviour, IBXListener
 
             // Deactivates the game objects named Car/Weapon Next/Previous.
             // You cannot change the car and weapon selection.
-            Transform[] componentList = GetComponentsInChildren<Transform>(true);
-            foreach (Transform comp in componentList)
+            foreach (Transform comp in GetComponentsInChildren<Transform>(true))
             {
                 if (comp.name.Equals("CarNext") ||
                     comp.name.Equals("CarPrevious") ||
@@ -1280,7 +1279,7 @@ public class CarSelectionController : MonoBehaviour, IBXListener
             {
                 upgradeController.gameObject.SetActive(false);
             }
-            foreach (GameObject arrowObject in new List<GameObject>(_arrowObjects))
+            foreach (GameObject arrowObject in _arrowObjects)
             {
                 arrowObject.SetActive(false);
             }
@@ -1293,7 +1292,7 @@ public class CarSelectionController : MonoBehaviour, IBXListener
             WeaponsBar.SetActive(true);
             _mainUI.SetActive(true);
             _guiConfirmProduct.SetActive(false);
-            foreach (GameObject arrowObject in new List<GameObject>(_arrowObjects))
+            foreach (GameObject arrowObject in _arrowObjects)
             {
                 arrowObject.SetActive(true);
             }
@@ -1327,7 +1326,7 @@ public class CarSelectionController : MonoBehaviour, IBXListener
             {
                 upgradeController.gameObject.SetActive(false);
             }
-            foreach (GameObject arrowObject in new List<GameObject>(_arrowObjects))
+            foreach (GameObject arrowObject in _arrowObjects)
             {
                 arrowObject.SetActive(false);
             }
@@ -1442,7 +1441,7 @@ public class CarSelectionController : MonoBehaviour, IBXListener
         {
             _buyWeaponButton.SetActive(false);
             nextButton.SetActive(true);
-            foreach (GuiUpgradeController upgradeController in new List<GuiUpgradeController>(weaponUpgradeUIs))
+            foreach (GuiUpgradeController upgradeController in weaponUpgradeUIs)
             {
                 upgradeController.gameObject.SetActive(true);
                 upgradeController.Init(_playerCar.weapon.weaponType.ToString());
@@ -1477,7 +1476,7 @@ public class CarSelectionController : MonoBehaviour, IBXListener
                 }
             }
             _buyWeaponButton.SetActive(true);
-            foreach (GuiUpgradeController upgradeController in new List<GuiUpgradeController>(weaponUpgradeUIs))
+            foreach (GuiUpgradeController upgradeController in weaponUpgradeUIs)
             {
                 upgradeController.gameObject.SetActive(false);
             }
@@ -1486,7 +1485,7 @@ public class CarSelectionController : MonoBehaviour, IBXListener
     
     void LoadCarUpgrades()
     {
-        foreach (GuiUpgradeController upgradeController in new List<GuiUpgradeController>(_carUpgradeUIs))
+        foreach (GuiUpgradeController upgradeController in _carUpgradeUIs)
         {
             upgradeController.Init(_selectedCarType.ToString());
         }
@@ -1494,7 +1493,7 @@ public class CarSelectionController : MonoBehaviour, IBXListener
 
     void LoadWeaponUpgrades()
     {
-        foreach (GuiUpgradeController upgradeController in new List<GuiUpgradeController>(weaponUpgradeUIs))
+        foreach (GuiUpgradeController upgradeController in weaponUpgradeUIs)
         {
             upgradeController.Init(_playerCar.weapon.weaponType.ToString());
         }
