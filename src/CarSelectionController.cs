@@ -1345,8 +1345,8 @@ public class CarSelectionController : MonoBehaviour, IBXListener
     /// </summary>
     void SaveSelectedCar()
     {
-        CarProduct TempProduct = Store.Current.FindProduct(_selectedCarType.ToString()) as CarProduct;
-        if (TempProduct.IsBought())
+        CarProduct product = Store.Current.FindProduct(_selectedCarType.ToString()) as CarProduct;
+        if (product.IsBought())
         {
             Configuration.Instance.setPlayerCarType(_selectedCarType);
         }
@@ -1359,14 +1359,14 @@ public class CarSelectionController : MonoBehaviour, IBXListener
 
     void SaveSelectedWeapon()
     {
-        WeaponProduct TempProduct = Store.Current.FindProduct(_playerCar.weapon.weaponType.ToString()) as WeaponProduct;
+        WeaponProduct product = Store.Current.FindProduct(_playerCar.weapon.weaponType.ToString()) as WeaponProduct;
         // In Xmas-only mode, ownership of SnowCannon decides whatever weapon is mounted.
         if (_onlyXmasItems)
         {
-            TempProduct = Store.Current.FindProduct(eWeaponType.SnowCannon.ToString()) as WeaponProduct;
+            product = Store.Current.FindProduct(eWeaponType.SnowCannon.ToString()) as WeaponProduct;
         }
 
-        if (TempProduct.IsBought())
+        if (product.IsBought())
         {
             Configuration.Instance.SetWeaponIndex(_playerCar.currentWeaponIndex);
         }
@@ -1792,9 +1792,9 @@ public class CarSelectionController : MonoBehaviour, IBXListener
                 // placeholder of the localized reward text, with thousand separators.
                 ZombieStore.instance.Give(ZombieStore.instance.FindCurrency("Cash"), Configuration.Instance.coinsForVideo);
                 _guiRewarded.SetActive(true);
-                MultilanguageTextMesh tempText = _guiRewarded.GetComponentInChildren<MultilanguageTextMesh>();
-                tempText.UpdateText();
-                tempText.text.text = string.Format(tempText.text.text, Configuration.Instance.coinsForVideo.ToString("N0", Configuration.Instance.currentCulture));
+                MultilanguageTextMesh rewardText = _guiRewarded.GetComponentInChildren<MultilanguageTextMesh>();
+                rewardText.UpdateText();
+                rewardText.text.text = string.Format(rewardText.text.text, Configuration.Instance.coinsForVideo.ToString("N0", Configuration.Instance.currentCulture));
             }
             else
             {
