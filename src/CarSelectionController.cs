@@ -344,7 +344,7 @@ public class CarSelectionController : MonoBehaviour, IBXListener
         // Once the Xmas sprite (index 6) is skipped, cars after it sit one sprite earlier than
         // their index. This extra slot puts the selected car back at 0: car 8 is sprite 7, and -8
         // + 7 + 1 = 0.
-        if ((int)_selectedCarType > 6 && !_carXmasEnabled)
+        if (_selectedCarType > ePlayerCarType.CarSleigh && !_carXmasEnabled)
         {
             extraPosHalloween++;
         }
@@ -361,13 +361,13 @@ public class CarSelectionController : MonoBehaviour, IBXListener
         // Halloween car.
         foreach (Sprite sprite in CarSprites)
         {
-            if (_enum == 6 && !_carXmasEnabled)
+            if (_enum == (int)ePlayerCarType.CarSleigh && !_carXmasEnabled)
             {
                 _enum++;
                 continue;
             }
 
-            if (_enum == 14 && !_carHalloweenEnabled) // carType.CarHalloween
+            if (_enum == (int)ePlayerCarType.CarHalloween && !_carHalloweenEnabled)
             {
                 _enum++;
                 continue;
@@ -470,18 +470,18 @@ public class CarSelectionController : MonoBehaviour, IBXListener
 
         // Without the Xmas weapon sprite, weapons after index 7 sit one sprite earlier than their
         // index, so their slot is shifted by one.
-        if (_playerCar.currentWeaponIndex > 7 && !_weaponXmasEnabled)
+        if (_playerCar.currentWeaponIndex > (int)eWeaponType.SnowCannon && !_weaponXmasEnabled)
         {
             extraPosHalloween++;
         }
         foreach (Sprite sprite in WeaponSprites)
         {
-            if (_enum == 7 && !_weaponXmasEnabled)
+            if (_enum == (int)eWeaponType.SnowCannon && !_weaponXmasEnabled)
             {
                 _enum++;
                 continue;
             }
-            if (_enum == 8 && !_weaponHalloweenEnabled)
+            if (_enum == (int)eWeaponType.PumpkinLauncher && !_weaponHalloweenEnabled)
             {
                 _enum++;
                 continue;
