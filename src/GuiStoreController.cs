@@ -1085,22 +1085,22 @@ public class GuiStoreController : GuiBehaviour, IBXListener  {
 				else
 					offset *= .03f;
 				float limit = 0;	
-				GameObject temp;
+				GameObject anchor;
 				if (Store.activeSelf) {
-				temp = StoreAnchor;
+				anchor = StoreAnchor;
 				limit = StoreLimit;
 				}
 				else if (PowerUps.activeSelf) {
-				temp = PowerUpsAnchor;
+				anchor = PowerUpsAnchor;
 				limit = PowerUpsLimit;
 				}
 				else {
-				temp = OffersAnchor;
+				anchor = OffersAnchor;
 				limit = OffersLimit;	
 				}
-				Vector3 newPosition = temp.transform.localPosition + Vector3.right * offset;			
+				Vector3 newPosition = anchor.transform.localPosition + Vector3.right * offset;			
 				newPosition.x = Mathf.Clamp(newPosition.x,limit,0);
-				temp.transform.localPosition = newPosition;
+				anchor.transform.localPosition = newPosition;
 				touchEnabled = true;
 		}
 	}
@@ -1112,15 +1112,15 @@ public class GuiStoreController : GuiBehaviour, IBXListener  {
 	void ScrollAreaOnPointerUp() {
 		if(!activeSelf)
 			return;
-		GameObject temp;
+		GameObject anchor;
 		if (Store.activeSelf) {
-			temp = StoreAnchor;
+			anchor = StoreAnchor;
 		}else if (PowerUps.activeSelf) {
-			temp = PowerUpsAnchor;
+			anchor = PowerUpsAnchor;
 		}else {
-			temp = OffersAnchor;
+			anchor = OffersAnchor;
 		}
-		Vector3 newPosition = temp.transform.localPosition;
+		Vector3 newPosition = anchor.transform.localPosition;
 		float xPosition = newPosition.x;
 		float limit = Mathf.Abs(xPosition);
 		_btnLeft.SetActive(true);
@@ -1208,7 +1208,7 @@ public class GuiStoreController : GuiBehaviour, IBXListener  {
 		
 		if (moveCoroutine != null)
 			StopCoroutine(moveCoroutine);
-		moveCoroutine = StartCoroutine(MoveToFixedPosition(temp, xPosition, 1));
+		moveCoroutine = StartCoroutine(MoveToFixedPosition(anchor, xPosition, 1));
 	}
 	
 	/// <summary>
@@ -1230,21 +1230,21 @@ public class GuiStoreController : GuiBehaviour, IBXListener  {
 	}
 	void btn_leftOnClick(){
 		if (touchEnabled) {
-			GameObject temp;
+			GameObject anchor;
 			float lim = 0;	
 			if (Store.activeSelf) {
-				temp = StoreAnchor;
+				anchor = StoreAnchor;
 				lim = StoreLimit;
 			}
 			else if (PowerUps.activeSelf) {
-				temp = PowerUpsAnchor;
+				anchor = PowerUpsAnchor;
 				lim = PowerUpsLimit;
 			}
 			else {
-				temp = OffersAnchor;
+				anchor = OffersAnchor;
 				lim = OffersLimit;
 			}
-			float newPosition = temp.transform.localPosition.x;
+			float newPosition = anchor.transform.localPosition.x;
 			// Each arrow press moves one 6-unit step, clamped to the section's range lim..0.
 			newPosition += 6;
 			newPosition = Mathf.Clamp(newPosition,lim,0);
@@ -1255,28 +1255,28 @@ public class GuiStoreController : GuiBehaviour, IBXListener  {
 			}
 			if (moveCoroutine != null)
 				StopCoroutine(moveCoroutine);
-			moveCoroutine = StartCoroutine(MoveToFixedPosition(temp, newPosition, 2));
+			moveCoroutine = StartCoroutine(MoveToFixedPosition(anchor, newPosition, 2));
 		}
 		// Set even when the press was ignored. Only the end of a move or a drag turns it back on.
 		touchEnabled = false;
 	}
 	void btn_rightOnClick(){
 		if (touchEnabled) {
-			GameObject temp;
+			GameObject anchor;
 			float lim = 0;	
 			if (Store.activeSelf) {
-				temp = StoreAnchor;
+				anchor = StoreAnchor;
 				lim = StoreLimit;
 			}
 			else if (PowerUps.activeSelf) {
-				temp = PowerUpsAnchor;
+				anchor = PowerUpsAnchor;
 				lim = PowerUpsLimit;
 			}
 			else {
-				temp = OffersAnchor;
+				anchor = OffersAnchor;
 				lim = OffersLimit;
 			}
-			float newPosition = temp.transform.localPosition.x;
+			float newPosition = anchor.transform.localPosition.x;
 			newPosition -= 6;
 			newPosition = Mathf.Clamp(newPosition,lim,0);
 			_btnLeft.SetActive(true);
@@ -1286,7 +1286,7 @@ public class GuiStoreController : GuiBehaviour, IBXListener  {
 			}
 			if (moveCoroutine != null)
 				StopCoroutine(moveCoroutine);
-			moveCoroutine = StartCoroutine(MoveToFixedPosition(temp, newPosition, 2));
+			moveCoroutine = StartCoroutine(MoveToFixedPosition(anchor, newPosition, 2));
 		}
 		touchEnabled = false;
 	}
