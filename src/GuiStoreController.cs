@@ -1122,7 +1122,7 @@ public class GuiStoreController : GuiBehaviour, IBXListener  {
 		}
 		Vector3 newPosition = anchor.transform.localPosition;
 		float xPosition = newPosition.x;
-		float limit = Mathf.Abs(xPosition);
+		float remainder = Mathf.Abs(xPosition);
 		_btnLeft.SetActive(true);
 		_btnRight.SetActive(true);
 		float lim = 0;
@@ -1133,13 +1133,13 @@ public class GuiStoreController : GuiBehaviour, IBXListener  {
 			// step counts as a full step. With step 2, x = -3.4 leaves 1.4, which becomes 2;
 			// Ceil(-1.7)*2 = -2, then minus 2 gives -4. With x = -2.6 the remainder 0.6 becomes 0,
 			// so the anchor snaps to -2.
-			while (limit>=2) {
-				limit-=2;
+			while (remainder>=2) {
+				remainder-=2;
 			}
-			if (limit>=1) 
-				limit=2;
+			if (remainder>=1) 
+				remainder=2;
 			else 
-				limit = 0;
+				remainder = 0;
 			if (xPosition<0) {
 				xPosition = Mathf.Ceil(xPosition/2)*2;
 			}
@@ -1147,7 +1147,7 @@ public class GuiStoreController : GuiBehaviour, IBXListener  {
 				xPosition = 0;
 			}
 			if (xPosition>lim) {
-				xPosition-=limit;
+				xPosition-=remainder;
 			}
 			// The left arrow hides on the first page, and the right arrow hides at or past the
 			// scroll limit.
@@ -1159,13 +1159,13 @@ public class GuiStoreController : GuiBehaviour, IBXListener  {
 		}else if (Store.activeSelf) {
 			lim = StoreLimit;
 			mod = Mathf.Abs(StoreLimitMultiplier);
-			while (limit>=mod) {
-				limit-=mod;
+			while (remainder>=mod) {
+				remainder-=mod;
 			}
-			if (limit>=mod/2) 
-				limit=mod;
+			if (remainder>=mod/2) 
+				remainder=mod;
 			else 
-				limit = 0;
+				remainder = 0;
 			if (xPosition<0) {
 				xPosition = Mathf.Ceil(xPosition/mod)*mod;
 			}
@@ -1173,7 +1173,7 @@ public class GuiStoreController : GuiBehaviour, IBXListener  {
 				xPosition = 0;
 			}
 			if (xPosition>lim) {
-				xPosition-=limit;
+				xPosition-=remainder;
 			}
 			if (xPosition == 0) {
 				_btnLeft.SetActive(false);
@@ -1183,13 +1183,13 @@ public class GuiStoreController : GuiBehaviour, IBXListener  {
 		}else {
 			lim = OffersLimit;
 			mod = Mathf.Abs(OffersLimitMultiplier);
-			while (limit>=mod) {
-				limit-=mod;
+			while (remainder>=mod) {
+				remainder-=mod;
 			}
-			if (limit>=mod/2) 
-				limit=mod;
+			if (remainder>=mod/2) 
+				remainder=mod;
 			else 
-				limit = 0;
+				remainder = 0;
 			if (xPosition<0) {
 				xPosition = Mathf.Ceil(xPosition/mod)*mod;
 			}
@@ -1197,7 +1197,7 @@ public class GuiStoreController : GuiBehaviour, IBXListener  {
 				xPosition = 0;
 			}
 			if (xPosition>lim) {
-				xPosition-=limit;
+				xPosition-=remainder;
 			}
 			if (xPosition == 0) {
 				_btnLeft.SetActive(false);
