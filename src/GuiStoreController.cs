@@ -988,7 +988,7 @@ public class GuiStoreController : GuiBehaviour, IBXListener  {
 		// and returns to the store.
 		if(value)
 		{
-			string language = BxNativeLanguage.Instance.GetLanguageValue("lblConfirm");
+			string lblConfirm = BxNativeLanguage.Instance.GetLanguageValue("lblConfirm");
 			_guiConfirmText.ResizeText();
 			_guiConfirmText.SetFont();
 			int sum = 0; 
@@ -997,19 +997,19 @@ public class GuiStoreController : GuiBehaviour, IBXListener  {
 			// "#" in the template becomes the total with thousands separators. Language 3 uses the
 			// "es" culture, so 38250 prints as "38.250".
 			if(Configuration.Instance.currentLanguage == 3) {
-				CultureInfo testConfigEsp = CultureInfo.CreateSpecificCulture("es");
-				language = language.Replace("#",sum.ToString("n0", testConfigEsp));
+				CultureInfo spanishCulture = CultureInfo.CreateSpecificCulture("es");
+				lblConfirm = lblConfirm.Replace("#",sum.ToString("n0", spanishCulture));
 			}
 			else 
-				language = language.Replace("#",sum.ToString("n0", Configuration.Instance.currentCulture));
+				lblConfirm = lblConfirm.Replace("#",sum.ToString("n0", Configuration.Instance.currentCulture));
 				
 			// "$" becomes an inline currency icon quad. GiftBox-priced products get a different
 			// size and offset from the others.
 			if((currentTransaction.Product as ZombieProduct).CurrencyId == "GiftBox")
-				language = language.Replace("$","<quad material=1 size=100  x=-.15 y=-.17 width=0.68 height=1.0 />");
+				lblConfirm = lblConfirm.Replace("$","<quad material=1 size=100  x=-.15 y=-.17 width=0.68 height=1.0 />");
 			else
-				language = language.Replace("$","<quad material=1 size=00  x=.66 y=1.4 width=.76 height=.45 />");
-			_guiConfirmText.text.text = language;
+				lblConfirm = lblConfirm.Replace("$","<quad material=1 size=00  x=.66 y=1.4 width=.76 height=.45 />");
+			_guiConfirmText.text.text = lblConfirm;
 			_guiConfirmProduct.SetActive(true);
 			_guiStore.SetActive(false);
 			
