@@ -868,10 +868,6 @@ public class GuiStoreController : GuiBehaviour, IBXListener  {
 		_pos.z = .5f;
 		PowerUpButton.transform.localPosition = _pos;
 		
-		int itemsOnStore = storeProducts.Length + 1;
-		if (storeOffer.activeSelf) {
-			itemsOnStore++;
-		}		
 		PowerUps.SetActive(false);
 		Offers.SetActive(false);
 		_pos = StoreButton.transform.localPosition;
@@ -991,8 +987,7 @@ public class GuiStoreController : GuiBehaviour, IBXListener  {
 			string lblConfirm = BxNativeLanguage.Instance.GetLanguageValue("lblConfirm");
 			_guiConfirmText.ResizeText();
 			_guiConfirmText.SetFont();
-			int sum = 0; 
-			sum = (int)currentTransaction.Price * (int) currentTransaction.Quantity;
+			int sum = (int)currentTransaction.Price * (int) currentTransaction.Quantity;
 			
 			// "#" in the template becomes the total with thousands separators. Language 3 uses the
 			// "es" culture, so 38250 prints as "38.250".
@@ -1219,10 +1214,9 @@ public class GuiStoreController : GuiBehaviour, IBXListener  {
 	IEnumerator MoveToFixedPosition(GameObject _objectToMove, float _targetPosition, float _time = 1) {
 		float time = _time;
 		float initialPosition = _objectToMove.transform.localPosition.x;
-		float targetPosition = _targetPosition;
 		while (time > 0) {
 			time -= Time.deltaTime*5;
-			_objectToMove.transform.localPosition = new Vector3(Mathf.Lerp(targetPosition,initialPosition, time), _objectToMove.transform.localPosition.y, _objectToMove.transform.localPosition.z);
+			_objectToMove.transform.localPosition = new Vector3(Mathf.Lerp(_targetPosition,initialPosition, time), _objectToMove.transform.localPosition.y, _objectToMove.transform.localPosition.z);
 			yield return null;
 		}
 		// Re-enables the arrow buttons, which turn this off on every press.
