@@ -61,7 +61,7 @@ public class UpdateLabelMoney : UnityEngine.MonoBehaviour
 	private void OnDisable()
 	{
 		// The store may already be gone when objects are disabled during teardown.
-		if (updateCash && (bool)ZombieStore.instance)
+		if (updateCash && ZombieStore.instance)
 		{
 			ZombieStore.instance.OnCashChanged -= UpdateCash;
 		}
@@ -70,7 +70,7 @@ public class UpdateLabelMoney : UnityEngine.MonoBehaviour
 	private void UpdateCash(Market.Currency cash)
 	{
 		// Change events for other currencies are ignored.
-		if (!(cash.Id == currencyID))
+		if (cash.Id != currencyID)
 		{
 			return;
 		}
