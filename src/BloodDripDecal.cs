@@ -81,7 +81,7 @@ public class BloodDripDecal : MonoBehaviour
 					if (Physics.Raycast (transform.position, Vector3.down, out hit, Mathf.Infinity, decalLayers)) {
                         // Range(0, n) gives 0 to n-1, so any of the prefabs can be picked.
                         int random = Random.Range(0, splatterDecals.Length);
-                        GameObject decal = (GameObject)Instantiate(splatterDecals[random], hit.point + hit.normal * heightOffset, Quaternion.identity);
+                        GameObject decal = Instantiate(splatterDecals[random], hit.point + hit.normal * heightOffset, Quaternion.identity);
                         // Requires an object named "Active Decals" in the scene.
                         decal.transform.parent = GameObject.Find("Active Decals").transform;
                         decal.transform.up = hit.normal;

@@ -57,7 +57,7 @@ public class VFXController : MonoBehaviour
 		_activeRagdolls = new GameObject("Active Ragdolls");
 		_activeRagdolls.transform.parent = transform;
 
-		GameObject bloodParticle = (GameObject)Instantiate (_particleList [(int)eEffectType.BloodSplash]);
+		GameObject bloodParticle = Instantiate(_particleList [(int)eEffectType.BloodSplash]);
 		// The shared systems are kept for the whole session, so their PoolObject is removed to
 		// keep the pool from reclaiming or disabling them.
 		Destroy (bloodParticle.GetComponent<PoolObject> ());
@@ -65,22 +65,22 @@ public class VFXController : MonoBehaviour
 		_bloodSplashSystem = bloodParticle.GetComponent<ParticleSystem>();
 	
 		
-		GameObject littleExplosion = (GameObject)Instantiate (_particleList [(int)eEffectType.LittleExplosion]);
+		GameObject littleExplosion = Instantiate(_particleList [(int)eEffectType.LittleExplosion]);
 		Destroy (littleExplosion.GetComponent<PoolObject> ());
 		littleExplosion.transform.parent = _activeParticles.transform;
 		_littleExplosionSystem = littleExplosion.GetComponent<ParticleSystem>();
 
-		GameObject blood = (GameObject) Instantiate(_particleList[(int)eEffectType.BloodSquirt]);
+		GameObject blood = Instantiate(_particleList[(int)eEffectType.BloodSquirt]);
 		Destroy (blood.GetComponent<PoolObject> ());
 		blood.transform.parent = _activeParticles.transform;
 		_bloodSquirtSystem = blood.GetComponent<ParticleSystem>();
 
-		GameObject explosion = (GameObject) Instantiate(_particleList[(int)eEffectType.CarExplosion]);
+		GameObject explosion = Instantiate(_particleList[(int)eEffectType.CarExplosion]);
 		explosion.transform.parent = _activeParticles.transform;
 		Destroy (explosion.GetComponent<PoolObject> ());
 		_carExplosionSystem = explosion.GetComponent<ParticleSystem>();
 
-		GameObject sparks = (GameObject) Instantiate(_particleList[(int)eEffectType.Sparks]);
+		GameObject sparks = Instantiate(_particleList[(int)eEffectType.Sparks]);
 		sparks.transform.parent = _activeParticles.transform;	
 		Destroy (sparks.GetComponent<PoolObject> ());
 		_sparksSystem = sparks.GetComponent<ParticleSystem>();
@@ -328,7 +328,7 @@ public class VFXController : MonoBehaviour
 	{
 		if (_iceExplosionSystem == null)
 		{
-			GameObject iceExplosion = (GameObject) Instantiate(_particleList[(int)eEffectType.IceExplosion]);
+			GameObject iceExplosion = Instantiate(_particleList[(int)eEffectType.IceExplosion]);
 			Destroy (iceExplosion.GetComponent<PoolObject> ());
 			iceExplosion.transform.parent = _activeParticles.transform;
 			_iceExplosionSystem = iceExplosion.GetComponent<ParticleSystem>();

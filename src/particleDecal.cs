@@ -41,7 +41,7 @@ public class particleDecal : MonoBehaviour
             RaycastHit hit;
             if (Physics.Raycast(transform.position, Vector3.down, out hit, Mathf.Infinity, layerFloor))
             {
-                GameObject decal = (GameObject)Instantiate(splatterDecal,
+                GameObject decal = Instantiate(splatterDecal,
                 hit.point + hit.normal * 0.02f, Quaternion.identity);
                 decal.transform.forward = -hit.normal;
                 float value = Random.value;
