@@ -1201,9 +1201,16 @@ public class GuiStoreController : GuiBehaviour, IBXListener  {
 			}
 		}	
 		
+		MoveAnchor(anchor, xPosition, 1);
+	}
+
+	/// <summary>
+	/// Stops the move still running, if any, so only one move drives the anchors.
+	/// </summary>
+	void MoveAnchor(GameObject anchor, float targetPosition, float time) {
 		if (moveCoroutine != null)
 			StopCoroutine(moveCoroutine);
-		moveCoroutine = StartCoroutine(MoveToFixedPosition(anchor, xPosition, 1));
+		moveCoroutine = StartCoroutine(MoveToFixedPosition(anchor, targetPosition, time));
 	}
 	
 	/// <summary>
@@ -1247,9 +1254,7 @@ public class GuiStoreController : GuiBehaviour, IBXListener  {
 			if (newPosition == 0) {
 				_btnLeft.SetActive(false);
 			}
-			if (moveCoroutine != null)
-				StopCoroutine(moveCoroutine);
-			moveCoroutine = StartCoroutine(MoveToFixedPosition(anchor, newPosition, 2));
+			MoveAnchor(anchor, newPosition, 2);
 		}
 		// Set even when the press was ignored. Only the end of a move or a drag turns it back on.
 		touchEnabled = false;
@@ -1278,9 +1283,7 @@ public class GuiStoreController : GuiBehaviour, IBXListener  {
 			if (newPosition == lim) {
 				_btnRight.SetActive(false);
 			}
-			if (moveCoroutine != null)
-				StopCoroutine(moveCoroutine);
-			moveCoroutine = StartCoroutine(MoveToFixedPosition(anchor, newPosition, 2));
+			MoveAnchor(anchor, newPosition, 2);
 		}
 		touchEnabled = false;
 	}
