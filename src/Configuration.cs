@@ -637,11 +637,12 @@ public class Configuration {
     {
         // _sessionStartTime is set in loadData and moved on here, so each call adds only the span
         // since the previous one to the stored total.
-        System.TimeSpan _tsTotalSessionTime = System.DateTime.Now - _sessionStartTime;
+        System.DateTime now = System.DateTime.Now;
+        System.TimeSpan _tsTotalSessionTime = now - _sessionStartTime;
         System.TimeSpan _tsRecoveredTime = getTotalPlayedTime();
 
         _tsTotalSessionTime = _tsTotalSessionTime.Add(_tsRecoveredTime);
-        _sessionStartTime = System.DateTime.Now;
+        _sessionStartTime = now;
 
         PlayerPrefs.SetString("playTime", _tsTotalSessionTime.ToString());
     }
